@@ -1,0 +1,21 @@
+using System.Xml.Serialization;
+
+namespace Dalvovo.Application.Core
+{
+    [XmlRoot("ApplicationInfo")]
+    public class ApplicationInfo
+    {
+        /// <summary>
+        /// Each default is kept when its element is missing from the XML, and it is also the
+        /// fallback if the file fails to load.
+        /// </summary>
+        [XmlElement("ProfileMode")]
+        public string ProfileMode { get; set; } = "NONE";
+        
+        [XmlElement("ProductID")]
+        public string ProductID { get; set; } = "SIMESCOP";
+        
+        [XmlElement("Language")]
+        public string Language { get; set; } = "ES-ES";
+    }
+}

@@ -1,0 +1,51 @@
+using Dalvovo.Application.Configuration;
+using Dalvovo.Application.Managers.Flow;
+using Dalvovo.Application.Core;
+using Dalvovo.Architecture.Configuration;
+using Dalvovo.Application.Managers.Product;
+using Dalvovo.Infrastructure.EngineServices.ComponentBuilder.Plugin;
+using Dalvovo.Infrastructure.EngineServices.FileExchange;
+using Dalvovo.Infrastructure.EngineServices.MessageBus;
+using VContainer;
+using Dalvovo.Application.Data;
+using Dalvovo.Application.Services;
+using Dalvovo.Application.Managers;
+using Dalvovo.Application.PI.Core.Manager;
+using Dalvovo.Application.PI.Core.Mode.Orchestrator;
+using Dalvovo.Application.PI.Core.Mode.Service;
+using Dalvovo.Application.PI.Services;
+using Dalvovo.Application.Scopes.LifetimeScopes;
+using Dalvovo.Application.Utils;
+using Dalvovo.Application.Configuration.Settings.Launcher;
+using Dalvovo.Application.Infrastructure.Core.Manager.Registry;
+using Dalvovo.Application.Managers.Basic.Build;
+using Dalvovo.Application.Managers.Session;
+using Dalvovo.Application.PI.Builder;
+using Dalvovo.Application.PI.Instructor.Services;
+using Dalvovo.Application.PI.Replay.Core;
+using Dalvovo.Infrastructure.EngineServices.Utilities.MessageQueue;
+using UnityEngine;
+
+namespace Dalvovo.Application.PI.Core
+{
+    /// <summary>
+    /// NONE is the zero value before ConfigureMode has been called; the other values name the
+    /// screen or mode the PI scope runs in.
+    /// </summary>
+    public enum PIMode {NONE,MENU,INSTRUCTOR,TM,REPLAY,SIMULATION }
+
+
+    /// <summary>
+    /// Initialized by the container through IInitializable, so Info and Mode may only be read once
+    /// it has run.
+    /// </summary>
+    public interface IPIManager : VContainer.Unity.IInitializable
+    {
+        PIInfo Info { get; }
+        PIMode Mode { get; }
+        /// <summary>
+        /// Sets the mode that Mode reports afterwards.
+        /// </summary>
+        public void ConfigureMode(PIMode mode);
+    }
+}

@@ -1,0 +1,17 @@
+using Dalvovo.Application.Scope.ComparerGUID;
+using Dalvovo.Application.Services;
+using System;
+using UnityEngine;
+using UnityEngine.Pool;
+using Object = UnityEngine.Object;
+
+namespace Dalvovo.Application.PI.Replay.Services
+{
+    /// <summary>
+    /// Finds a registered object by its GUID within one registry type.
+    /// </summary>
+    public interface IRegistryService : IGlobalService
+    {
+        public GameObject GetGameObjectByGUID(string guid, RegistryType type);
+    }
+}

@@ -1,0 +1,103 @@
+using Dalvovo.Application.Services;
+using System;
+using UnityEngine;
+using VContainer.Unity;
+
+namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
+{
+    /// <summary>
+    /// Forwards mouse input from the input service to the controller.
+    /// </summary>
+    public class ExerciseMapInput : IInitializable, ITickable
+    {
+        private readonly IInputService _inputService;
+        private readonly ExerciseMapController _controller;
+
+        private Action<InputEventData> _mainClick;
+        private Action<InputEventData> _secondaryClick;
+        private Action<InputEventData> _releaseClick;
+        private Action<InputEventData> _wheelClick;
+
+        public ExerciseMapInput(IInputService inputService, ExerciseMapController controller)
+        {
+            _inputService = inputService;
+            _controller = controller;
+        }
+
+        public void Initialize()
+        {
+            if (_inputService.IsServiceReady)
+            {
+                OnInputServiceReady(_inputService);
+            }
+            else
+            {
+                // Waits for the service if it is not ready. The handler unsubscribes itself, so
+                // the setup runs once.
+                _inputService.OnServiceReady += OnInputServiceReady;
+            }
+        }
+
+        private void OnInputServiceReady(IService service)
+        {
+            _inputService.OnServiceReady -= OnInputServiceReady;
+
+            // The mouse position is read from Rewired when the event fires, not from the event
+            // data.
+            _mainClick = data =>
+            {
+                _controller.HandleMainClick(MouseScreenPosition());
+            };
+
+            _secondaryClick = data =>
+            {
+                _controller.HandleSecondaryClick(MouseScreenPosition());
+            };
+
+            _releaseClick = data =>
+            {
+                _controller.HandleReleaseClick(MouseScreenPosition());
+            };
+
+            _wheelClick = data => 
+            {
+                _controller.HandleMouseWheel(_inputService.GetAxis(45), MouseScreenPosition());
+            };
+
+            _inputService.SubscribeButtonPressed(_mainClick, 44);
+            _inputService.SubscribeButtonPressed(_secondaryClick, 43);
+            _inputService.SubscribeAxis(_wheelClick, 45); // Zoom management
+            // Release uses the same button as the main click, so a press and its release form a
+            // pair.
+            _inputService.SubscribeButtonReleased(_releaseClick, 44);
+        }
+
+        private Vector3 MouseScreenPosition()
+        {
+            return Rewired.ReInput.controllers.Mouse.screenPosition;
+        }
+
+        public void Dispose()
+        {
+            // These are the delegates subscribed at setup. If the service never became ready, they
+            // are still null.
+            if (_inputService != null)
+            {
+                _inputService.UnsubscribeButtonPressed(_mainClick, 44);
+                _inputService.UnsubscribeButtonPressed(_secondaryClick, 43);
+                _inputService.UnsubscribeAxis(_wheelClick, 45);
+                _inputService.UnsubscribeButtonReleased(_releaseClick, 44);
+            }
+        }
+
+        public void Tick()
+        {
+            // Drag handling starts only after the button has been held for 0.2 seconds, so short
+            // clicks do not pan or drag gizmos.
+            if (_inputService.GetButtonTimedPress(44, 0.2f))
+            {
+                _controller.HandleDrag(MouseScreenPosition());
+            }
+        }
+    }
+}

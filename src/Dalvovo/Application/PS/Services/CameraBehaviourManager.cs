@@ -1,0 +1,11 @@
+using UnityEngine;
+using VContainer;
+
+namespace Dalvovo.Application.PS.Services
+{
+    public class CameraBehaviourManager : MonoBehaviour
+    {
+
+    }
+
+}

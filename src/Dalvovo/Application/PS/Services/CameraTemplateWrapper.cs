@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Dalvovo.Application.PS.Services
+{
+    public class CameraTemplateWrapper : MonoBehaviour
+    {
+    }
+}

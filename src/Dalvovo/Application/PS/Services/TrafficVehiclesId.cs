@@ -1,0 +1,10 @@
+namespace Dalvovo.Application.PS.Services
+{
+  /// <summary>
+  /// Identifiers of traffic vehicles.
+  /// </summary>
+  public enum TrafficVehiclesId
+  {
+    KiaNiro,
+  }
+}

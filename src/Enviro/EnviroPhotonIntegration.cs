@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Enviro
+{
+    /// <summary>
+    /// Empty component that adds no behaviour when attached.
+    /// </summary>
+    public class EnviroPhotonIntegration : MonoBehaviour
+    {
+    }
+}

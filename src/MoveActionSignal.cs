@@ -1,0 +1,10 @@
+using Dalvovo.Application.Managers.Mvc;
+using UnityEngine;
+
+/// <summary>
+/// Event type, action ID, new sibling index and element ID; all but the index must match a view for
+/// it to move.
+/// </summary>
+public class MoveActionSignal : Signal<TMEventsEnum, short,int, short>
+{
+}

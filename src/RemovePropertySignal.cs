@@ -1,0 +1,9 @@
+using Dalvovo.Application.Managers.Mvc;
+using static UnityEngine.GraphicsBuffer;
+
+/// <summary>
+/// Carries one short ID.
+/// </summary>
+public class RemovePropertySignal : Signal<short>
+{
+}

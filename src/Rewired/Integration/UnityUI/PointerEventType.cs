@@ -1,0 +1,11 @@
+namespace Rewired.Integration.UnityUI
+{
+    /// <summary>
+    /// Tells mouse pointer events apart from touch events.
+    /// </summary>
+    public enum PointerEventType
+    {
+        Mouse,
+        Touch,
+    }
+}
