@@ -1,3 +1,4 @@
+using Dalvovo.Application.PS.Services;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Dalvovo.Application.Core.Orchestrator;
-using Dalvovo.Application.Errors;
 using Dalvovo.Application.Managers.Flow;
 using UnityEngine;
 using VContainer;

@@ -5,7 +5,6 @@ using Dalvovo.Application.PI.Core;
 using Dalvovo.Application.PS.Core;
 using Dalvovo.Utils;
 using System;
-using Dalvovo.Application.Errors;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using VContainer.Unity;

@@ -1,6 +1,4 @@
-using Dalvovo.Application.Configuration.Settings.Launcher;
 using Dalvovo.Application.Managers.Session;
-using Dalvovo.Architecture.Configuration;
 using UnityEngine;
 
 namespace Dalvovo.Application.Managers.Product

@@ -1,11 +1,6 @@
 using IHostApp;
 using Dalvovo.Application.Configuration;
-using Dalvovo.Application.Configuration.Settings.Launcher;
 using Dalvovo.Application.Managers.Flow;
-using Dalvovo.Architecture.Configuration;
-using Dalvovo.Infrastructure.DataUtils;
-using Dalvovo.SMKerberusSRA.Singleton;
-using Dalvovo.Simulation.Engine.Trace.Logger;
 using UnityEngine;
 using VContainer;
 

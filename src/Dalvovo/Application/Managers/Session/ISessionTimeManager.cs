@@ -1,15 +1,7 @@
 using Cysharp.Threading.Tasks;
 using Dalvovo.Application.Configuration;
-using Dalvovo.Application.Configuration.Settings.Launcher;
 using Dalvovo.Application.Managers.Session;
-using Dalvovo.Application.Managers.Twin;
-using Dalvovo.Application.Networked.Services;
-using Dalvovo.Application.PS.Simulation.Core;
 using Dalvovo.Application.Services;
-using Dalvovo.Application.Services.Logging;
-using Dalvovo.Architecture.Configuration;
-using Dalvovo.Domain.Elements.Schedule.Tasks;
-using Dalvovo.Infrastructure.EngineServices.ApiCommunication.Exceptions;
 using System;
 using VContainer;
 

@@ -1,7 +1,3 @@
-using Dalvovo.Application.Configuration.Settings.Launcher;
-using Dalvovo.Architecture.Configuration;
-using Dalvovo.Infrastructure.SMIUtils.Extensions;
-using Dalvovo.Infrastructure.SMIUtils.Tools;
 using UnityEngine;
 using VContainer;
 using VContainer.Unity;

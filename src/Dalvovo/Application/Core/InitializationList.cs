@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+
+namespace Dalvovo.Application.Core
+{
+    /// <summary>
+    /// The order in which each scope's orchestrator runs its pre-hooks, services and post-hooks.
+    /// A step whose type is not listed is not run.
+    /// </summary>
+    public static class InitializationList
+    {
+        public static readonly List<Type> applicationPreHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> applicationPostHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> applicationInitializationOrder = new List<Type>();
+
+        public static readonly List<Type> psPreHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> psPostHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> psInitializationOrder = new List<Type>();
+
+        public static readonly List<Type> clientPreHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> clientPostHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> clientInitializationOrder = new List<Type>();
+
+        public static readonly List<Type> tMPreHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> tMPostHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> tMInitializationOrder = new List<Type>();
+
+        public static readonly List<Type> tmEditorPreHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> tmEditorPostHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> tMEditorInitializationOrder = new List<Type>();
+
+        public static readonly List<Type> replayInitializationOrder = new List<Type>();
+    }
+}

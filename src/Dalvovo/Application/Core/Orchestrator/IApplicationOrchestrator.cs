@@ -1,0 +1,6 @@
+namespace Dalvovo.Application.Core.Orchestrator
+{
+    public interface IApplicationOrchestrator : IBaseOrchestrator
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dalvovo.Application.Managers.Logger
+{
+    /// <summary>
+    /// Created while the application scope is built.
+    /// </summary>
+    public class BuildLogger
+    {
+    }
+}

@@ -1,0 +1,71 @@
+using System.IO;
+using System.Linq;
+using Dalvovo.Application.Core.Orchestrator;
+using Dalvovo.Application.Managers.Flow;
+using Dalvovo.Application.PI.Core;
+using Dalvovo.Application.PS.Core;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using VContainer;
+using VContainer.Unity;
+using Xunit;
+
+namespace Dalvovo.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void BootWithProfilePIOpensThePIScopeKeptAcrossSceneLoads()
+        {
+            using var world = new World();
+            world.Write("BuildScenes.txt", "Assets/Scenes/Start.unity\nAssets/Scenes/City.unity\n");
+            var boot = world.Boot();
+            world.Frames(3);
+
+            var app = boot.GetComponent<LifetimeScope>().Container;
+            Assert.True(app.Resolve<IApplicationOrchestrator>().IsReady);
+            var pi = Object.FindObjectOfType<PILifetimeScope>();
+            Assert.NotNull(pi);
+            Assert.Null(Object.FindObjectOfType<PSLifetimeScope>());
+            Assert.Same(pi.Container, app.Resolve<IFlowManager>().CurrentIObjectResolver);
+
+            SceneManager.LoadScene("City");
+            world.Frames(1);
+            Assert.True(pi);
+            Assert.Equal("DontDestroyOnLoad", pi.gameObject.scene.name);
+        }
+
+        [Fact]
+        public void BootWithProfilePSOpensThePSScope()
+        {
+            using var world = new World();
+            world.SetProfile("ps");
+            world.Boot();
+            world.Frames(3);
+
+            Assert.NotNull(Object.FindObjectOfType<PSLifetimeScope>());
+            Assert.Null(Object.FindObjectOfType<PILifetimeScope>());
+        }
+
+        [Theory]
+        [InlineData("NONE", null)]
+        [InlineData("TABLET", "Invalid SimulationType: TABLET")]
+        [InlineData(null, "Failed to load configuration file")]
+        public void BootWithoutAProfileOpensNoScope(string profile, string logged)
+        {
+            using var world = new World();
+            if (profile == null) world.Delete("configuration/application/ApplicationInfo.xml");
+            else world.SetProfile(profile);
+            var boot = world.Boot();
+            world.Frames(3);
+
+            Assert.True(boot.GetComponent<LifetimeScope>().Container.Resolve<IApplicationOrchestrator>().IsReady);
+            Assert.Null(Object.FindObjectOfType<PSLifetimeScope>());
+            Assert.Null(Object.FindObjectOfType<PILifetimeScope>());
+            if (logged != null)
+                Assert.Contains(world.Logs, l => l.type != LogType.Log && l.text.Contains(logged));
+            else
+                Assert.DoesNotContain(world.Logs, l => l.type != LogType.Log);
+        }
+    }
+}
