@@ -149,6 +149,20 @@ namespace VContainer.Unity
             }).As(typeof(T));
         }
 
+        public static RegistrationBuilder RegisterComponentOnNewGameObject<T>(this IContainerBuilder builder, Lifetime lifetime, string newGameObjectName = null) where T : Component
+            => builder.Register(new RegistrationBuilder(typeof(T), lifetime)
+            {
+                Factory = resolver =>
+                {
+                    var go = new GameObject(newGameObjectName ?? typeof(T).Name);
+                    go.SetActive(false);
+                    var component = go.AddComponent<T>();
+                    resolver.Inject(component);
+                    go.SetActive(true);
+                    return component;
+                }
+            }).As(typeof(T));
+
         public static RegistrationBuilder RegisterComponentInHierarchy<T>(this IContainerBuilder builder)
             => builder.Register(new RegistrationBuilder(typeof(T), Lifetime.Scoped)
             {
