@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using Dalvovo.Application.Managers.Configuration;
-using Dalvovo.Application.Managers.SceneLoading;
 using Dalvovo.Application.PS.Services;
 using UnityEngine;
 using VContainer;

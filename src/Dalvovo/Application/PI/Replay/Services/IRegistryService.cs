@@ -1,8 +1,6 @@
-using Dalvovo.Application.Scope.ComparerGUID;
 using Dalvovo.Application.Services;
 using System;
 using UnityEngine;
-using UnityEngine.Pool;
 using Object = UnityEngine.Object;
 
 namespace Dalvovo.Application.PI.Replay.Services
