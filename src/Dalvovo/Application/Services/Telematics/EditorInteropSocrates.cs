@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SMK.Socrates;
 using Dalvovo.Application.Core;
 using Dalvovo.Application.Managers.Errors;
 using UnityEngine;

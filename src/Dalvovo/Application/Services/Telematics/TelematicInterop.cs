@@ -1,4 +1,3 @@
-using SMK.Socrates;
 using Dalvovo.Application.Core;
 using Dalvovo.Application.Managers.Errors;
 using UnityEngine;
