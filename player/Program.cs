@@ -78,30 +78,25 @@ public static class Program
                 Console.Write(Tree(rest));
                 break;
             default:
-                Console.WriteLine($"! unknown command: {parts[0]}");
+                if (!UiCommands.TryExecute(parts[0], rest)) Console.WriteLine($"! unknown command: {parts[0]}");
                 break;
         }
         return 0f;
     }
 
-    /// <summary>The active objects under PATH (all scenes when empty), one a line.</summary>
+    /// <summary>The active objects under PATH (all scenes when empty), one a line, with their widgets.</summary>
     private static string Tree(string path)
     {
         var text = new StringBuilder();
-        void Write(Transform t, string prefix, int depth)
+        void Write(Transform t, int depth)
         {
             if (!t.gameObject.activeInHierarchy) return;
-            var full = prefix.Length == 0 ? t.name : prefix + "/" + t.name;
-            text.Append(new string(' ', depth * 2)).Append(full).AppendLine();
-            foreach (Transform child in t) Write(child, full, depth + 1);
+            text.Append(new string(' ', depth * 2)).Append(UiCommands.Path(t)).Append(UiCommands.Describe(t.gameObject)).AppendLine();
+            foreach (Transform child in t) Write(child, depth + 1);
         }
         if (path.Length > 0)
         {
-            var found = GameObject.Find(path) ?? throw new ArgumentException($"no object at {path}");
-            var parent = found.transform.parent;
-            var prefix = "";
-            for (var p = parent; p != null; p = p.parent) prefix = prefix.Length == 0 ? p.name : p.name + "/" + prefix;
-            Write(found.transform, prefix, 0);
+            Write(UiCommands.Find(path).transform, 0);
             return text.ToString();
         }
         var scenes = Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount)
@@ -111,7 +106,7 @@ public static class Program
         foreach (var scene in scenes)
         {
             text.AppendLine($"[{scene.name}]");
-            foreach (var root in scene.GetRootGameObjects()) Write(root.transform, "", 1);
+            foreach (var root in scene.GetRootGameObjects()) Write(root.transform, 1);
         }
         return text.ToString();
     }

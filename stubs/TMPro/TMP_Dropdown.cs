@@ -31,18 +31,10 @@ namespace TMPro
         [SerializeField] private int m_Value;
         private readonly UnityEvent<int> _onValueChanged = new UnityEvent<int>();
 
-        public TMP_Text captionText
-        {
-            get => m_CaptionText;
-            set => m_CaptionText = value;
-        }
+        public TMP_Text captionText => m_CaptionText;
 
         /// <summary>The list itself: options added to it show once the caption is refreshed.</summary>
-        public List<OptionData> options
-        {
-            get => m_Options;
-            set => m_Options = value;
-        }
+        public List<OptionData> options => m_Options;
 
         public UnityEvent<int> onValueChanged => _onValueChanged;
 

@@ -104,11 +104,7 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
 
-        public float minValue
-        {
-            get => m_MinValue;
-            set { m_MinValue = value; this.value = m_Value; }
-        }
+        public float minValue => m_MinValue;
 
         public float maxValue
         {
