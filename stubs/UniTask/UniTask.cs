@@ -68,6 +68,7 @@ namespace Cysharp.Threading.Tasks
         }
 
         public static UniTask WhenAll(IEnumerable<UniTask> tasks) => new UniTask(System.Threading.Tasks.Task.WhenAll(tasks.Select(t => t.AsTask())));
+        public static UniTask WhenAll(IEnumerable<Task> tasks) => new UniTask(System.Threading.Tasks.Task.WhenAll(tasks));
         public static UniTask WhenAll(params UniTask[] tasks) => WhenAll((IEnumerable<UniTask>)tasks);
         public static async UniTask<T[]> WhenAll<T>(IEnumerable<UniTask<T>> tasks) => await System.Threading.Tasks.Task.WhenAll(tasks.Select(t => t.AsTask()));
 

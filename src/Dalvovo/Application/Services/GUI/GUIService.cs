@@ -1,5 +1,4 @@
 using Dalvovo.Application.Managers.Mvc;
-using Dalvovo.Application.Managers.Patterns;
 using System.Collections.Generic;
 using UnityEngine;
 using VContainer;

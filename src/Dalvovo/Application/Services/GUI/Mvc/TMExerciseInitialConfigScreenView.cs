@@ -3,7 +3,6 @@ using Assets.dalvovo.core.application.scopes.pi.scopes.tm.Mvc.Signals;
 using Assets.dalvovo.core.application.services.GUIService.ScreenViews;
 using Newtonsoft.Json.Linq;
 using Dalvovo.Application.Managers.Mvc;
-using Dalvovo.Application.Managers.Mvc.Signals;
 using Dalvovo.Application.PI.TM.Mvc.TrainingManagerMVC;
 using Dalvovo.Application.PS.Services;
 using Dalvovo.Application.Services.GUI;
