@@ -78,6 +78,7 @@ public static class Program
                 Console.Write(Tree(rest));
                 break;
             default:
+                if (InputCommands.TryExecute(parts[0], rest)) break;
                 Console.WriteLine($"! unknown command: {parts[0]}");
                 break;
         }

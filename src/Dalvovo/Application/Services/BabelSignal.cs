@@ -1,5 +1,3 @@
-using Cerberus;
-using MenusComponents;
 using Dalvovo.Application.PS.Services;
 using UnityEngine;
 using UnityEngine.SceneManagement;

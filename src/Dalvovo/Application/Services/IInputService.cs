@@ -1,4 +1,3 @@
-using Cerberus;
 using System;
 
 //This service was create to avoid direct dependency with the rewired input system

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Rewired;
-using Cerberus;
 
 namespace Dalvovo.Application.Services
 {

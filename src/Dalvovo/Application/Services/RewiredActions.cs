@@ -1,6 +1,5 @@
 using UnityEngine;
 using Rewired;
-using Cerberus;
 using Dalvovo.Application.Services;
 using System;
 
