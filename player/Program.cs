@@ -78,7 +78,8 @@ public static class Program
                 Console.Write(Tree(rest));
                 break;
             default:
-                if (!UiCommands.TryExecute(parts[0], rest)) Console.WriteLine($"! unknown command: {parts[0]}");
+                if (!UiCommands.TryExecute(parts[0], rest) && !InputCommands.TryExecute(parts[0], rest))
+                    Console.WriteLine($"! unknown command: {parts[0]}");
                 break;
         }
         return 0f;
