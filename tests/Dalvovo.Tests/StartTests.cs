@@ -18,12 +18,12 @@ namespace Dalvovo.Tests
         public void BootWithProfilePIOpensThePIScopeKeptAcrossSceneLoads()
         {
             using var world = new World();
+            world.BehindLicence();
             world.Write("BuildScenes.txt", "Assets/Scenes/Start.unity\nAssets/Scenes/City.unity\n");
             var boot = world.Boot();
-            world.Frames(3);
-
             var app = boot.GetComponent<LifetimeScope>().Container;
-            Assert.True(app.Resolve<IApplicationOrchestrator>().IsReady);
+            Assert.True(world.Until(() => app.Resolve<IApplicationOrchestrator>().IsReady));
+            world.Frames(1);
             var pi = Object.FindObjectOfType<PILifetimeScope>();
             Assert.NotNull(pi);
             Assert.Null(Object.FindObjectOfType<PSLifetimeScope>());
@@ -39,9 +39,10 @@ namespace Dalvovo.Tests
         public void BootWithProfilePSOpensThePSScope()
         {
             using var world = new World();
+            world.BehindLicence();
             world.SetProfile("ps");
             world.Boot();
-            world.Frames(3);
+            world.Until(() => Object.FindObjectOfType<PSLifetimeScope>() != null);
 
             Assert.NotNull(Object.FindObjectOfType<PSLifetimeScope>());
             Assert.Null(Object.FindObjectOfType<PILifetimeScope>());
@@ -54,12 +55,12 @@ namespace Dalvovo.Tests
         public void BootWithoutAProfileOpensNoScope(string profile, string logged)
         {
             using var world = new World();
+            world.BehindLicence();
             if (profile == null) world.Delete("configuration/application/ApplicationInfo.xml");
             else world.SetProfile(profile);
             var boot = world.Boot();
-            world.Frames(3);
-
-            Assert.True(boot.GetComponent<LifetimeScope>().Container.Resolve<IApplicationOrchestrator>().IsReady);
+            Assert.True(world.Until(() => boot.GetComponent<LifetimeScope>().Container.Resolve<IApplicationOrchestrator>().IsReady));
+            world.Frames(1);
             Assert.Null(Object.FindObjectOfType<PSLifetimeScope>());
             Assert.Null(Object.FindObjectOfType<PILifetimeScope>());
             if (logged != null)

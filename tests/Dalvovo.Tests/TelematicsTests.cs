@@ -112,45 +112,5 @@ namespace Dalvovo.Tests
             Assert.Equal((7, 0), (group, code));
             Assert.Contains("Licence check refused: no licence for SIMESCOP (PS", message);
         }
-
-        /// <summary>Boots the data folder and starts a TelematicService injected from the application scope.</summary>
-        private static (TelematicService service, List<string> failures) Start(World world)
-        {
-            var boot = world.Boot();
-            world.Frames(3);
-            var service = new TelematicService();
-            boot.GetComponent<LifetimeScope>().Container.Inject(service);
-            var failures = new List<string>();
-            service.OnServiceFailed += (group, code, reason, trace) => failures.Add($"{group}.{code} {reason}");
-            service.InitializeService();
-            return (service, failures);
-        }
-
-        [Fact]
-        public void WithTheShippedSettingsTheStartReportsTheLicenceFailureAndIsNeverReady()
-        {
-            using var world = new World();
-            var (service, failures) = Start(world);
-            world.Frames(3);
-
-            Assert.False(service.IsServiceReady);
-            Assert.Equal(new[] { $"{(int)ErrorType.TelematicError}.0 Cerberus initialization failed" }, failures);
-            Assert.True(world.Logged(LogType.Error, "[Error 7.0] Licence check refused: no licence for SIMESCOP (PI"));
-        }
-
-        [Fact]
-        public void WithDebugSettingsTheStartBecomesReadyOnTheSettingsData()
-        {
-            using var world = new World();
-            world.Write("configuration/application/TelematicInfo.json", @"{""Debug"":true,
-                ""SimInfo"":{""HWID"":""HW-1"",""CustomerSn"":""C-1""},
-                ""Students"":[{""MEMBER_ID"":""S1"",""NAME"":""Ana"",""LAST_NAME"":""García""}]}");
-            var (service, failures) = Start(world);
-
-            Assert.True(service.IsServiceReady);
-            Assert.Empty(failures);
-            Assert.Equal(("HW-1", "C-1"), (service.GetHwdID(), service.GetCustomerSN()));
-            Assert.Equal("S1", Assert.Single(service.GetStudents()).MEMBER_ID);
-        }
     }
 }

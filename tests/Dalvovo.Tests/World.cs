@@ -40,6 +40,10 @@ namespace Dalvovo.Tests
         public void Write(string relativePath, string text) => File.WriteAllText(Path.Combine(DataPath, relativePath), text);
         public void Delete(string relativePath) => File.Delete(Path.Combine(DataPath, relativePath));
 
+        /// <summary>Selects the project's own editor interop classes, as a try behind the licence check does.</summary>
+        public void BehindLicence() => Write("configuration/application/TelematicInfo.json",
+            @"{ ""Debug"": true, ""SimInfo"": { ""HWID"": ""HW-TEST"", ""CustomerSn"": ""C-TEST"" } }");
+
         public void SetProfile(string profile) => Write("configuration/application/ApplicationInfo.xml",
             $"<ApplicationInfo><ProfileMode>{profile}</ProfileMode></ApplicationInfo>");
 
@@ -53,6 +57,17 @@ namespace Dalvovo.Tests
         }
 
         public void Frames(int count) => EngineLoop.RunFrames(count);
+
+        /// <summary>Runs frames, letting thread-pool work go on between them, until the condition holds.</summary>
+        public bool Until(Func<bool> condition, int maxFrames = 2000)
+        {
+            for (int i = 0; i < maxFrames && !condition(); i++)
+            {
+                EngineLoop.RunFrame();
+                System.Threading.Thread.Sleep(1);
+            }
+            return condition();
+        }
 
         public bool Logged(LogType type, string part) => Logs.Any(l => l.type == type && l.text.Contains(part));
 

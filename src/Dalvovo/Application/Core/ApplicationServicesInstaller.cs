@@ -37,6 +37,11 @@ namespace Dalvovo.Application.Core
             builder.Register<Dalvovo.Application.Services.AddressablesService>(Lifetime.Singleton)
                 .AsImplementedInterfaces();
 
+            builder.Register<BabelControllerForRewiredFactory>(Lifetime.Singleton);
+
+            builder.RegisterComponentOnNewGameObject<RewiredInputService>(Lifetime.Singleton)
+                .AsImplementedInterfaces();
+
             // Each prefab-backed service gets its own new instance, built from the serialized
             // prefab, and that instance is shared as a singleton.
             builder.RegisterComponentInNewPrefab(_guiService, Lifetime.Singleton)
@@ -46,6 +51,9 @@ namespace Dalvovo.Application.Core
                 .AsImplementedInterfaces();
 
             builder.RegisterComponentInNewPrefab(_audioService, Lifetime.Singleton)
+                .AsImplementedInterfaces();
+
+            builder.RegisterComponentInNewPrefab(_registryService, Lifetime.Singleton)
                 .AsImplementedInterfaces();
 
             // The database is registered as the existing component, with no new instance created.

@@ -1,5 +1,11 @@
 using System;
 using System.Collections.Generic;
+using Dalvovo.Application.PI.Replay.Services;
+using Dalvovo.Application.PS.Services;
+using Dalvovo.Application.Services;
+using Dalvovo.Application.Services.GUI;
+using Dalvovo.Application.Services.Localization;
+using Dalvovo.Application.Services.Telematics;
 
 namespace Dalvovo.Application.Core
 {
@@ -11,7 +17,20 @@ namespace Dalvovo.Application.Core
     {
         public static readonly List<Type> applicationPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> applicationPostHooksInitializationOrder = new List<Type>();
-        public static readonly List<Type> applicationInitializationOrder = new List<Type>();
+        /// <summary>
+        /// The GUI starts early so that a later failure, the licence check included, is shown.
+        /// </summary>
+        public static readonly List<Type> applicationInitializationOrder = new List<Type>
+        {
+            typeof(ILocalizationService),
+            typeof(IGUIService),
+            typeof(IAudioService),
+            typeof(IVehicleDatabaseService),
+            typeof(IRegistryService),
+            typeof(IBabelService),
+            typeof(IInputService),
+            typeof(ITelematicService),
+        };
 
         public static readonly List<Type> psPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> psPostHooksInitializationOrder = new List<Type>();
