@@ -56,8 +56,7 @@ namespace Dalvovo.Tests
         {
             using var world = new World();
             world.BehindLicence();
-            world.Write("configuration/application/ApplicationInfo.xml",
-                $"<ApplicationInfo><ProfileMode>PI</ProfileMode><Language>{language}</Language></ApplicationInfo>");
+            world.SetApplicationInfo("Language", language);
             var app = Boot(world);
             Assert.True(world.Until(() => app.Resolve<IApplicationOrchestrator>().IsReady));
 

@@ -44,8 +44,16 @@ namespace Dalvovo.Tests
         public void BehindLicence() => Write("configuration/application/TelematicInfo.json",
             @"{ ""Debug"": true, ""SimInfo"": { ""HWID"": ""HW-TEST"", ""CustomerSn"": ""C-TEST"" } }");
 
-        public void SetProfile(string profile) => Write("configuration/application/ApplicationInfo.xml",
-            $"<ApplicationInfo><ProfileMode>{profile}</ProfileMode></ApplicationInfo>");
+        public void SetProfile(string profile) => SetApplicationInfo("ProfileMode", profile);
+
+        /// <summary>Changes one element of the copied ApplicationInfo.xml.</summary>
+        public void SetApplicationInfo(string element, string value)
+        {
+            var path = Path.Combine(DataPath, "configuration/application/ApplicationInfo.xml");
+            var xml = System.Xml.Linq.XDocument.Load(path);
+            xml.Root.Element(element).Value = value;
+            xml.Save(path);
+        }
 
         /// <summary>Boots the data folder as the start does: the boot prefab as root scope.</summary>
         public GameObject Boot()

@@ -17,5 +17,12 @@ namespace Dalvovo.Application.Core
         
         [XmlElement("Language")]
         public string Language { get; set; } = "ES-ES";
+
+        /// <summary>
+        /// Where the stations send their broadcasts. When the element is missing, the code's own
+        /// broadcast address is used.
+        /// </summary>
+        [XmlElement("BroadcastAddress")]
+        public string BroadcastAddress { get; set; }
     }
 }
