@@ -31,4 +31,24 @@ namespace Dalvovo.Application.PI.Core
         /// </summary>
         public void ConfigureMode(PIMode mode);
     }
+
+    /// <summary>
+    /// Keeps the mode the PI station runs in; NONE until a mode is configured.
+    /// </summary>
+    public class PIManager : IPIManager
+    {
+        public PIInfo Info { get; private set; }
+        public PIMode Mode { get; private set; } = PIMode.NONE;
+
+        public void Initialize()
+        {
+            Info = new PIInfo();
+        }
+
+        public void ConfigureMode(PIMode mode)
+        {
+            Mode = mode;
+            Debug.Log($"[{nameof(PIManager)}] Mode {mode}");
+        }
+    }
 }
