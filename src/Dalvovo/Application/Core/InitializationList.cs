@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Dalvovo.Application.PI.Mvc;
 using Dalvovo.Application.PI.Replay.Services;
 using Dalvovo.Application.PS.Services;
 using Dalvovo.Application.Services;
@@ -31,6 +32,10 @@ namespace Dalvovo.Application.Core
             typeof(IInputService),
             typeof(ITelematicService),
         };
+
+        public static readonly List<Type> piPreHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> piPostHooksInitializationOrder = new List<Type> { typeof(PIModel) };
+        public static readonly List<Type> piInitializationOrder = new List<Type>();
 
         public static readonly List<Type> psPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> psPostHooksInitializationOrder = new List<Type>();

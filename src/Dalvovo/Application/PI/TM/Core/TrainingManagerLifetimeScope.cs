@@ -1,10 +1,7 @@
-using Assets.dalvovo.core.application.scopes.pi.scopes.tm.Mvc.Signals;
-using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc;
 using Dalvovo.Application.Core;
 using Dalvovo.Application.Core.Orchestrator;
 using Dalvovo.Application.Managers.Flow;
 using Dalvovo.Application.Managers.Mvc;
-using Dalvovo.Application.PI.TM.Mvc.TrainingManagerMVC;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using VContainer;
