@@ -4,7 +4,6 @@ using UnityEngine;
 using NodeCanvas.StateMachines;
 using NodeCanvas.Tasks;
 using NodeCanvas.Framework;
-using NodeCanvas.BehaviourTrees;
 
 [RequireComponent(typeof(FSMOwner))]
 public class FSMDependencyInjector : MonoBehaviour

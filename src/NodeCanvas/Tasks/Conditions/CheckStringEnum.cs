@@ -1,5 +1,4 @@
 using VContainer;
-using NodeCanvas.BehaviourTrees;
 using NodeCanvas.Framework;
 using NodeCanvas.Framework.Internal;
 using ParadoxNotion;
