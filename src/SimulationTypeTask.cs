@@ -27,7 +27,7 @@ using VContainer;
         {
             // The event is sent only in Client mode. In every other mode the action ends without
             // sending.
-            if (_sessionManager.SimulatorMode ==  SessionMode.Client)
+            if (_sessionManager.SimulatorMode ==  SimulatorMode.Client)
             {
                 simulationEvent.SetValue(_configurationManager.Info.SimulationInfoType);
                 // The event is named after the blackboard parameter and carries the configured

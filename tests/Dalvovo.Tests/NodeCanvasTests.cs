@@ -1,3 +1,4 @@
+using Dalvovo.Application.Configuration;
 using Dalvovo.Application.Managers.Flow;
 using Dalvovo.Application.PI.Core;
 using Dalvovo.Application.Services.GUI.Mvc;
@@ -54,6 +55,22 @@ namespace Dalvovo.Tests
             world.Frames(2);
 
             Assert.Equal(expected, State(go.GetComponent<FSMOwner>()));
+        }
+
+        /// <summary>What SimulationTypeTask sends to the client's flow graph.</summary>
+        [Theory]
+        [InlineData("REPLAY", SimulationType.REPLAY)]
+        [InlineData("Training", SimulationType.NONE)]
+        public void TheConfigurationGivesTheSimulationTypeItsFileNames(string type, SimulationType expected)
+        {
+            using var world = new World();
+            world.Write("configuration/application/ConfigurationInfo.xml",
+                $"<ConfigurationInfo><SimulationInfoType>{type}</SimulationInfoType></ConfigurationInfo>");
+            var app = world.Boot().GetComponent<LifetimeScope>().Container;
+
+            var configuration = app.Resolve<IConfiguration>();
+            Assert.Equal(type, configuration.Info.SimulationInfoType);
+            Assert.Equal(expected, configuration.SimulationMode);
         }
     }
 }

@@ -8,6 +8,7 @@ using VContainer;
 using VContainer.Unity;
 using UnityEngine;
 using Dalvovo.Application.Managers.Flow;
+using Dalvovo.Application.Configuration;
 
 namespace Dalvovo.Application.Core
 {
@@ -58,6 +59,9 @@ namespace Dalvovo.Application.Core
 
             builder.RegisterEntryPoint<ProductManager>()
                 .As<IProductManager>();
+
+            builder.Register<ConfigurationManager>(Lifetime.Singleton)
+                .As<IConfiguration>();
             
             builder.RegisterEntryPoint<ApplicationManager>()
                 .As<IApplicationManager>();
