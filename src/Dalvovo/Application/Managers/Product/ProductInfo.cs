@@ -24,6 +24,12 @@ namespace Dalvovo.Application.Managers.Product
         [XmlElement("InputPlayerName")]
         public string InputPlayerName { get; set; }
 
+        /// <summary>
+        /// The Rewired custom controller of the cabin the stations are fitted with.
+        /// </summary>
+        [XmlElement("InputControllerName")]
+        public string InputControllerName { get; set; } = "Babel";
+
         [XmlElement("ReplaySettings")]
         public ReplayInfo ReplaySettings { get; set; } = new ReplayInfo();
     }
