@@ -17,6 +17,8 @@ namespace UnityEngine
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
         public static Color grey => gray;
         public static Color clear => new Color(0, 0, 0, 0);
+        public static Color cyan => new Color(0, 1, 1);
+        public static Color magenta => new Color(1, 0, 1);
         public static Color Lerp(Color x, Color y, float t)
         {
             t = Mathf.Clamp01(t);
