@@ -5,6 +5,7 @@
 // struct share it, as Netcode's do.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
 using Unity.Collections;
@@ -78,6 +79,11 @@ namespace Unity.Netcode
 
         public void WriteByteSafe(byte value) => Append(new[] { value });
 
+        public struct ForNetworkSerializable { }
+
+        public void WriteValueSafe<T>(in T value, ForNetworkSerializable unused = default) where T : INetworkSerializable
+            => WriteNetworkSerializable(value);
+
         public void WriteNetworkSerializable<T>(in T value) where T : INetworkSerializable
         {
             var copy = value;
@@ -133,7 +139,7 @@ namespace Unity.Netcode
         }
 
         public void ReadValueSafe<T>(out T value) where T : unmanaged
-            => value = MemoryMarshal.Read<T>(Take(Marshal.SizeOf<T>()));
+            => value = MemoryMarshal.Read<T>(Take(Unsafe.SizeOf<T>()));
 
         public void ReadValueSafe(out string s, bool oneByteChars = false)
         {
