@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using Dalvovo.Application.Hook.Scenery;
 using Dalvovo.Application.PI.Replay.Services;
+using Dalvovo.Application.PS.Mvc;
 using Dalvovo.Application.PS.Services;
 using Dalvovo.Application.Services;
 using Dalvovo.Application.Services.GUI;
@@ -32,9 +34,17 @@ namespace Dalvovo.Application.Core
             typeof(ITelematicService),
         };
 
+        /// <summary>
+        /// The network service is ready once the instructor gives the station a session; the
+        /// session's scenery is loaded and the status screen shown after it.
+        /// </summary>
         public static readonly List<Type> psPreHooksInitializationOrder = new List<Type>();
-        public static readonly List<Type> psPostHooksInitializationOrder = new List<Type>();
-        public static readonly List<Type> psInitializationOrder = new List<Type>();
+        public static readonly List<Type> psPostHooksInitializationOrder = new List<Type> { typeof(ISceneryHook), typeof(IPSModel) };
+        public static readonly List<Type> psInitializationOrder = new List<Type> { typeof(IPSNetworkService) };
+
+        public static readonly List<Type> hostPreHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> hostPostHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> hostInitializationOrder = new List<Type>();
 
         public static readonly List<Type> clientPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> clientPostHooksInitializationOrder = new List<Type>();

@@ -1,4 +1,3 @@
-using IHostApp;
 using Dalvovo.Application.Configuration;
 using Dalvovo.Application.Managers.Flow;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Dalvovo.Application.Managers.Mvc;
-using Dalvovo.Application.PS.Events;
 using Dalvovo.Application.Services.GUI;
 using UnityEngine.EventSystems;
 using VContainer;

@@ -4,7 +4,6 @@ using Dalvovo.Application.Core;
 using Dalvovo.Application.Core.Orchestrator;
 using Dalvovo.Application.Managers.Errors;
 using Dalvovo.Application.Managers.Flow;
-using Dalvovo.Application.PS.Events;
 using Dalvovo.Application.Services;
 
 namespace Dalvovo.Application.PS.Host.Core

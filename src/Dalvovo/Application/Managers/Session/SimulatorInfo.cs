@@ -1,0 +1,28 @@
+using Dalvovo.Application.PI.Instructor.Services;
+
+namespace Dalvovo.Application.Managers.Session
+{
+    /// <summary>
+    /// What this simulator runs in the session the instructor gave it. ConnectionTime is the UTC
+    /// start of the session in ISO 8601 round-trip text, empty until the host has started it.
+    /// </summary>
+    public class SimulatorInfo
+    {
+        public string Scenery { get; }
+        public string Vehicle { get; }
+        public int SpawnPoint { get; }
+        public string DurationType { get; }
+        public string Duration { get; }
+        public string ConnectionTime { get; }
+
+        public SimulatorInfo(SessionInfo session)
+        {
+            Scenery = session.scenery;
+            Vehicle = session.vehicle;
+            SpawnPoint = session.spawnPoint;
+            DurationType = session.durationType;
+            Duration = session.duration;
+            ConnectionTime = session.connectionTime;
+        }
+    }
+}
