@@ -291,6 +291,22 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
+        public void ASessionStoppedWhileItLoadsClosesOnceItStarts()
+        {
+            using var station = new Station();
+
+            station.Send(MessageType.StartSession, Session());
+            station.Send(MessageType.StopSession);
+
+            Assert.True(station.World.Until(() => station.State == WorkflowState.ExitSimulation));
+            Assert.True(station.World.Until(() => Object.FindObjectOfType<HostLifetimeScope>() == null
+                                                  && !SceneManager.GetSceneByName("City_oc").isLoaded));
+            Assert.True(station.Has(MessageType.SimulatorOutSession));
+            Assert.False(station.Has(MessageType.SimulationStart));
+            Assert.False(station.Resolve<IPSOrchestrator>().IsReady);
+        }
+
+        [Fact]
         public void MessagesForAnotherSimulatorAreIgnored()
         {
             using var station = new Station();
