@@ -78,7 +78,8 @@ public static class Program
                 Console.Write(Tree(rest));
                 break;
             default:
-                if (!UiCommands.TryExecute(parts[0], rest) && !InputCommands.TryExecute(parts[0], rest))
+                if (!UiCommands.TryExecute(parts[0], rest) && !InputCommands.TryExecute(parts[0], rest)
+                    && !FileCommands.TryExecute(parts[0], rest))
                     Console.WriteLine($"! unknown command: {parts[0]}");
                 break;
         }
