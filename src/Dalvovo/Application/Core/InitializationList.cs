@@ -46,11 +46,14 @@ namespace Dalvovo.Application.Core
         public static readonly List<Type> clientInitializationOrder = new List<Type>();
 
         public static readonly List<Type> tMPreHooksInitializationOrder = new List<Type>();
-        public static readonly List<Type> tMPostHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> tMPostHooksInitializationOrder = new List<Type> { typeof(PI.TM.Mvc.TrainingManagerMVC.TMModel) };
         public static readonly List<Type> tMInitializationOrder = new List<Type>();
 
-        public static readonly List<Type> tmEditorPreHooksInitializationOrder = new List<Type>();
-        public static readonly List<Type> tmEditorPostHooksInitializationOrder = new List<Type>();
+        /// <summary>
+        /// The exercise's scenery is loaded before the editor screen shows.
+        /// </summary>
+        public static readonly List<Type> tmEditorPreHooksInitializationOrder = new List<Type> { typeof(Hook.Scenery.SceneryHook) };
+        public static readonly List<Type> tmEditorPostHooksInitializationOrder = new List<Type> { typeof(Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc.screen.TMEditorModel) };
         public static readonly List<Type> tMEditorInitializationOrder = new List<Type>();
 
         public static readonly List<Type> replayInitializationOrder = new List<Type>();

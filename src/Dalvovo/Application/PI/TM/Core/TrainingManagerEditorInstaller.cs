@@ -1,5 +1,6 @@
 using Assets.dalvovo.core.application.scopes.pi.scopes.tm.Mvc.Signals;
 using Dalvovo.Application.Core;
+using Dalvovo.Application.Hook.Scenery;
 using Dalvovo.Application.Managers.Mvc;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseMap;
@@ -20,6 +21,8 @@ namespace Dalvovo.Application.PI.TM.Core
         {
             // Manager Installation
             builder.RegisterEntryPoint<TMEditorManager>(Lifetime.Singleton).As<ITMEditorManager>().As<ISceneryContext>();
+            // The scenery of the exercise, loaded with this scope's context.
+            builder.Register<SceneryHook>(Lifetime.Scoped).AsImplementedInterfaces();
             
             //Orchestrator Installation
             builder.RegisterEntryPoint<TrainingManagerEditorOrchestrator>(Lifetime.Singleton)

@@ -43,6 +43,7 @@ namespace Dalvovo.Application.Services.GUI.Mvc
         }
         private void ExitScope()
         {
+            _screenController.GoToScreen(_exitScreen);
             _screenController.ExitScope();
         }        
 

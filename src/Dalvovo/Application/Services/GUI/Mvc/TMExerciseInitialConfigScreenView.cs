@@ -1,4 +1,4 @@
-using Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
+using static Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
 using Assets.dalvovo.core.application.scopes.pi.scopes.tm.Mvc.Signals;
 using Assets.dalvovo.core.application.services.GUIService.ScreenViews;
 using Newtonsoft.Json.Linq;
@@ -103,14 +103,14 @@ namespace Dalvovo.Application.Services.GUI.Mvc
         {
             // Clears the exercise in progress on the way back, so a later "new" starts from
             // defaults.
-            _screenController.ResetExerciseSetup();
+            ((TMController)_screenController).ResetExerciseSetup();
             base.GoBackScreen(screenTarget);
         }
 
         protected override void GoForwardScreen(ScreenEnum screenTarget)
         {
             // Forward always goes to the editor, whatever screen target is passed in.
-            _screenController.GoToEditor();
+            ((TMController)_screenController).GoToEditor();
         }
 
         private void LoadExerciseSetup(ExerciseInitialConfig exerciseSetup)
@@ -136,19 +136,19 @@ namespace Dalvovo.Application.Services.GUI.Mvc
 
         private void OnScenerySelected(string scenery)
         {
-            _screenController.UpdateExerciseScenery(scenery);
+            ((TMController)_screenController).UpdateExerciseScenery(scenery);
         }
 
         private void OnSubmitName(string name)
         {
-            _screenController.UpdateExerciseName(name);
+            ((TMController)_screenController).UpdateExerciseName(name);
         }
 
         private void OnDaytimeSelected(string daytime)
         {
             // Enum.Parse throws if the toggle text is not a DayPhaseType name, so toggle labels
             // must match the enum names exactly.
-            _screenController.UpdateEnviroDaytime(Enum.Parse<DayPhaseType>(daytime));
+            ((TMController)_screenController).UpdateEnviroDaytime(Enum.Parse<DayPhaseType>(daytime));
         }
 
         private void OnWeatherSelected(string weather)
@@ -157,12 +157,12 @@ namespace Dalvovo.Application.Services.GUI.Mvc
             // weather changes, and it is rebuilt before the controller is told.
             var intensitiesAvailables = EnvironmentData.IntensityWeatherAvailable[Enum.Parse<WeatherType>(weather)];
             _weatherIntensityToggleGroup.InitializeToggles(intensitiesAvailables.Select(n => n.ToString()).ToList());
-            _screenController.UpdateEnviroWeather(Enum.Parse<WeatherType>(weather));
+            ((TMController)_screenController).UpdateEnviroWeather(Enum.Parse<WeatherType>(weather));
         }
 
         private void OnWeatherIntensitySelected(string intensity)
         {
-            _screenController.UpdateEnviroWeatherIntensity(Enum.Parse<WeatherIntensityType>(intensity));
+            ((TMController)_screenController).UpdateEnviroWeatherIntensity(Enum.Parse<WeatherIntensityType>(intensity));
         }
     }
 }

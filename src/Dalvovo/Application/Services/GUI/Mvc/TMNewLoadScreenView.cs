@@ -40,12 +40,12 @@ namespace Dalvovo.Application.Services.GUI.Mvc
 
         private void NewExercise()
         {
-            _screenController.NewExerciseSetup();
+            ((TMController)_screenController).NewExerciseSetup();
         }
 
         private void LoadExercise()
         {
-            _screenController.LoadExerciseSetup();
+            ((TMController)_screenController).LoadExerciseSetup();
         }
 
         protected override void RemoveListeners()

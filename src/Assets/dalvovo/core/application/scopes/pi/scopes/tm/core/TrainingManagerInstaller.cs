@@ -7,7 +7,6 @@ using VContainer.Unity;
 using Assets.dalvovo.core.application.services.GUIService;
 using Dalvovo.Application.Services;
 using Dalvovo.Application.Managers.Mvc;
-using Dalvovo.Application.Managers.RestAPI;
 using Assets.dalvovo.core.application.scopes.pi.scopes.tm.Mvc.Signals;
 
 namespace Assets.dalvovo.core.application.scopes.pi.scopes.tm.core
@@ -27,8 +26,8 @@ namespace Assets.dalvovo.core.application.scopes.pi.scopes.tm.core
             // parameter breaks the matching WithParameter call.
             builder.RegisterEntryPoint<TMOrchestrator>(Lifetime.Singleton).As<ITMOrchestrator>()
                 .WithParameter("preHookInitializationOrder", InitializationList.tMPreHooksInitializationOrder)
-                .WithParameter("postHookInitializationOrder", InitializationList.tMInitializationOrder)
-                .WithParameter("initializationServiceOrder", InitializationList.tMPostHooksInitializationOrder);
+                .WithParameter("postHookInitializationOrder", InitializationList.tMPostHooksInitializationOrder)
+                .WithParameter("initializationServiceOrder", InitializationList.tMInitializationOrder);
         }
     }
 }

@@ -2,7 +2,6 @@ using Assets.dalvovo.core.application.managers.exercise;
 using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc.screen;
 using Dalvovo.Application.Managers.Mvc;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration;
-using Dalvovo.Application.PI.TM.Mvc.EditorWidgets.ActionView;
 
 namespace Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc
 {

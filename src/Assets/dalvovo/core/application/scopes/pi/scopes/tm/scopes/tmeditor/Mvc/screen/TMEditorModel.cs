@@ -30,6 +30,7 @@ namespace Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mv
         public override void Initialize()
         {
             LoadScreen(ScreenEnum.TM_ExerciseEditor);
+            OnReady?.Invoke(this);
         }
 
         public void Shutdown()
