@@ -133,7 +133,7 @@ namespace Unity.Netcode
         }
 
         public void ReadValueSafe<T>(out T value) where T : unmanaged
-            => value = MemoryMarshal.Read<T>(Take(Marshal.SizeOf<T>()));
+            => value = MemoryMarshal.Read<T>(Take(System.Runtime.CompilerServices.Unsafe.SizeOf<T>()));
 
         public void ReadValueSafe(out string s, bool oneByteChars = false)
         {
