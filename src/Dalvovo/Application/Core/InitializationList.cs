@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using Dalvovo.Application.PI.Instructor.Missions;
+using Dalvovo.Application.PI.Instructor.Services;
 using Dalvovo.Application.PI.Mvc;
 using Dalvovo.Application.PI.Replay.Services;
 using Dalvovo.Application.PS.Services;
@@ -36,6 +38,10 @@ namespace Dalvovo.Application.Core
         public static readonly List<Type> piPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> piPostHooksInitializationOrder = new List<Type> { typeof(PIModel) };
         public static readonly List<Type> piInitializationOrder = new List<Type>();
+
+        public static readonly List<Type> instructorPreHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> instructorPostHooksInitializationOrder = new List<Type> { typeof(MissionsModel) };
+        public static readonly List<Type> instructorInitializationOrder = new List<Type> { typeof(IInstructorNetworkService) };
 
         public static readonly List<Type> psPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> psPostHooksInitializationOrder = new List<Type>();

@@ -1,9 +1,6 @@
 using Assets.dalvovo.core.application.managers.exercise;
-using Rewired.Utils;
 using Dalvovo.Application.Managers.Mvc;
 using Dalvovo.Application.PI.Instructor.Services;
-using Dalvovo.Application.PI.Instructor.Signals;
-using Dalvovo.Application.PI.Instructor.Views.Display;
 using Dalvovo.Application.PS.Services;
 using Dalvovo.Application.Services.Telematics;
 using Dalvovo.Utils;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Dalvovo.Application.Managers.Mvc;
-using Dalvovo.Application.PI.Instructor.Signals;
-using Dalvovo.Application.PI.Instructor.Views.Display;
 using Dalvovo.Application.PS.Services;
 using Dalvovo.Application.Services.Telematics;
 using TMPro;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Dalvovo.Application.Managers.Mvc;
-using Dalvovo.Application.PI.Configuration;
 using TMPro;
 
 namespace Dalvovo.Application.PI.Instructor.Missions

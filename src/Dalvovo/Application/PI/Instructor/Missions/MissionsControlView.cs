@@ -148,8 +148,11 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             // view between them.
             var newSimulators = sortedStudents.Select(s => s.Simulator)
                 .ToHashSet(); // HashSet for efficient lookup
+            // A row that destroyed itself on RemoveStudentSignal is dropped, so it is neither
+            // shut down again nor taken for a row of its simulator.
+            _activeStudentViews.RemoveAll(v => v == null);
             // Walking backwards keeps indices valid while RemoveAt shrinks the list. Views dropped
-            // here are only deactivated and stay children of _studentContainer.
+            // here are shut down, which destroys them.
             for (var i = _activeStudentViews.Count - 1; i >= 0; i--)
             {
                 var studentView = _activeStudentViews[i];

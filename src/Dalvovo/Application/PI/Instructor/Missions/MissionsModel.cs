@@ -173,7 +173,8 @@ namespace Dalvovo.Application.PI.Instructor.Missions
                 // The mission is removed and the signal dispatched only after every stop request
                 // has been sent.
                 _missions.Remove(missionInfo);
-                _currentMission = null;
+                if (_currentMission == missionInfo)
+                    _currentMission = null;
                 SignalHub.GetSignal<RemoveMissionSignal>().Dispatch(missionInfo);
             }
             catch (Exception ex)

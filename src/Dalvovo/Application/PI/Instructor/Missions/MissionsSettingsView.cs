@@ -9,8 +9,8 @@ using VContainer;
 namespace Dalvovo.Application.PI.Instructor.Missions
 {
     /// <summary>
-    /// Details screen for one mission. _currentMission is set only by Show and cleared only by
-    /// CleanInfo.
+    /// Details screen for one mission. _currentMission is the mission shown, set by Show and by
+    /// UpdateMissionSignal, and cleared by CleanInfo.
     /// </summary>
     public class MissionsSettingsView : View
     {
@@ -69,8 +69,8 @@ namespace Dalvovo.Application.PI.Instructor.Missions
 
         protected override void AddListeners()
         {
-            // Reads _currentMission at click time, so it acts on the mission last passed to Show,
-            // or passes null after CleanInfo.
+            // Reads _currentMission at click time, so it acts on the mission shown, or passes null
+            // after CleanInfo.
             _finishButton.onClick.AddListener(() => { _missionsController.RemoveMission(_currentMission); });
             _addStudentButton.onClick.AddListener(() => { _missionsController.GoAddStudent(false); });
             SignalHub.GetSignal<UpdateMissionSignal>().AddListener(UpdateMissionInfo);
@@ -92,11 +92,12 @@ namespace Dalvovo.Application.PI.Instructor.Missions
         }
         
         /// <summary>
-        /// Shows whichever mission the signal carries, without comparing Id and without changing
-        /// _currentMission, so Finish still targets the mission given to Show.
+        /// Shows whichever mission the signal carries, without comparing Id; it becomes the
+        /// mission that Finish acts on.
         /// </summary>
         private void UpdateMissionInfo(Mission missionInfo)
         {
+            _currentMission = missionInfo;
             // The id field displays the mission's Name.
             _idMissionText.text = missionInfo.Name;
             _durationMissionText.text = missionInfo.Duration;
@@ -111,8 +112,11 @@ namespace Dalvovo.Application.PI.Instructor.Missions
 
             var newSimulators = sortedStudents.Select(s => s.Simulator)
                 .ToHashSet(); // HashSet for efficient lookup
+            // A row that destroyed itself on RemoveStudentSignal is dropped, so it is neither
+            // shut down again nor taken for a row of its simulator.
+            _activeStudentViews.RemoveAll(v => v == null);
             // Walking backwards keeps indices valid while RemoveAt shrinks the list. Dropped views
-            // are only deactivated and remain children, where RemoveStudents still reaches them.
+            // are shut down, which destroys them.
             for (var i = _activeStudentViews.Count - 1; i >= 0; i--)
             {
                 var studentView = _activeStudentViews[i];

@@ -7,8 +7,10 @@ using Unity.Collections;
 using Unity.Netcode;
 using UnityEngine;
 using System.Collections.Generic;
+using Dalvovo.Application.Core;
 using Dalvovo.Application.PS.Services;
 using Dalvovo.Application.PI.Instructor.Missions;
+using VContainer;
 
 namespace Dalvovo.Application.PI.Instructor.Services
 {
@@ -28,6 +30,7 @@ namespace Dalvovo.Application.PI.Instructor.Services
         private CancellationTokenSource _cancellationToken;
 
         private string _serialNumber;
+        private IPAddress _broadcastAddress = IPAddress.Broadcast;
 
         // ================================================================
         // Events
@@ -44,6 +47,17 @@ namespace Dalvovo.Application.PI.Instructor.Services
         public List<SimulatorData> AvailableSimulators => _availableSimulators;
         public List<string> ReadySimulators => _readySimulators;
         public bool IsRunning { get; private set; }
+
+        /// <summary>
+        /// The application settings may name the broadcast target; without one the broadcast
+        /// address is used.
+        /// </summary>
+        [Inject]
+        public void Resolve(IApplicationManager applicationManager)
+        {
+            if (!string.IsNullOrEmpty(applicationManager.Info.BroadcastAddress))
+                _broadcastAddress = IPAddress.Parse(applicationManager.Info.BroadcastAddress);
+        }
 
         // ================================================================
         // Discovery 
@@ -347,7 +361,7 @@ namespace Dalvovo.Application.PI.Instructor.Services
 
             IPEndPoint endPoint =
                 new(
-                    IPAddress.Broadcast,
+                    _broadcastAddress,
                     _DEFAULT_PORT
                 );
 
