@@ -5,6 +5,7 @@
 // struct share it, as Netcode's do.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
 using Unity.Collections;
@@ -133,7 +134,7 @@ namespace Unity.Netcode
         }
 
         public void ReadValueSafe<T>(out T value) where T : unmanaged
-            => value = MemoryMarshal.Read<T>(Take(System.Runtime.CompilerServices.Unsafe.SizeOf<T>()));
+            => value = MemoryMarshal.Read<T>(Take(Unsafe.SizeOf<T>()));
 
         public void ReadValueSafe(out string s, bool oneByteChars = false)
         {
