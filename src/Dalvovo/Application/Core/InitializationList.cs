@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using Dalvovo.Application.PI.Instructor.Missions;
+using Dalvovo.Application.PI.Instructor.Services;
 using Dalvovo.Application.PI.Mvc;
 using Dalvovo.Application.Hook.Scenery;
 using Dalvovo.Application.PI.Replay.Services;
@@ -43,6 +45,10 @@ namespace Dalvovo.Application.Core
         /// The network service is ready once the instructor gives the station a session; the
         /// session's scenery is loaded and the status screen shown after it.
         /// </summary>
+        public static readonly List<Type> instructorPreHooksInitializationOrder = new List<Type>();
+        public static readonly List<Type> instructorPostHooksInitializationOrder = new List<Type> { typeof(MissionsModel) };
+        public static readonly List<Type> instructorInitializationOrder = new List<Type> { typeof(IInstructorNetworkService) };
+
         public static readonly List<Type> psPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> psPostHooksInitializationOrder = new List<Type> { typeof(ISceneryHook), typeof(IPSModel) };
         public static readonly List<Type> psInitializationOrder = new List<Type> { typeof(IPSNetworkService) };
