@@ -1,4 +1,3 @@
-using Gley.Common;
 using System.Collections.Generic;
 
 namespace Gley.UrbanSystem.Internal
