@@ -18,7 +18,18 @@ namespace UnityEngine
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public float aspect => _DISPLAY_WIDTH * rect.width / (_DISPLAY_HEIGHT * rect.height);
+        // Simulation cameras: an aspect once set is kept (as Unity keeps it until ResetAspect),
+        // else its viewport's; and the horizontal field of view of a vertical one.
+        private float? _aspect;
+
+        public float aspect
+        {
+            get => _aspect ?? _DISPLAY_WIDTH * rect.width / (_DISPLAY_HEIGHT * rect.height);
+            set => _aspect = value;
+        }
+
+        public static float VerticalToHorizontalFieldOfView(float verticalFieldOfView, float aspectRatio)
+            => 2f * Mathf.Atan(Mathf.Tan(verticalFieldOfView * 0.5f * Mathf.Deg2Rad) * aspectRatio) * Mathf.Rad2Deg;
 
         public Matrix4x4 projectionMatrix
         {
