@@ -1,4 +1,5 @@
 using System.Collections;
+using Dalvovo.Application.PS.Services;
 
 /// <summary>
 /// One value on the bus, with its channel and key. The value is boxed, so readers check its type.

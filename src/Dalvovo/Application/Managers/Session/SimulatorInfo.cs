@@ -1,4 +1,5 @@
 using Dalvovo.Application.PI.Instructor.Services;
+using Dalvovo.Application.PS.Services;
 
 namespace Dalvovo.Application.Managers.Session
 {
@@ -14,6 +15,15 @@ namespace Dalvovo.Application.Managers.Session
         public string DurationType { get; }
         public string Duration { get; }
         public string ConnectionTime { get; }
+
+        /// <summary>
+        /// The station's screens, camera configuration and adjustable camera parameters. The
+        /// session does not carry them, so they are unset until the station sets them: the cameras
+        /// then take one screen, their default configuration and no adjustable parameter.
+        /// </summary>
+        public HardwardSettings HardwardSettings { get; set; }
+        public XmlCameraSettings CameraSettings { get; set; }
+        public CameraParametersEnum[] CameraParameters { get; set; }
 
         public SimulatorInfo(SessionInfo session)
         {

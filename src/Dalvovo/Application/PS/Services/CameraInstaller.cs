@@ -27,7 +27,7 @@ namespace Dalvovo.Application.PS.Services
 
             // The scene LogicCamera is registered as the template that LogicCameraFactory clones.
             builder.RegisterComponent(_logicCameraTemplate)
-                .AsImplementedInterfaces();
+                .AsSelf();
 
             builder.RegisterComponent(_cameraTemplate)
                 .AsSelf();

@@ -1,6 +1,4 @@
 using System.Xml.Serialization;
-using Dalvovo.Application.PS.FileManagement;
-using CustomFileNotFoundException = Dalvovo.Application.Exceptions.CustomFileNotFoundException;
 
 namespace Dalvovo.Application.PS.Services
 {

@@ -1,4 +1,3 @@
-using Rewired.ComponentControls.Effects;
 using Dalvovo.Utils;
 using UnityEngine;
 

@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+
+namespace Dalvovo.Application.PS.Services
+{
+    /// <summary>
+    /// The vehicle's lights. Every switch is reported with the light type as an int, so the light
+    /// sync can repeat it on the other stations.
+    /// </summary>
+    public class VehicleLightComponent : BaseVehicleComponent, IVehicleLight
+    {
+        public Action<int, bool> onUpdateLightFromNetwork;
+
+        public void InitializeLights(Dictionary<VehicleLightType, bool> initialStates)
+        {
+            foreach (var state in initialStates)
+            {
+                ToggleLight(state.Key, state.Value);
+            }
+        }
+
+        public void ToggleLight(VehicleLightType type, bool enable)
+        {
+            onUpdateLightFromNetwork?.Invoke((int)type, enable);
+        }
+    }
+}
