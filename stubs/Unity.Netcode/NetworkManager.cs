@@ -1,9 +1,14 @@
 // Stand-in for the runtime of Unity Netcode for GameObjects (Unity.Netcode): NetworkManager,
-// NetworkBehaviour and NetworkObject, as far as the project calls them. There is no transport:
-// one process is its own host. StartHost makes it server and client (client 0), StartClient
-// makes it a client, counted as connected at once (client 1, the first id a server gives), and
-// Shutdown disconnects the local client. The callbacks are raised as Netcode raises them.
+// NetworkBehaviour, NetworkObject, spawning and RPCs, as far as the project calls them. There is
+// no transport: one process is its own host. StartHost makes it server and client (client 0),
+// StartClient makes it a client, counted as connected at once (client 1, the first id a server
+// gives), and Shutdown disconnects the local client. On connecting, the NetworkConfig's player
+// prefab is spawned as the local client's player object. Spawning registers the object under an
+// increasing id and calls OnNetworkSpawn. RPC methods run where they are called. The callbacks
+// are raised as Netcode raises them.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Unity.Netcode
@@ -14,11 +19,19 @@ namespace Unity.Netcode
 
         public static NetworkManager Singleton { get; private set; }
 
+        public NetworkConfig NetworkConfig = new NetworkConfig();
+
         public bool IsServer { get; private set; }
         public bool IsClient { get; private set; }
         public bool IsHost => IsServer && IsClient;
         public bool IsListening { get; private set; }
         public ulong LocalClientId { get; private set; }
+        public NetworkClient LocalClient { get; private set; }
+        public NetworkSpawnManager SpawnManager { get; } = new NetworkSpawnManager();
+        public List<NetworkClient> ConnectedClientsList { get; } = new List<NetworkClient>();
+        public IReadOnlyList<ulong> ConnectedClientsIds => ConnectedClientsList.Select(c => c.ClientId).ToList();
+        public NetworkTime ServerTime => new NetworkTime(Time.timeAsDouble);
+        public NetworkTime LocalTime => new NetworkTime(Time.timeAsDouble);
 
         public event Action OnServerStarted;
         public event Action<ulong> OnClientConnectedCallback;
@@ -30,9 +43,8 @@ namespace Unity.Netcode
         {
             if (IsListening) return false;
             IsServer = IsClient = IsListening = true;
-            LocalClientId = ServerClientId;
             OnServerStarted?.Invoke();
-            OnClientConnectedCallback?.Invoke(LocalClientId);
+            Connect(ServerClientId);
             return true;
         }
 
@@ -40,28 +52,208 @@ namespace Unity.Netcode
         {
             if (IsListening) return false;
             IsClient = IsListening = true;
-            LocalClientId = ServerClientId + 1;
-            OnClientConnectedCallback?.Invoke(LocalClientId);
+            Connect(ServerClientId + 1);
             return true;
+        }
+
+        private void Connect(ulong clientId)
+        {
+            LocalClientId = clientId;
+            LocalClient = new NetworkClient { ClientId = clientId };
+            ConnectedClientsList.Add(LocalClient);
+            if (NetworkConfig.PlayerPrefab != null)
+            {
+                var player = Instantiate(NetworkConfig.PlayerPrefab).GetComponent<NetworkObject>();
+                LocalClient.PlayerObject = player;
+                player.SpawnWithOwnership(clientId);
+            }
+            OnClientConnectedCallback?.Invoke(clientId);
         }
 
         public void Shutdown(bool discardMessageQueue = false)
         {
             if (!IsListening) return;
+            foreach (var spawned in SpawnManager.SpawnedObjects.Values.ToList()) spawned.Despawn();
             IsServer = IsClient = IsListening = false;
+            ConnectedClientsList.Clear();
+            LocalClient = null;
             OnClientDisconnectCallback?.Invoke(LocalClientId);
         }
+    }
+
+    [Serializable]
+    public class NetworkConfig
+    {
+        public GameObject PlayerPrefab;
+        public NetworkPrefabs Prefabs = new NetworkPrefabs();
+    }
+
+    [Serializable]
+    public class NetworkPrefabs
+    {
+        public List<NetworkPrefabsList> NetworkPrefabsLists = new List<NetworkPrefabsList>();
+    }
+
+    public class NetworkPrefabsList : ScriptableObject
+    {
+        public List<NetworkPrefab> PrefabList = new List<NetworkPrefab>();
+    }
+
+    [Serializable]
+    public class NetworkPrefab
+    {
+        public GameObject Prefab;
+    }
+
+    public class NetworkClient
+    {
+        public ulong ClientId;
+        public NetworkObject PlayerObject;
+    }
+
+    public readonly struct NetworkTime
+    {
+        public NetworkTime(double time) { Time = time; }
+        public double Time { get; }
+        public float TimeAsFloat => (float)Time;
+    }
+
+    public class NetworkSpawnManager
+    {
+        private ulong _nextId = 1;
+        public Dictionary<ulong, NetworkObject> SpawnedObjects { get; } = new Dictionary<ulong, NetworkObject>();
+
+        internal ulong Register(NetworkObject networkObject)
+        {
+            var id = _nextId++;
+            SpawnedObjects[id] = networkObject;
+            return id;
+        }
+
+        public NetworkObject GetPlayerNetworkObject(ulong clientId)
+            => NetworkManager.Singleton.ConnectedClientsList.FirstOrDefault(c => c.ClientId == clientId)?.PlayerObject;
+    }
+
+    public class NetworkObject : MonoBehaviour
+    {
+        public ulong NetworkObjectId { get; private set; }
+        public ulong OwnerClientId { get; private set; }
+        public bool IsSpawned { get; private set; }
+        public bool IsOwner => NetworkManager.Singleton != null && OwnerClientId == NetworkManager.Singleton.LocalClientId;
+
+        public void Spawn(bool destroyWithScene = false) => SpawnWithOwnership(NetworkManager.ServerClientId, destroyWithScene);
+
+        public void SpawnWithOwnership(ulong clientId, bool destroyWithScene = false)
+        {
+            if (IsSpawned) return;
+            NetworkObjectId = NetworkManager.Singleton.SpawnManager.Register(this);
+            OwnerClientId = clientId;
+            IsSpawned = true;
+            foreach (var behaviour in GetComponentsInChildren<NetworkBehaviour>(true)) behaviour.OnNetworkSpawn();
+        }
+
+        public void Despawn(bool destroy = true)
+        {
+            if (!IsSpawned) return;
+            IsSpawned = false;
+            NetworkManager.Singleton?.SpawnManager.SpawnedObjects.Remove(NetworkObjectId);
+            foreach (var behaviour in GetComponentsInChildren<NetworkBehaviour>(true)) behaviour.OnNetworkDespawn();
+            if (destroy) Destroy(gameObject);
+        }
+
+        public bool TrySetParent(Transform parent, bool worldPositionStays = true)
+        {
+            transform.SetParent(parent, worldPositionStays);
+            return true;
+        }
+
+        public bool TrySetParent(NetworkObject parent, bool worldPositionStays = true) => TrySetParent(parent.transform, worldPositionStays);
     }
 
     public abstract class NetworkBehaviour : MonoBehaviour
     {
         public NetworkManager NetworkManager => NetworkManager.Singleton;
-        public ulong OwnerClientId { get; internal set; }
+        public NetworkObject NetworkObject => GetComponentInParent<NetworkObject>();
+        public ulong NetworkObjectId => NetworkObject != null ? NetworkObject.NetworkObjectId : 0;
+        public ulong OwnerClientId => NetworkObject != null ? NetworkObject.OwnerClientId : 0;
+        public bool IsServer => NetworkManager != null && NetworkManager.IsServer;
+        public bool IsClient => NetworkManager != null && NetworkManager.IsClient;
+        public bool IsHost => NetworkManager != null && NetworkManager.IsHost;
+        public bool IsOwner => NetworkObject != null && NetworkObject.IsOwner;
+        public bool IsSpawned => NetworkObject != null && NetworkObject.IsSpawned;
 
         public virtual void OnNetworkSpawn() { }
         public virtual void OnNetworkDespawn() { }
         public virtual void OnDestroy() { }
     }
 
-    public class NetworkObject : MonoBehaviour { }
+    /// <summary>A reference to a spawned object that can cross the network: its id.</summary>
+    public struct NetworkObjectReference : INetworkSerializable
+    {
+        private ulong _networkObjectId;
+
+        public NetworkObjectReference(NetworkObject networkObject) { _networkObjectId = networkObject.NetworkObjectId; }
+
+        public bool TryGet(out NetworkObject networkObject, NetworkManager networkManager = null)
+        {
+            networkObject = null;
+            var manager = networkManager ?? NetworkManager.Singleton;
+            return manager != null && manager.SpawnManager.SpawnedObjects.TryGetValue(_networkObjectId, out networkObject);
+        }
+
+        public void NetworkSerialize<T>(BufferSerializer<T> serializer) where T : IReaderWriter => serializer.SerializeValue(ref _networkObjectId);
+
+        public static implicit operator NetworkObjectReference(NetworkObject networkObject) => new NetworkObjectReference(networkObject);
+        public static implicit operator NetworkObjectReference(GameObject gameObject) => new NetworkObjectReference(gameObject.GetComponent<NetworkObject>());
+    }
+
+    public enum SendTo { Server, NotServer, Owner, NotOwner, Everyone, ClientsAndHost, Me, NotMe }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public class RpcAttribute : Attribute
+    {
+        public RpcAttribute(SendTo target) { Target = target; }
+        public SendTo Target { get; }
+        public bool RequireOwnership;
+    }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public class ServerRpcAttribute : Attribute
+    {
+        public bool RequireOwnership = true;
+    }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public class ClientRpcAttribute : Attribute
+    {
+    }
+
+    public struct ServerRpcReceiveParams
+    {
+        public ulong SenderClientId;
+    }
+
+    /// <summary>
+    /// An RPC runs where it is called, so its sender is the local client.
+    /// </summary>
+    public struct ServerRpcParams
+    {
+        private ServerRpcReceiveParams? _receive;
+
+        public ServerRpcReceiveParams Receive
+        {
+            get => _receive ?? new ServerRpcReceiveParams { SenderClientId = NetworkManager.Singleton?.LocalClientId ?? 0 };
+            set => _receive = value;
+        }
+    }
+
+    public struct ClientRpcSendParams
+    {
+        public IReadOnlyList<ulong> TargetClientIds;
+    }
+
+    public struct ClientRpcParams
+    {
+        public ClientRpcSendParams Send;
+    }
 }
