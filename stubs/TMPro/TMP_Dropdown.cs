@@ -52,6 +52,14 @@ namespace TMPro
             }
         }
 
+        /// <summary>Selects the option as the value setter does, without raising onValueChanged.</summary>
+        public void SetValueWithoutNotify(int input)
+        {
+            if (m_Options.Count == 0) return;
+            m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
+            RefreshShownValue();
+        }
+
         public void AddOptions(List<string> options)
         {
             foreach (var option in options) m_Options.Add(new OptionData(option));

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Canvas (Unity UI module): the root of a UI, shown on the display
-// it targets.
+// it targets, and the camera a world-space canvas is seen with.
 namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
@@ -11,5 +11,7 @@ namespace UnityEngine
             get => m_TargetDisplay;
             set => m_TargetDisplay = value;
         }
+
+        public Camera worldCamera { get; set; }
     }
 }

@@ -15,6 +15,13 @@ namespace UnityEngine
             this.size = size;
         }
 
+        public void Encapsulate(Vector3 point) => Encapsulate(new Bounds(point, Vector3.zero));
+
+        public void Expand(Vector3 amount) => size += amount;
+
+        public bool Contains(Vector3 point)
+            => point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y && point.z >= min.z && point.z <= max.z;
+
         public void Encapsulate(Bounds bounds)
         {
             Vector3 newMin = Vector3.Min(min, bounds.min);

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Camera (Unity engine): a perspective camera's view: vertical field of
 // view, clip planes, viewport rect, aspect (its viewport's on a 1920x1080 display), projection
 // (its own perspective until one is set), frustum corners, and the enabled cameras of active
-// objects.
+// objects; or an orthographic one's half height; and the ray through a point of the display.
 using System.Linq;
 
 namespace UnityEngine
@@ -32,6 +32,28 @@ namespace UnityEngine
             => 2f * Mathf.Atan(Mathf.Tan(horizontalFieldOfView * 0.5f * Mathf.Deg2Rad) / aspectRatio) * Mathf.Rad2Deg;
 
         public void ResetProjectionMatrix() => _projection = null;
+
+        // Orthographic view and screen rays (the training manager's top-down map camera).
+        [SerializeField] private bool m_Orthographic;
+        [SerializeField] private float m_OrthographicSize = 5f;
+
+        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
+
+        /// <summary>Half the height of the orthographic view, in world units.</summary>
+        public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
+
+        /// <summary>The ray from the camera through a display point in pixels (origin bottom left):
+        /// parallel to the view for an orthographic camera, from the camera for a perspective one.</summary>
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            float u = 2f * (position.x / _DISPLAY_WIDTH - rect.x) / rect.width - 1f;
+            float v = 2f * (position.y / _DISPLAY_HEIGHT - rect.y) / rect.height - 1f;
+            var t = transform;
+            if (orthographic)
+                return new Ray(t.position + t.right * (u * orthographicSize * aspect) + t.up * (v * orthographicSize), t.forward);
+            float tan = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            return new Ray(t.position, t.forward + t.right * (u * tan * aspect) + t.up * (v * tan));
+        }
 
         /// <summary>
         /// The corners of the viewport part at distance z, in the camera's own axes: bottom left,
