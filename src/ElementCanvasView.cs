@@ -4,7 +4,8 @@ using VContainer;
 using Dalvovo.Application.Managers.Mvc;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseMap;
 using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc;
-using Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
+using static Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
+using Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration;
 
 /// <summary>
 /// Hosts the element creation panels and routes their choices to the map controller.

@@ -1,4 +1,5 @@
 using Dalvovo.Application.Managers.Mvc;
+using Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseMap;
 using UnityEngine;
 using VContainer;

@@ -1,8 +1,10 @@
 using TMPro;
 using UnityEngine;
 using VContainer;
+using VContainer.Unity;
 using Dalvovo.Application.Managers.Mvc;
-using Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
+using static Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
+using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration;
 
 /// <summary>

@@ -3,7 +3,8 @@ using UnityEngine;
 using VContainer;
 using Dalvovo.Application.Managers.Mvc;
 using UnityEngine.UI;
-using Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
+using static Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
+using Dalvovo.Application.PI.TM.Mvc;
 using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration;
 

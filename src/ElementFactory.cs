@@ -1,3 +1,5 @@
+using Dalvovo.Application.PI.TM.Mvc;
+using Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseElements;
 using System;
 using System.Collections.Generic;

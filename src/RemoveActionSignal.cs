@@ -1,4 +1,5 @@
 using Dalvovo.Application.Managers.Mvc;
+using Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration;
 
 /// <summary>
 /// Event type, sibling index and element ID; removal is matched by position, not by action ID.

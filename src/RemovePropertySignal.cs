@@ -1,5 +1,4 @@
 using Dalvovo.Application.Managers.Mvc;
-using static UnityEngine.GraphicsBuffer;
 
 /// <summary>
 /// Carries one short ID.

@@ -70,7 +70,10 @@ namespace Dalvovo.Application.Core
         /// </summary>
         public static readonly List<Type> tmEditorPreHooksInitializationOrder = new List<Type> { typeof(Hook.Scenery.SceneryHook) };
         public static readonly List<Type> tmEditorPostHooksInitializationOrder = new List<Type> { typeof(Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc.screen.TMEditorModel) };
-        public static readonly List<Type> tMEditorInitializationOrder = new List<Type>();
+        /// <summary>
+        /// The map camera is framed on the loaded scenery.
+        /// </summary>
+        public static readonly List<Type> tMEditorInitializationOrder = new List<Type> { typeof(PI.TM.Services.ITMCameraService) };
 
         public static readonly List<Type> replayInitializationOrder = new List<Type>();
     }

@@ -23,8 +23,8 @@ namespace Assets.dalvovo.core.application.managers.exercise
 
         /// <summary>
         /// Replaces the saved elements with the editor's: each configured element with the
-        /// transform of its map widget (same id), its name and visibility, and its events with
-        /// their actions in order.
+        /// transform of its map widget (same id), its name and visibility, a route's nodes, and
+        /// its events with their actions in order.
         /// </summary>
         public void ElementsToExerciseSetup(Dictionary<short, ExerciseElement> elements,
             Dictionary<short, WidgetInfo> transforms)
@@ -44,7 +44,7 @@ namespace Assets.dalvovo.core.application.managers.exercise
                 properties = new ExercisePropertiesStruct
                 {
                     mainProperties = MainProperties(element.ElementProperty),
-                    secondaryProperties = new List<ExerciseSecondaryPropertyStruct>()
+                    secondaryProperties = RouteNodes(element.ElementProperty, widget)
                 },
                 transform = new ExerciseTransformStruct
                 {
@@ -76,6 +76,30 @@ namespace Assets.dalvovo.core.application.managers.exercise
             if (property is IVisibleProperty visible)
                 properties.Add(new IndividualProperty { propertyType = TMPropertyEnum.Visible, value = visible.Visible.ToString() });
             return properties;
+        }
+
+        /// <summary>
+        /// One entry per node of a route, in route order: the position of its widget and its
+        /// speed when one was typed. Other kinds have none.
+        /// </summary>
+        private static List<ExerciseSecondaryPropertyStruct> RouteNodes(ElementProperty property, WidgetInfo widget)
+        {
+            var nodes = new List<ExerciseSecondaryPropertyStruct>();
+            if (property is not RouteProperty route)
+                return nodes;
+
+            for (short i = 0; i < route.Nodes.Count; i++)
+            {
+                var speed = route.Nodes[i].Speed;
+                nodes.Add(new ExerciseSecondaryPropertyStruct
+                {
+                    position = widget.GetNodePosition(i),
+                    properties = speed == null
+                        ? new List<IndividualProperty>()
+                        : new List<IndividualProperty> { new IndividualProperty { propertyType = TMPropertyEnum.Speed, value = speed } }
+                });
+            }
+            return nodes;
         }
 
         /// <summary>

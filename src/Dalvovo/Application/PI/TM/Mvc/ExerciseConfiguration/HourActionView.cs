@@ -64,6 +64,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
             var initDropdown =
                 _dayTimeDropdown.options.FindIndex(option =>
                     string.Equals(option.text, values[0], StringComparison.OrdinalIgnoreCase));
+            _dayTimeDropdown.SetValueWithoutNotify(initDropdown);
             SelectDaytime(initDropdown);
         }
 

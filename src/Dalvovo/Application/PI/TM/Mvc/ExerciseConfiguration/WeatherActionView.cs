@@ -42,9 +42,13 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
                 return;
             }
 
-            // A saved intensity is not restored here; intensity always resets to the first
-            // available option.
+            // The intensity list starts on its first option, and the saved intensity is then
+            // selected again.
             InitializeIntensityDropdown(values[0]);
+            var savedIntensity = _weatherIntensity.options.FindIndex(option =>
+                string.Equals(option.text, values[1], StringComparison.OrdinalIgnoreCase));
+            _weatherIntensity.SetValueWithoutNotify(savedIntensity);
+            SelectIntensity(savedIntensity);
         }
 
         protected override void AddListeners()
@@ -77,6 +81,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
             var initDropdown =
                 _weatherDropdown.options.FindIndex(option =>
                     string.Equals(option.text, values[0], StringComparison.OrdinalIgnoreCase));
+            _weatherDropdown.SetValueWithoutNotify(initDropdown);
             SelectWeather(initDropdown);
         }
 

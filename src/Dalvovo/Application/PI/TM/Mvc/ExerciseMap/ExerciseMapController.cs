@@ -1,4 +1,4 @@
-using Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
+using static Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration;
 using UnityEngine;
 

@@ -8,7 +8,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
     /// <summary>
     /// Forwards mouse input from the input service to the controller.
     /// </summary>
-    public class ExerciseMapInput : IInitializable, ITickable
+    public class ExerciseMapInput : IInitializable, ITickable, IDisposable
     {
         private readonly IInputService _inputService;
         private readonly ExerciseMapController _controller;

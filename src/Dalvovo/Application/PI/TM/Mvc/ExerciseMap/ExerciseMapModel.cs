@@ -1,4 +1,4 @@
-using Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
+using static Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
 using Dalvovo.Application.Managers.Mvc;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration;
 using Dalvovo.Application.PI.TM.Services;
@@ -271,10 +271,9 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
         /// </summary>
         public void CreateNewWidgetFromSave(ExerciseElementStruct elementStruct)
         {
-            if (_newIdElement < elementStruct.id)
-            {
-                _newIdElement = elementStruct.id;
-            }
+            // The widget takes the saved id, and the counter ends past every id loaded so far.
+            short nextId = (short)Mathf.Max(_newIdElement, elementStruct.id + 1);
+            _newIdElement = elementStruct.id;
             if (elementStruct.elementType == LocalElements.Route)
             {
                 // The first secondary property is the route origin. CreateNewElement adds that
@@ -298,6 +297,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
                 view.InitializeRotation(Quaternion.Euler(elementStruct.transform.rotation));
                 view.InitializeScale(elementStruct.transform.scale);
             }
+            _newIdElement = nextId;
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using Assets.dalvovo.core.application.managers.exercise;
-using Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
+using static Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
 using Dalvovo.Application.PI.TM.Mvc;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration;
 using UnityEngine;

@@ -109,6 +109,8 @@ namespace Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mv
                     exerciseSetup.exerciseInitialConfig.exerciseName,
                     "tm"
                 );
+            // A cancelled dialog returns an empty path and nothing is written.
+            if (writePath == "") return;
 
             JsonUtils.SaveToFile<ExerciseSetup>(exerciseSetup, writePath, false);
         }
