@@ -228,6 +228,15 @@ namespace UnityEngine
                 float ex = Mathf.Abs(sinX) >= 1f ? 90f * Mathf.Sign(sinX) : Mathf.Asin(sinX) * Mathf.Rad2Deg;
                 float ey = Mathf.Atan2(2f * (q.w * q.y + q.x * q.z), 1f - 2f * (q.x * q.x + q.y * q.y)) * Mathf.Rad2Deg;
                 float ez = Mathf.Atan2(2f * (q.w * q.z + q.x * q.y), 1f - 2f * (q.x * q.x + q.z * q.z)) * Mathf.Rad2Deg;
+                if (Mathf.Abs(sinX) > 0.9999f)
+                {
+                    // Looking straight up or down, y and z turn about the same axis: as Unity, all of
+                    // it goes to y (from where the right axis points) and z is 0.
+                    var right = this * Vector3.right;
+                    ex = 90f * Mathf.Sign(sinX);
+                    ey = Mathf.Atan2(-right.z, right.x) * Mathf.Rad2Deg;
+                    ez = 0f;
+                }
                 return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
             }
             set => this = Euler(value);
