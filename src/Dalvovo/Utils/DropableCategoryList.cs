@@ -23,8 +23,8 @@ namespace Dalvovo.Utils
 
     /// <summary>
     /// A drop-down list of categories, each opening its items. The drop button shows or hides the
-    /// categories, a category shows or hides its items, and an item closes the list and raises
-    /// onSubElementClickedEvent with "Category&amp;Item".
+    /// categories, a category shows or hides its items, and an item closes the list (its category
+    /// folded again) and raises onSubElementClickedEvent with "Category&amp;Item".
     /// </summary>
     public abstract class DropableCategoryList<TCategory, TItem> : MonoBehaviour
     {
@@ -59,6 +59,7 @@ namespace Dalvovo.Utils
                 {
                     Entry(items.transform, item).onClick.AddListener(() =>
                     {
+                        items.SetActive(false);
                         _list.gameObject.SetActive(false);
                         onSubElementClickedEvent.Invoke($"{element.Category}&{item}");
                     });

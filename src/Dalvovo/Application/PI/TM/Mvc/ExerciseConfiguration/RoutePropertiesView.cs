@@ -27,6 +27,8 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
         public override void ShutDown()
         {
             RemoveListeners();
+            // The node panels go with the route's panel, so they must stop listening with it.
+            foreach (var nodeProperties in GetComponentsInChildren<RouteNodePropertiesView>(true)) nodeProperties.ShutDown();
         }
 
         public override void Initialize()

@@ -126,6 +126,13 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
             _spawnTransform.transform.localRotation = WidgetOrientation;
         }
 
+        public override void InitializeScale(Vector3 scale)
+        {
+            base.InitializeScale(scale);
+            _prefabInstance.transform.localScale = WidgetPrefabObjectScale;
+            RecalculatePrefabPosition();
+        }
+
         public override void SaveWidgetInformation()
         {
             base.SaveWidgetInformation();
