@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Camera (Unity engine): a perspective camera's view: vertical field of
 // view, clip planes, viewport rect, aspect (its viewport's on a 1920x1080 display), projection
 // (its own perspective until one is set), frustum corners, and the enabled cameras of active
-// objects; or an orthographic one's half height; and the ray through a point of the display.
+// objects.
 using System.Linq;
 
 namespace UnityEngine
@@ -33,7 +33,8 @@ namespace UnityEngine
 
         public void ResetProjectionMatrix() => _projection = null;
 
-        // Orthographic view and screen rays (the training manager's top-down map camera).
+        // An orthographic camera's half height, and the ray through a point of the display (the
+        // training manager's top-down map camera).
         [SerializeField] private bool m_Orthographic;
         [SerializeField] private float m_OrthographicSize = 5f;
 

@@ -1,6 +1,4 @@
 using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc;
-using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc;
-using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc;
 using Dalvovo.Application.Managers.Mvc;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseMap;
 using VContainer;
