@@ -14,10 +14,22 @@ namespace UnityEngine
 
         private Material() { }
 
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+            name = shader?.name;
+        }
+
         public Material(Material source)
         {
             name = source.name;
             CopyPropertiesFromMaterial(source);
+        }
+
+        public Color color
+        {
+            get => _values.TryGetValue("_Color", out var value) ? (Color)value : Color.white;
+            set => _values["_Color"] = value;
         }
 
         public bool HasProperty(string name) => _values.ContainsKey(name) || (shader != null && shader.Declares(name));

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Renderer, MeshRenderer, SkinnedMeshRenderer, Terrain and TerrainData
 // (Unity engine): nothing is drawn, so a renderer's world bounds and a terrain's size are plain
-// values set on the object. A renderer keeps its material slots (sharedMaterials; "materials"
-// gives the renderer its own copies on first use, as Unity does) and a property block per slot.
+// values set on the object (a renderer's kept by its clones). A renderer keeps its material
+// slots (sharedMaterials; "materials" gives the renderer its own copies on first use, as Unity
+// does) and a property block per slot.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -9,11 +10,13 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public Bounds bounds { get; set; }
-
+        [SerializeField] private Bounds m_Bounds;
         [SerializeField] private Material[] m_Materials = new Material[0];
         private readonly Dictionary<int, Dictionary<string, object>> _blocks = new Dictionary<int, Dictionary<string, object>>();
         private bool _ownMaterials;
+
+        public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
+        public int rendererPriority { get; set; }
 
         public Material[] sharedMaterials
         {
@@ -32,6 +35,18 @@ namespace UnityEngine
                 }
                 return (Material[])m_Materials.Clone();
             }
+            set
+            {
+                m_Materials = (Material[])(value ?? new Material[0]).Clone();
+                _ownMaterials = true;
+            }
+        }
+
+        /// <summary>The first material; setting it makes it the only one.</summary>
+        public Material material
+        {
+            get => materials.FirstOrDefault();
+            set => materials = new[] { value };
         }
 
         public void GetPropertyBlock(MaterialPropertyBlock properties, int materialIndex)

@@ -9,5 +9,9 @@ namespace Dalvovo.Utils
     [Serializable]
     public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>
     {
+        /// <summary>
+        /// The plain dictionary view, as the assets that own one expose it.
+        /// </summary>
+        public Dictionary<TKey, TValue> Dictionary => this;
     }
 }

@@ -1,6 +1,4 @@
 using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc;
-using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc;
-using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc;
 using Dalvovo.Application.Managers.Mvc;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseMap;
 using VContainer;
@@ -27,6 +25,8 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
         public override void ShutDown()
         {
             RemoveListeners();
+            // The node panels go with the route's panel, so they must stop listening with it.
+            foreach (var nodeProperties in GetComponentsInChildren<RouteNodePropertiesView>(true)) nodeProperties.ShutDown();
         }
 
         public override void Initialize()
