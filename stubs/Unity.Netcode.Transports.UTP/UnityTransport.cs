@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Unity.Netcode.Transports.UTP
 {
-    public class UnityTransport : MonoBehaviour
+    public class UnityTransport : NetworkTransport
     {
         public struct ConnectionAddressData
         {

@@ -85,7 +85,13 @@ namespace Unity.Netcode
     public class NetworkConfig
     {
         public GameObject PlayerPrefab;
+        public NetworkTransport NetworkTransport;
         public NetworkPrefabs Prefabs = new NetworkPrefabs();
+    }
+
+    /// <summary>The transport a NetworkManager sends through; the stand-in has none of its own.</summary>
+    public abstract class NetworkTransport : MonoBehaviour
+    {
     }
 
     [Serializable]
@@ -136,6 +142,9 @@ namespace Unity.Netcode
 
     public class NetworkObject : MonoBehaviour
     {
+        /// <summary>The prefab's id, which the editor gives each network prefab; clones keep it.</summary>
+        [SerializeField] private uint GlobalObjectIdHash;
+        public uint PrefabIdHash => GlobalObjectIdHash;
         public ulong NetworkObjectId { get; private set; }
         public ulong OwnerClientId { get; private set; }
         public bool IsSpawned { get; private set; }

@@ -1,0 +1,28 @@
+// Stand-in for UnityEngine.Input and KeyCode (Unity engine): the keyboard's held keys. A key
+// held through SimulatedKeyboard counts as down in the next frame the loop runs.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        H = 104,
+        LeftControl = 306,
+    }
+
+    public static class Input
+    {
+        internal static readonly Dictionary<KeyCode, int> DownFrames = new Dictionary<KeyCode, int>();
+
+        public static bool GetKey(KeyCode key) => DownFrames.TryGetValue(key, out int frame) && frame <= Time.frameCount;
+
+        public static bool GetKeyDown(KeyCode key) => DownFrames.TryGetValue(key, out int frame) && frame == Time.frameCount;
+    }
+
+    public static class SimulatedKeyboard
+    {
+        public static void Hold(KeyCode key) => Input.DownFrames.TryAdd(key, Time.frameCount + 1);
+
+        public static void Release(KeyCode key) => Input.DownFrames.Remove(key);
+    }
+}
