@@ -56,13 +56,15 @@ namespace Dalvovo.Application.Core
         public static readonly List<Type> hostPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> hostPostHooksInitializationOrder = new List<Type>();
         /// <summary>
-        /// The vehicle is built before the camera, which sits on its driving pivot.
+        /// The scenery's settings come first: the spawn zones and the ambience read them. The
+        /// vehicle is built at its spawn zone, and before the camera, which sits on its driving
+        /// pivot.
         /// </summary>
-        public static readonly List<Type> hostInitializationOrder = new List<Type> { typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(ICameraService) };
+        public static readonly List<Type> hostInitializationOrder = new List<Type> { typeof(ISceneryDatabaseService), typeof(IInstantiateService), typeof(ISpawnPointService), typeof(ISceneAudioService), typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(ICameraService) };
 
         public static readonly List<Type> clientPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> clientPostHooksInitializationOrder = new List<Type>();
-        public static readonly List<Type> clientInitializationOrder = new List<Type> { typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(ICameraService) };
+        public static readonly List<Type> clientInitializationOrder = new List<Type> { typeof(ISceneryDatabaseService), typeof(IInstantiateService), typeof(ISpawnPointService), typeof(ISceneAudioService), typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(ICameraService) };
 
         public static readonly List<Type> tMPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> tMPostHooksInitializationOrder = new List<Type> { typeof(PI.TM.Mvc.TrainingManagerMVC.TMModel) };

@@ -25,6 +25,14 @@ namespace Dalvovo.Application.Managers.Session
         public XmlCameraSettings CameraSettings { get; set; }
         public CameraParametersEnum[] CameraParameters { get; set; }
 
+        /// <summary>
+        /// This station's connection in the session and the stations' connections: the spawn point
+        /// each one takes and whether its objects follow that point. Unset, the station is
+        /// connection 0 and no connection is listed.
+        /// </summary>
+        public int NetworkConnectionId { get; set; }
+        public NetworkConnection[] NetworkConnections { get; set; } = new NetworkConnection[0];
+
         public SimulatorInfo(SessionInfo session)
         {
             Scenery = session.scenery;

@@ -1,4 +1,5 @@
 using Cysharp.Threading.Tasks;
+using Dalvovo.Application.Core;
 using Dalvovo.Application.Managers.Flow.Network;
 using System;
 using System.Net;
@@ -7,6 +8,7 @@ using System.Threading;
 using Unity.Collections;
 using Unity.Netcode;
 using UnityEngine;
+using VContainer;
 using VContainer.Unity;
 
 namespace Dalvovo.Application.PS.Services
@@ -30,9 +32,17 @@ namespace Dalvovo.Application.PS.Services
 
         CancellationTokenSource _cancellationTokenSource;
 
+        IApplicationManager _applicationManager;
+
         protected abstract TResponse CreateResponse();
         protected abstract void ProcessResponse(IPEndPoint sender, TResponse response);
         protected abstract void BroadcastReceived(IPEndPoint sender, TBroadCast broadCast);
+
+        [Inject]
+        void ResolveApplication(IApplicationManager applicationManager)
+        {
+            _applicationManager = applicationManager;
+        }
 
         /// <summary>
         /// Spawning happens from the container's initialization, so OnNetworkSpawn, and with it
@@ -130,7 +140,9 @@ namespace Dalvovo.Application.PS.Services
                     $"Cannot send broadcast while not running in server mode.");
             }
 
-            var broadcastEP = new IPEndPoint(IPAddress.Broadcast, _LISTEN_PORT);
+            // The application's broadcast address setting, the whole network when it is absent.
+            string broadcastAddress = _applicationManager.Info.BroadcastAddress;
+            var broadcastEP = new IPEndPoint(string.IsNullOrEmpty(broadcastAddress) ? IPAddress.Broadcast : IPAddress.Parse(broadcastAddress), _LISTEN_PORT);
 
             using var writer = new FastBufferWriter(1024, Allocator.Temp, 65536);
             WriteHeader(writer, MessageType.Broadcast);

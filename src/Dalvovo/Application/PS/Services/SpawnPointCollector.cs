@@ -44,7 +44,7 @@ namespace Dalvovo.Application.PS.Services
         {
             var pivotsInfo = CollectPivots();
             var fileName = GenerateFileName();
-            var directoryPath = EnsureDirectoryExists("configuration/vehicle/cameraPivotSaves");
+            var directoryPath = EnsureDirectoryExists("configuration/vehicle/cameraPivot");
             var filePath = GenerateUniqueFilePath(directoryPath, fileName);
 
             SerializePivotsToFile(pivotsInfo, filePath);

@@ -1,4 +1,3 @@
-using Dalvovo.Application.Infrastructure.SceneContextInstaller;
 using Dalvovo.Application.Services;
 using UnityEngine;
 using VContainer;

@@ -4,9 +4,7 @@ using System.IO;
 using UnityEngine;
 using VContainer;
 using Dalvovo.Utils;
-using Dalvovo.Application.Data;
 using Dalvovo.Application.Managers.Session;
-using Dalvovo.Application.Managers.Session.Messages;
 using Dalvovo.Application.Services;
 
 namespace Dalvovo.Application.PS.Services
@@ -160,11 +158,11 @@ namespace Dalvovo.Application.PS.Services
             {
                 spawnPointObject.name = pivot.label;
             }
-            // Position and rotation are set while unparented, so they are world values that
-            // parenting then keeps.
-            spawnPointObject.transform.position = pivot.GetPosition();
-            spawnPointObject.transform.eulerAngles = pivot.GetRotationEuler();
+            // The pivot keeps its pose local to its parent, as it is exported and as existing
+            // points are overridden.
             spawnPointObject.transform.parent = parent;
+            spawnPointObject.transform.localPosition = pivot.GetPosition();
+            spawnPointObject.transform.localEulerAngles = pivot.GetRotationEuler();
 
             SpawnPointDescriptor spawnPointDescriptor = spawnPointObject.AddComponent<SpawnPointDescriptor>();
             spawnPointDescriptor.Initialize(spawnPointObject.transform);
@@ -252,8 +250,7 @@ namespace Dalvovo.Application.PS.Services
                 // Throws if player 0 has no spawn points registered yet.
                 if (_playerSpawnPoints[0].ContainsKey(pivot.id))
                 {
-                    // Local values here, unlike the world values used when creating a new point
-                    // from a pivot.
+                    // Local values, as exported.
                     _playerSpawnPoints[0][pivot.id].transform.localPosition = pivot.GetPosition();
                     _playerSpawnPoints[0][pivot.id].transform.localRotation = pivot.GetRotationQuaterion();
                     _playerSpawnPoints[0][pivot.id].FOV = pivot.fov;

@@ -9,14 +9,15 @@ namespace Dalvovo.Application.PS.Services
 {
     /// <summary>
     /// Builds the session's vehicle: the user vehicle the session names, made of the pieces of
-    /// its vehicle components, as a configurable vehicle on a new object named after it. Shutdown
-    /// removes it.
+    /// its vehicle components, as a configurable vehicle on a new object named after it, placed at
+    /// the spawn zone the session names. Shutdown removes it.
     /// </summary>
     public class VehicleService : BaseService, IVehicleService
     {
         private ISessionManager _sessionManager;
         private IVehicleDatabaseService _vehicleDatabaseService;
         private ISceneVehicleDatabaseService _sceneVehicleDatabaseService;
+        private ISpawnPointService _spawnPointService;
         private IObjectResolver _resolver;
 
         public IVehicle Vehicle { get; private set; }
@@ -24,11 +25,12 @@ namespace Dalvovo.Application.PS.Services
 
         [Inject]
         public void Resolve(ISessionManager sessionManager, IVehicleDatabaseService vehicleDatabaseService,
-            ISceneVehicleDatabaseService sceneVehicleDatabaseService, IObjectResolver resolver)
+            ISceneVehicleDatabaseService sceneVehicleDatabaseService, ISpawnPointService spawnPointService, IObjectResolver resolver)
         {
             _sessionManager = sessionManager;
             _vehicleDatabaseService = vehicleDatabaseService;
             _sceneVehicleDatabaseService = sceneVehicleDatabaseService;
+            _spawnPointService = spawnPointService;
             _resolver = resolver;
         }
 
@@ -39,7 +41,8 @@ namespace Dalvovo.Application.PS.Services
             mainVehicle.Build(_sceneVehicleDatabaseService.GetComponentsUserVehicle(userVehicles).Select(c => c.PieceCollection), _resolver);
 
             Vehicle = new PlayerVehicle(mainVehicle, _vehicleDatabaseService.GetVehicle(userVehicles).VehicleConfiguration);
-            SpawnerManager = new SpawnerManager(Vehicle);
+            SpawnerManager = new SpawnerManager(Vehicle, _spawnPointService);
+            SpawnerManager.SpawnAt(_sessionManager.SimulatorInfo.SpawnPoint);
             RaiseServiceReady(this);
         }
 

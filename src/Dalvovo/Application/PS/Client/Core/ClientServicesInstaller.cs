@@ -11,7 +11,7 @@ namespace Dalvovo.Application.PS.Client.Core
     /// </summary>
     public class ClientServicesInstaller : InstallerComponent
     {
-        [SerializeField] private SceneryDatabaseService _sceneryDatabaseService;
+        [SerializeField] private NetSceneryService _sceneryDatabaseService;
         [SerializeField] private SceneVehicleDatabaseService _vehicleDatabaseService;
         [SerializeField] private EnvironmentService _environmentService;
         
