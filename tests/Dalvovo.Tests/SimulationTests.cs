@@ -122,7 +122,7 @@ namespace Dalvovo.Tests
             var seat = new GameObject("Station1").transform;
             simulator.Resolve<IVehicleService>().SpawnerManager.SpawnAtPlayer(1, seat);
             Assert.Equal("Commander", seat.parent.name);
-            Assert.Equal(new Vector3(0.7f, 1.6f, 2.6f), seat.position);
+            Assert.Equal(vehicle.PlayerTransform.TransformPoint(new Vector3(0.7f, 1.6f, 2.6f)), seat.position);
         }
 
         [Fact]
