@@ -12,7 +12,9 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => Values[name] = value;
         public void SetVector(string name, Vector4 value) => Values[name] = value;
+        public void SetColor(string name, Color value) => Values[name] = value;
         public float GetFloat(string name) => Values.TryGetValue(name, out var value) && value is float f ? f : 0f;
+        public Color GetColor(string name) => Values.TryGetValue(name, out var value) && value is Color c ? c : default;
         public Vector4 GetVector(string name) => Values.TryGetValue(name, out var value) && value is Vector4 v ? v : default;
         public void Clear() => Values.Clear();
     }
