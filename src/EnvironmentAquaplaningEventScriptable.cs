@@ -1,4 +1,5 @@
 using UnityEngine;
+using Dalvovo.Application.PS.Services;
 
 /// <summary>
 /// Marker asset type for the aquaplaning event. It adds no data.

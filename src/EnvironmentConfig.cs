@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Dalvovo.Application.PS.Services;
 
 /// <summary>
 /// Represents the environment configuration both for the initial seed and the actual time of day save.

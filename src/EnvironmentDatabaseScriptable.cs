@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Dalvovo.Utils;
 using UnityEngine;
+using Dalvovo.Application.PS.Services;
 
 [CreateAssetMenu(fileName = "Environment DataBase", menuName = "Environment/DataBase/DataBase", order = 0)]
 public class EnvironmentDatabaseScriptable : ScriptableObject

@@ -1,3 +1,5 @@
+using Dalvovo.Application.PS.Services;
+
 /// <summary>
 /// Environment choices read from XML. The intensity element is named IntensityWeather.
 /// </summary>

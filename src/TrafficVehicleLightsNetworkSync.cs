@@ -116,18 +116,15 @@ public class TrafficVehicleLightsNetworkSync : NetworkBehaviour
         var lightDictionary = _trafficVechileLights?.LightState;
         // Reconstruir el diccionario con el arreglo recibido
         var rebuilded = new Dictionary<VehicleLightType, VehicleLightState>();
-        int idx = 0;
 
-        // Assigns array entries by this dictionary's enumeration order, not by enum value, so the
-        // two orders must agree for states to land on the right lights.
+        // The array is indexed by the enum value, as the server filled it.
         foreach (var entry in lightDictionary)
         {
             VehicleLightType type = entry.Key;
             VehicleLightState oldState = entry.Value;
 
             // Keeps the client's own shader key and takes only the on/off state from the host.
-            rebuilded[type] = new VehicleLightState(oldState.ShaderKey, lightStates[idx]);
-            idx++;
+            rebuilded[type] = new VehicleLightState(oldState.ShaderKey, lightStates[(int)type]);
         }
 
         _trafficVechileLights?.InitializeClient(rebuilded);

@@ -9,5 +9,9 @@ namespace Dalvovo.Utils
     [Serializable]
     public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>
     {
+        /// <summary>
+        /// The entries as a plain dictionary (this one).
+        /// </summary>
+        public Dictionary<TKey, TValue> Dictionary => this;
     }
 }

@@ -58,13 +58,14 @@ namespace Dalvovo.Application.Core
         /// <summary>
         /// The scenery's settings come first: the spawn zones and the ambience read them. The
         /// vehicle is built at its spawn zone, and before the camera, which sits on its driving
-        /// pivot.
+        /// pivot; the environment (the Enviro sky the camera renders with) before the camera; the
+        /// traffic after the vehicle it follows and the environment whose day phase lights its cars.
         /// </summary>
-        public static readonly List<Type> hostInitializationOrder = new List<Type> { typeof(ISceneryDatabaseService), typeof(IInstantiateService), typeof(ISpawnPointService), typeof(ISceneAudioService), typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(ICameraService) };
+        public static readonly List<Type> hostInitializationOrder = new List<Type> { typeof(ISceneryDatabaseService), typeof(IInstantiateService), typeof(ISpawnPointService), typeof(ISceneAudioService), typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(IEnvironmentService), typeof(ICameraService), typeof(ITrafficService) };
 
         public static readonly List<Type> clientPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> clientPostHooksInitializationOrder = new List<Type>();
-        public static readonly List<Type> clientInitializationOrder = new List<Type> { typeof(ISceneryDatabaseService), typeof(IInstantiateService), typeof(ISpawnPointService), typeof(ISceneAudioService), typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(ICameraService) };
+        public static readonly List<Type> clientInitializationOrder = new List<Type> { typeof(ISceneryDatabaseService), typeof(IInstantiateService), typeof(ISpawnPointService), typeof(ISceneAudioService), typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(IEnvironmentService), typeof(ICameraService) };
 
         public static readonly List<Type> tMPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> tMPostHooksInitializationOrder = new List<Type> { typeof(PI.TM.Mvc.TrainingManagerMVC.TMModel) };

@@ -17,6 +17,12 @@ namespace Dalvovo.Application.Managers.Session
         public string ConnectionTime { get; }
 
         /// <summary>
+        /// The session's day phase, weather and weather intensity; a value the session leaves
+        /// empty or does not name keeps the first of its kind (Sunrise, Sunny, Low).
+        /// </summary>
+        public EnvironmentSettings EnvironmentSettings { get; }
+
+        /// <summary>
         /// The station's screens, camera configuration and adjustable camera parameters. The
         /// session does not carry them, so they are unset until the station sets them: the cameras
         /// then take one screen, their default configuration and no adjustable parameter.
@@ -41,6 +47,12 @@ namespace Dalvovo.Application.Managers.Session
             DurationType = session.durationType;
             Duration = session.duration;
             ConnectionTime = session.connectionTime;
+            EnvironmentSettings = new EnvironmentSettings
+            {
+                DayPhase = System.Enum.TryParse(session.dayTime, out DayPhaseType dayPhase) ? dayPhase : default,
+                Weather = System.Enum.TryParse(session.weatherType, out WeatherType weather) ? weather : default,
+                IntensityWeather = System.Enum.TryParse(session.weatherIntensity, out WeatherIntensityType intensity) ? intensity : default
+            };
         }
     }
 }

@@ -83,13 +83,12 @@ namespace Dalvovo.Application.PS.Services
 
         private void SetDayPhase(EnvironmentDayPhasesScriptable dayPhaseData)
         {
-            // These reads are discarded; only SetDateTime changes state.
-            _ = _enviroManager.Time.years;
-            _ = _enviroManager.Time.months;
-            _ = _enviroManager.Time.days;
-            // Only minute and hour come from the entry; second, day, month and year are passed as
-            // zero. Example: hour 18, minute 30 sets the clock to 18:30.
-            _enviroManager?.Time.SetDateTime(0, dayPhaseData.daytime.minute, dayPhaseData.daytime.hour, 0, 0, 0);
+            // The date is kept; only minute and hour come from the entry and the second is zero.
+            // Example: hour 18, minute 30 sets the clock to 18:30 of the same day.
+            int years = _enviroManager.Time.years;
+            int months = _enviroManager.Time.months;
+            int days = _enviroManager.Time.days;
+            _enviroManager?.Time.SetDateTime(0, dayPhaseData.daytime.minute, dayPhaseData.daytime.hour, days, months, years);
         }
 
         public (bool, string) ChangeWeather(WeatherType weather, WeatherIntensityType intensity)

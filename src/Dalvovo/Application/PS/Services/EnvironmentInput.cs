@@ -1,5 +1,4 @@
 using Dalvovo.Application.Services;
-using Dalvovo.Application.Services.VContainerWrapper;
 using VContainer;
 using VContainer.Unity;
 

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Dalvovo.Application.Managers.Session;
 using Dalvovo.Application.Managers.Product;
-using Dalvovo.Application.Managers.Session.Model;
 using Dalvovo.Application.Services;
-using Dalvovo.Application.Services.Enums;
 using UnityEngine;
 using VContainer;
 
@@ -75,8 +73,9 @@ namespace Dalvovo.Application.PS.Services
                 return;
             }
 
-            ChangeDayPhase(config.dayPhase);
-            ChangeWeather(config.weather);
+            // Forced, so a value equal to the field's default still reaches Enviro.
+            ChangeDayPhase(config.dayPhase, true);
+            ChangeWeather(config.weather, true);
             ChangeWeatherIntensity(config.weatherIntensity);
             ResetEvents();
         }
@@ -117,13 +116,15 @@ namespace Dalvovo.Application.PS.Services
             _currentConfig.events.Clear();
         }
 
-        public void ChangeDayPhase(DayPhaseType phase)
+        public void ChangeDayPhase(DayPhaseType phase) => ChangeDayPhase(phase, false);
+
+        private void ChangeDayPhase(DayPhaseType phase, bool forceChange)
         {
             if (!IsEnvironmentInitialized()) return;
 
             if (!IsAvailable(phase, _environmentAvailability.DayPhases, "DayPhase")) return;
 
-            RunDayPhase(phase);
+            RunDayPhase(phase, forceChange);
         }
 
         private void RunDayPhase(DayPhaseType phase, bool forceChange = false)
@@ -150,7 +151,9 @@ namespace Dalvovo.Application.PS.Services
         }
 
         // Weather
-        public void ChangeWeather(WeatherType weather)
+        public void ChangeWeather(WeatherType weather) => ChangeWeather(weather, false);
+
+        private void ChangeWeather(WeatherType weather, bool forceChange)
         {
             if (!IsEnvironmentInitialized()) return;
 
@@ -158,7 +161,7 @@ namespace Dalvovo.Application.PS.Services
 
             WeatherIntensityType intensity = EnvironmentData.IntensityWeatherAvailable[weather][0];
             
-            TryRunWeather(weather, intensity);
+            TryRunWeather(weather, intensity, forceChange);
         }
 
         private void TryRunWeather(WeatherType weather, WeatherIntensityType intensity, bool forceChange = false)
@@ -287,7 +290,8 @@ namespace Dalvovo.Application.PS.Services
         {
             foreach (EnvironmentEventType eventType in _currentConfig.events.ToList())
             {
-                TryRemoveRoadEvent(eventType);
+                if (eventType == EnvironmentEventType.Fog) TryRemoveWeatherEvent(eventType);
+                else TryRemoveRoadEvent(eventType);
             }
         }
 

@@ -1,5 +1,4 @@
 using Dalvovo.Application.Services;
-using Dalvovo.Application.Services.Enums;
 
 namespace Dalvovo.Application.PS.Services
 {

@@ -17,7 +17,7 @@ namespace Dalvovo.Application.PS.Services
     /// </summary>
     public class TrafficService : BaseMonoService, ITrafficService
     {
-        private readonly List<VehicleComponent> _trafficVehiclesInstances = new();
+        private readonly List<Gley.TrafficSystem.VehicleComponent> _trafficVehiclesInstances = new();
         private readonly List<Transform> _clientTransforms = new();
 
         private IInstantiateService _instantiateService;
@@ -125,7 +125,7 @@ namespace Dalvovo.Application.PS.Services
 
         private void OnWaypointReached(int vehicleIndex, int waypointIndex, string data)
         {
-            VehicleComponent vehicle = API.GetVehicleComponent(vehicleIndex);
+            Gley.TrafficSystem.VehicleComponent vehicle = API.GetVehicleComponent(vehicleIndex);
             switch (data)
             {
                 case "LightsOn":
@@ -178,17 +178,16 @@ namespace Dalvovo.Application.PS.Services
         {
             if (!API.IsInitialized()) return;
 
-            // Unspecified is treated like night, so lights stay on when the phase is unknown.
-            if (environmentConfig.dayPhase == DayPhaseType.Night || environmentConfig.dayPhase == DayPhaseType.Unspecified)
+            if (environmentConfig.dayPhase == DayPhaseType.Night)
             {
-                foreach (VehicleComponent t in _trafficVehiclesInstances)
+                foreach (Gley.TrafficSystem.VehicleComponent t in _trafficVehiclesInstances)
                 {
                     t.SetMainLights(true);
                 }
             }
             else if (environmentConfig.dayPhase == DayPhaseType.Day || environmentConfig.dayPhase == DayPhaseType.Sunset)
             {
-                foreach (VehicleComponent t in _trafficVehiclesInstances)
+                foreach (Gley.TrafficSystem.VehicleComponent t in _trafficVehiclesInstances)
                 {
                     t.SetMainLights(false);
                 }
@@ -206,8 +205,8 @@ namespace Dalvovo.Application.PS.Services
             foreach (Transform clientTransform in _clientTransforms)
             {
                 // The loop returns straight after removing, which keeps it from iterating a
-                // changed list.
-                if (clientTransform.GetComponent<NetworkObject>().OwnerClientId == clientID)
+                // changed list. A vehicle without a NetworkObject (the host's own) is no client's.
+                if (clientTransform.TryGetComponent(out NetworkObject networkObject) && networkObject.OwnerClientId == clientID)
                 {
                     _clientTransforms.Remove(clientTransform);
                     UpdateApiClients();

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Dalvovo.Utils;
-using Dalvovo.Application.Data;
 
 namespace Dalvovo.Application.PS.Services
 {

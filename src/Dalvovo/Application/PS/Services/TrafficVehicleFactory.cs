@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Dalvovo.Application.Data;
 
 namespace Dalvovo.Application.PS.Services
 {

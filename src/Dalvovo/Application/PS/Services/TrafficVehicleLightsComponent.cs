@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Gley.UrbanSystem.Internal;
 using VContainer;
-using Dalvovo.Application.Traffic;
 
 namespace Dalvovo.Application.PS.Services
 {
@@ -174,11 +173,11 @@ namespace Dalvovo.Application.PS.Services
 
             switch (blinkType)
             {
-                // Stop turns off only the left and right blinkers; Warning stays on once started.
+                // Stop turns off the left and right blinkers and the hazard lights.
                 case BlinkType.Stop:
                     TurnOffIfActive(VehicleLightType.BlinkLeft);
                     TurnOffIfActive(VehicleLightType.BlinkRight);
-                    TurnOffIfActive(VehicleLightType.BlinkLeft);
+                    TurnOffIfActive(VehicleLightType.Warning);
                     break;
                 // Switching directly from Left to Right leaves the left blinker on.
                 case BlinkType.Left:
@@ -189,6 +188,9 @@ namespace Dalvovo.Application.PS.Services
                     break;
                 case BlinkType.StartHazard:
                     SetLightState(VehicleLightType.Warning, true);
+                    break;
+                case BlinkType.StopHazard:
+                    TurnOffIfActive(VehicleLightType.Warning);
                     break;
             }
 

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Dalvovo.Application.PS.Services
 {
     /// <summary>
-    /// The vehicle's lights. Every switch is reported with the light type as an int, so the light
-    /// sync can repeat it on the other stations.
+    /// The vehicle's lights: switching one turns its lamps (in the part's light descriptor) on or
+    /// off. Every switch is reported with the light type as an int, so the light sync can repeat
+    /// it on the other stations.
     /// </summary>
     public class VehicleLightComponent : BaseVehicleComponent, IVehicleLight
     {
@@ -21,6 +23,10 @@ namespace Dalvovo.Application.PS.Services
 
         public void ToggleLight(VehicleLightType type, bool enable)
         {
+            VehicleLightDescriptor descriptor = GetVehicleComponent<VehicleLightDescriptor>();
+            if (descriptor != null && descriptor.lightEntries.TryGetValue(type, out List<Light> lamps))
+                lamps.ForEach(lamp => lamp.enabled = enable);
+
             onUpdateLightFromNetwork?.Invoke((int)type, enable);
         }
     }
