@@ -23,6 +23,7 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider?.transform;
     }
@@ -65,10 +66,35 @@ namespace UnityEngine
                 if (!collider.enabled || (layerMask & (1 << collider.gameObject.layer)) == 0) continue;
                 if (!collider.Intersect(ray, out float distance) || distance > maxDistance) continue;
                 if (found && distance >= hitInfo.distance) continue;
-                hitInfo = new RaycastHit { collider = collider, point = ray.GetPoint(distance), distance = distance };
+                var point = ray.GetPoint(distance);
+                hitInfo = new RaycastHit { collider = collider, point = point, normal = Normal(collider, point, ray), distance = distance };
                 found = true;
             }
             return found;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+            => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+
+        /// <summary>The normal of the face the ray enters: the box face whose axis the local hit
+        /// point is furthest along, or the sphere's radius.</summary>
+        private static Vector3 Normal(Collider collider, Vector3 point, Ray ray)
+        {
+            switch (collider)
+            {
+                case BoxCollider box:
+                    var local = collider.transform.InverseTransformPoint(point) - box.center;
+                    int axis = 0;
+                    for (int i = 1; i < 3; i++)
+                        if (Mathf.Abs(local[i]) / box.size[i] > Mathf.Abs(local[axis]) / box.size[axis]) axis = i;
+                    var face = Vector3.zero;
+                    face[axis] = Mathf.Sign(local[axis]);
+                    return (collider.transform.rotation * face).normalized;
+                case SphereCollider sphere:
+                    return (point - collider.transform.TransformPoint(sphere.center)).normalized;
+                default:
+                    return -ray.direction;
+            }
         }
     }
 }
