@@ -136,6 +136,9 @@ namespace Unity.Netcode
 
     public class NetworkObject : MonoBehaviour
     {
+        /// <summary>The prefab's id, which the editor gives each network prefab; clones keep it.</summary>
+        [SerializeField] private uint GlobalObjectIdHash;
+        public uint PrefabIdHash => GlobalObjectIdHash;
         public ulong NetworkObjectId { get; private set; }
         public ulong OwnerClientId { get; private set; }
         public bool IsSpawned { get; private set; }

@@ -56,13 +56,14 @@ namespace Dalvovo.Application.Core
         public static readonly List<Type> hostPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> hostPostHooksInitializationOrder = new List<Type>();
         /// <summary>
-        /// The vehicle is built before the camera, which sits on its driving pivot.
+        /// The vehicle is built before the camera, which sits on its driving pivot. Recording
+        /// comes last, when there is something to record.
         /// </summary>
-        public static readonly List<Type> hostInitializationOrder = new List<Type> { typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(ICameraService) };
+        public static readonly List<Type> hostInitializationOrder = new List<Type> { typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(ICameraService), typeof(IRecordService) };
 
         public static readonly List<Type> clientPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> clientPostHooksInitializationOrder = new List<Type>();
-        public static readonly List<Type> clientInitializationOrder = new List<Type> { typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(ICameraService) };
+        public static readonly List<Type> clientInitializationOrder = new List<Type> { typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(ICameraService), typeof(IRecordService) };
 
         public static readonly List<Type> tMPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> tMPostHooksInitializationOrder = new List<Type> { typeof(PI.TM.Mvc.TrainingManagerMVC.TMModel) };
@@ -75,6 +76,6 @@ namespace Dalvovo.Application.Core
         public static readonly List<Type> tmEditorPostHooksInitializationOrder = new List<Type> { typeof(Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc.screen.TMEditorModel) };
         public static readonly List<Type> tMEditorInitializationOrder = new List<Type>();
 
-        public static readonly List<Type> replayInitializationOrder = new List<Type>();
+        public static readonly List<Type> replayInitializationOrder = new List<Type> { typeof(IReplayService) };
     }
 }

@@ -69,6 +69,15 @@ namespace Dalvovo.Application.PS.Services
         {
             ServerSpawnObject(networkClientId, prefabIndex, null, requestId);
         }
+
+        /// <summary>
+        /// Server RPC for spawning requests that name a parent.
+        /// </summary>
+        [ServerRpc(RequireOwnership = false)]
+        private void RequestSpawnServerRpc(ulong networkClientId, int prefabIndex, NetworkSpawnSettings spawnSettings, ulong requestId)
+        {
+            ServerSpawnObject(networkClientId, prefabIndex, spawnSettings, requestId);
+        }
         
         private void ServerSpawnObject(ulong clientId, int prefabIndex, NetworkSpawnSettings spawnSettings, ulong requestId)
         {

@@ -1,19 +1,11 @@
-using Dalvovo.Application.Configuration.Settings.Launcher;
 using VContainer.Unity;
 using VContainer;
 using Dalvovo.Application.Managers.Session;
-using Dalvovo.Architecture.Configuration;
-using Dalvovo.Application.Data;
-using Dalvovo.Infrastructure.EngineServices.Filesystem;
 using UnityEngine;
 using Dalvovo.Application.PI.Instructor.Services;
 using Newtonsoft.Json;
 using Dalvovo.Application.Configuration;
-using Dalvovo.Application.Managers.Api;
 using Cysharp.Threading.Tasks;
-using Dalvovo.Application.Services.Logging;
-using Dalvovo.Infrastructure.EngineServices.Utilities.MessageQueue;
-using Dalvovo.Infrastructure.EngineServices.SMKTimer.Extensions;
 
 namespace Dalvovo.Application.PI.Replay.Core
 {

@@ -44,7 +44,7 @@ namespace Dalvovo.Application.PI.Replay.Core
             {
                 if (!_replayFileManager.LoadReplayFile(Info.FilePath))
                 {
-                    _errorManager.RaiseError(ErrorSystem.PI, ErrorType.ReplayFileNotExist);
+                    _errorManager.RaiseError((int)ErrorSystem.PI, (int)ErrorType.ReplayFileNotExist, $"Replay file not found: {Info.FilePath}");
                 }
                 
                 // This runs even when the load fails, and then throws on the null reader. The

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Dalvovo.Application.Core.Orchestrator;
 using Dalvovo.Application.Managers.Errors;
 using Dalvovo.Application.Managers.Flow;
+using Dalvovo.Application.PI.Replay.Services;
 using Dalvovo.Application.Services;
 
 namespace Dalvovo.Application.PI.Replay.Core

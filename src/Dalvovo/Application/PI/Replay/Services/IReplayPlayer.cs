@@ -1,7 +1,5 @@
 using System.IO;
 using UnityEngine;
-using Dalvovo.Infrastructure.EngineServices.SMKTimer.Extensions;
-using Dalvovo.Infrastructure.EngineServices.Filesystem;
 
 namespace Dalvovo.Application.PI.Replay.Services
 {

@@ -108,8 +108,10 @@ namespace Dalvovo.Application.PI.Replay.Services
 
         private void OnReplayGameObjectSpawn(GameObject go)
         {
-            // Each spawned object gets its own controller. An object spawned during a recording
-            // joins it straight away.
+            // Each spawned object gets its own controller, once. An object spawned during a
+            // recording joins it straight away.
+            if (!_recordGameObjects.Add(go))
+                return;
             var recorderController = new RecordController(go, _objectResolver);
             _recordControllers.Add(recorderController);
 
@@ -169,6 +171,8 @@ namespace Dalvovo.Application.PI.Replay.Services
             // Time.time is scaled game time, so the time limit counts simulated seconds, not
             // wall-clock seconds.
             _realtimeStart = Time.time;
+            _frameIndex = 0;
+            LoadSceneReplayObjects();
 
             foreach (var recordController in _recordControllers)
                 recordController.StartRecording();
@@ -187,10 +191,11 @@ namespace Dalvovo.Application.PI.Replay.Services
             {
                 StopRecording();
                 ShowTimeExceededWarning();
+                return;
             }
 
-            // Frame indices start at 1 and are never reset between recordings. The last value is
-            // written as the frame count of the replay.
+            // Frame indices start at 1 in every recording. The last value is written as the last
+            // frame index of the replay.
             ++_frameIndex;
             foreach (var recordController in _recordControllers)
             {
@@ -211,7 +216,7 @@ namespace Dalvovo.Application.PI.Replay.Services
         private void ShowReplayFolderWarning(string title, string message)
         {
             var popUpData = new PopUpData();
-            popUpData.Initialize(title, message, BUTTON_FLAGS.ACCEPT);
+            popUpData.Initialize(title, message, BUTTON_FLAGS.ACCEPT, false, 0);
             _gUIService.ShowPopUp(popUpData);
         }
 
@@ -252,6 +257,7 @@ namespace Dalvovo.Application.PI.Replay.Services
                     // Cleared controllers must be added again by spawn events or scene lookup
                     // before the next recording will capture them.
                     _recordControllers.Clear();
+                    _recordGameObjects.Clear();
 
                     // The end marker lets the reader check that the object sections were consumed
                     // exactly.

@@ -40,5 +40,29 @@ namespace Dalvovo.Application.PI.Replay.Services
                 replayPlayer.Play(index);
             }
         }
+
+        internal void RewindTo(int index)
+        {
+            foreach (var replayPlayer in _players)
+            {
+                replayPlayer.RewindTo(index);
+            }
+        }
+
+        internal void Pause()
+        {
+            foreach (var replayPlayer in _players)
+            {
+                replayPlayer.Pause();
+            }
+        }
+
+        internal void Unpause()
+        {
+            foreach (var replayPlayer in _players)
+            {
+                replayPlayer.Unpause();
+            }
+        }
     }
 }

@@ -28,14 +28,14 @@ namespace Dalvovo.Application.PI.Replay.Services
         {
             replayIdToPlayer = new Dictionary<RecorderID, Type>
             {
-                { RecorderID.ROOT_VEHICLE_RECORDER, typeof(ReplayRootVehiclePlayer) },
-                { RecorderID.GRAPHIC_RECORDER, typeof(ReplayGraphicVehiclePlayer) },
-                { RecorderID.TRANSFORM_RECORDER, typeof(ReplayTransformPlayer) },
-                { RecorderID.GEOLOCALIZATION_RECORDER, typeof(ReplayGeolocalizationVehiclePlayer) },
-                { RecorderID.INCLINATION_RECORDER, typeof(ReplayInclinationVehiclePlayer) },
-                { RecorderID.DIRECTIONAL_VELOCITY_RECORDER, typeof(ReplayDirectionalVelocityVehiclePlayer) },
-                { RecorderID.REPLAY_PHYSICS_RECORDER, typeof(ReplayPhysicsPlayer) },
-                { RecorderID.REPLAY_TURRET_TRANSFORM_RECORDER, typeof(ReplayTurretTransformPlayer) },
+                { RecorderID.ROOT_VEHICLE, typeof(ReplayRootVehiclePlayer) },
+                { RecorderID.GRAPHIC_VEHICLE, typeof(ReplayGraphicVehiclePlayer) },
+                { RecorderID.TRANSFORM, typeof(ReplayTransformPlayer) },
+                { RecorderID.GEOLOCALIZATION_VEHICLE, typeof(ReplayGeolocalizationVehiclePlayer) },
+                { RecorderID.INCLINATION_VEHICLE, typeof(ReplayInclinationVehiclePlayer) },
+                { RecorderID.DIRECTIONAL_VELOCITY_VEHICLE, typeof(ReplayDirectionalVelocityVehiclePlayer) },
+                { RecorderID.PHYSICS, typeof(ReplayPhysicsPlayer) },
+                { RecorderID.TURRET_TRANSFORM, typeof(ReplayTurretTransformPlayer) },
             };
         }
 

@@ -5,6 +5,7 @@ using Cysharp.Threading.Tasks;
 using Dalvovo.Application.Managers.Flow;
 using Dalvovo.Application.Managers.Product;
 using Dalvovo.Application.Managers.Session;
+using Dalvovo.Application.PI.Instructor.Services;
 using Dalvovo.Application.PS.Services;
 using Dalvovo.Application.Services;
 using UnityEngine;
@@ -15,7 +16,7 @@ namespace Dalvovo.Application.PI.Replay.Services
     /// <summary>
     /// Plays back the loaded replay, one recorded frame per FixedUpdate.
     /// </summary>
-    public class ReplayService : BaseMonoService, IReplayService
+    public partial class ReplayService : BaseMonoService, IReplayService
     {
         private IReplayFileManager _replayFileManager;
         private IFlowManager _flowManager;
@@ -44,12 +45,14 @@ namespace Dalvovo.Application.PI.Replay.Services
         {
             try
             {
-                _instantiateService.OnRegistryGameObjectSpawned += OnGameObjectSpawned;
-                // Reads the header before spawned objects read their own sections. The spawn
+                _instantiateService.OnReplayGameObjectSpawned += OnGameObjectSpawned;
+                // Reads the session and time fields (ReplayManager has read the header) before
+                // spawned objects read their own sections, then plays from the first frame. The spawn
                 // subscription is made first so that objects spawned during LoadStaticObjects are
                 // caught.
                 LoadReplayData();
                 RaiseServiceReady(this);
+                StartPlay();
             }
             catch (Exception e)
             {
@@ -61,7 +64,8 @@ namespace Dalvovo.Application.PI.Replay.Services
 
         public override void Shutdown()
         {
-            _instantiateService.OnRegistryGameObjectSpawned -= OnGameObjectSpawned;
+            _instantiateService.OnReplayGameObjectSpawned -= OnGameObjectSpawned;
+            StopReplay();
             _replayFileManager.CloseReplayFile();
         }
         
@@ -69,7 +73,6 @@ namespace Dalvovo.Application.PI.Replay.Services
         private void LoadReplayData()
         {
             var reader = _replayFileManager.GetReplayDataReader();
-            LoadHeader(reader);
             LoadSessionInfo(reader);
             _lastReplayIndex = LoadTime(reader);
             LoadStaticObjects();
@@ -91,35 +94,39 @@ namespace Dalvovo.Application.PI.Replay.Services
         
         private async UniTaskVoid CAR_StartPlay()
         {
-            Log("Start Replay");
-            // Indices 0 to count−1 are played, while recording wrote frames 1 to count.
-            for (var i = 0; i < _lastReplayIndex; i++)
+            Debug.Log($"[{this}] Start Replay");
+            // Frames 1 to LastIndex are played, as recording numbered them. A pause leaves the
+            // loop at its frame, and Play starts it again from there.
+            _isPlaying = true;
+            while (true)
             {
-                for (var j = 0; j < _replayPlayerControllers.Count; j++)
-                {
-                    _replayPlayerControllers[j].Play(i);
-                }
+                PlayFrame(_currentIndex);
                 // One frame per fixed step reproduces the recorded speed only if fixedDeltaTime
                 // matches the value in the file.
                 await UniTask.WaitForFixedUpdate();
+                if (Status != MODE.PLAY) break;
+                if (_currentIndex < _lastReplayIndex) _currentIndex++;
+                else if (EnableLoop) _currentIndex = 1;
+                else
+                {
+                    Status = MODE.PAUSE;
+                    OnEndReplay?.Invoke();
+                    break;
+                }
             }
-            OnEndReplay?.Invoke();
+            _isPlaying = false;
         }
         
-        private void LoadHeader(BinaryReader binaryReader)
-        {
-            // Reads the same layout that RecordService.WriteHeader writes.
-            if (binaryReader.ReadInt32() != -1) Debug.LogWarning("");
-            binaryReader.ReadString(); //date
-            binaryReader.ReadString(); //time
-        }
-
         /// <summary>
-        /// Session info is not read here, so the next read starts at the time fields that come
-        /// after it.
+        /// ReplayManager has read the header already. The session recorded (scenery, vehicle,
+        /// spawn point, as RecordService.WriteSessionInfo writes them) becomes the replay's session.
         /// </summary>
         private void LoadSessionInfo(BinaryReader binaryReader)
         {
+            _sessionManager.Initialize(SimulatorMode.Default, new SessionInfo
+            {
+                scenery = binaryReader.ReadString(), vehicle = binaryReader.ReadString(), spawnPoint = binaryReader.ReadInt32()
+            });
         }
 
         private void LoadStaticObjects()
@@ -129,11 +136,11 @@ namespace Dalvovo.Application.PI.Replay.Services
 
         private int LoadTime(BinaryReader binaryReader)
         {
-            var fixedDeltaTime = binaryReader.ReadSingle();
-            var realtimeSinceStartup = binaryReader.ReadSingle();
+            _recordedFixedDeltaTime = binaryReader.ReadSingle();
+            RealtimeRecorded = binaryReader.ReadSingle();
             
-            Debug.Log($"[{this}] FixedDeltaTime {fixedDeltaTime}");
-            Debug.Log($"[{this}] RealTimeSinceStartup {realtimeSinceStartup}");
+            Debug.Log($"[{this}] FixedDeltaTime {_recordedFixedDeltaTime}");
+            Debug.Log($"[{this}] RealTimeSinceStartup {RealtimeRecorded}");
 
             // This is the last frame index, written after the two floats.
             return binaryReader.ReadInt32();

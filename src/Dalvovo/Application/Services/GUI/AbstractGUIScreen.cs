@@ -1,0 +1,11 @@
+namespace Dalvovo.Application.Services.GUI
+{
+    /// <summary>
+    /// A screen a scope shows for as long as it lives. The scope gives it to its SceneGUIService
+    /// instead of loading it by ScreenEnum, so it is no navigation target.
+    /// </summary>
+    public abstract class AbstractGUIScreen : ScreenView
+    {
+        public override ScreenEnum ScreenEnum => ScreenEnum.None;
+    }
+}
