@@ -27,7 +27,8 @@ namespace Dalvovo.Application.Services.GUI
         MissionControl,
         AddMission,
         AddMissionStudent,
-        PSStatus
+        PSStatus,
+        Replay
     }
 
     public interface IInfiniteProgressBarElement

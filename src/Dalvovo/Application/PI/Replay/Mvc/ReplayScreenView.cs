@@ -33,6 +33,8 @@ namespace Dalvovo.Application.PI.Replay.Mvc
         private IReplayManager _replayManager;
         private IFlowManager _flowManager;
 
+        public override ScreenEnum ScreenEnum => ScreenEnum.Replay;
+
         [Inject]
         public void Resolve(IReplayService replayService, IReplayManager replayManager, IFlowManager flowManager)
         {
