@@ -60,12 +60,13 @@ namespace Dalvovo.Application.Core
         /// vehicle is built at its spawn zone, and before the camera, which sits on its driving
         /// pivot; the environment (the Enviro sky the camera renders with) before the camera; the
         /// traffic after the vehicle it follows and the environment whose day phase lights its cars.
+        /// Recording comes last, when there is something to record.
         /// </summary>
-        public static readonly List<Type> hostInitializationOrder = new List<Type> { typeof(ISceneryDatabaseService), typeof(IInstantiateService), typeof(ISpawnPointService), typeof(ISceneAudioService), typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(IEnvironmentService), typeof(ICameraService), typeof(ITrafficService) };
+        public static readonly List<Type> hostInitializationOrder = new List<Type> { typeof(ISceneryDatabaseService), typeof(IInstantiateService), typeof(ISpawnPointService), typeof(ISceneAudioService), typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(IEnvironmentService), typeof(ICameraService), typeof(ITrafficService), typeof(IRecordService) };
 
         public static readonly List<Type> clientPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> clientPostHooksInitializationOrder = new List<Type>();
-        public static readonly List<Type> clientInitializationOrder = new List<Type> { typeof(ISceneryDatabaseService), typeof(IInstantiateService), typeof(ISpawnPointService), typeof(ISceneAudioService), typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(IEnvironmentService), typeof(ICameraService) };
+        public static readonly List<Type> clientInitializationOrder = new List<Type> { typeof(ISceneryDatabaseService), typeof(IInstantiateService), typeof(ISpawnPointService), typeof(ISceneAudioService), typeof(ISceneVehicleDatabaseService), typeof(IVehicleService), typeof(IDatabusService), typeof(IEnvironmentService), typeof(ICameraService), typeof(IRecordService) };
 
         public static readonly List<Type> tMPreHooksInitializationOrder = new List<Type>();
         public static readonly List<Type> tMPostHooksInitializationOrder = new List<Type> { typeof(PI.TM.Mvc.TrainingManagerMVC.TMModel) };
@@ -81,6 +82,6 @@ namespace Dalvovo.Application.Core
         /// </summary>
         public static readonly List<Type> tMEditorInitializationOrder = new List<Type> { typeof(PI.TM.Services.ITMCameraService) };
 
-        public static readonly List<Type> replayInitializationOrder = new List<Type>();
+        public static readonly List<Type> replayInitializationOrder = new List<Type> { typeof(IReplayService) };
     }
 }

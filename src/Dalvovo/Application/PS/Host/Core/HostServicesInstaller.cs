@@ -1,3 +1,4 @@
+using Dalvovo.Application.PI.Replay.Services;
 using Dalvovo.Application.PS.Services;
 using VContainer;
 using VContainer.Unity;
@@ -14,6 +15,7 @@ namespace Dalvovo.Application.PS.Host.Core
         [SerializeField] private SceneVehicleDatabaseService _vehicleDatabaseService;
         [SerializeField] private EnvironmentService _environmentService;
         [SerializeField] private TrafficService _trafficService;
+        [SerializeField] private RecordService _recordService;
         public override void Install(IContainerBuilder builder)
         {
             builder.Register<InstantiateService>(Lifetime.Singleton).AsImplementedInterfaces();
@@ -23,10 +25,14 @@ namespace Dalvovo.Application.PS.Host.Core
             builder.RegisterComponentInNewPrefab(_vehicleDatabaseService, Lifetime.Singleton).AsImplementedInterfaces();
             builder.RegisterComponentInNewPrefab(_environmentService, Lifetime.Singleton).AsImplementedInterfaces();
             builder.RegisterComponentInNewPrefab(_trafficService, Lifetime.Singleton).AsImplementedInterfaces();
+            builder.RegisterComponentInNewPrefab(_recordService, Lifetime.Singleton).AsImplementedInterfaces();
+            builder.Register<VehicleService>(Lifetime.Singleton).AsImplementedInterfaces();
             // The input entry point is also exposed as IInitializable, so the container calls its
             // Initialize at scope build.
             builder.RegisterEntryPoint<EnvironmentInput>(Lifetime.Singleton).AsSelf().As<IInitializable>();
             builder.RegisterEntryPoint<TrafficInput>(Lifetime.Singleton).AsSelf().As<IInitializable>();
+            builder.RegisterEntryPoint<SpawnInput>(Lifetime.Singleton).AsSelf().As<IInitializable>();
+            builder.RegisterEntryPoint<RecordInput>(Lifetime.Singleton).AsSelf().As<IInitializable>();
         }
     }
 }
