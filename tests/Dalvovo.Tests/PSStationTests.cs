@@ -291,6 +291,18 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
+        public void AClientSessionsFlowGraphReachesTheConfiguredSimulationType()
+        {
+            using var station = new Station();
+
+            station.Send(MessageType.JoinSession, Session());
+
+            Assert.True(station.World.Until(() => Object.FindObjectOfType<ClientLifetimeScope>() != null && station.State == WorkflowState.Simulation));
+            var flow = (NodeCanvas.StateMachines.FSM)Object.FindObjectOfType<ClientLifetimeScope>().GetComponentInChildren<NodeCanvas.StateMachines.FSMOwner>().graph;
+            Assert.True(station.World.Until(() => flow.currentStateName == "Simulation"));
+        }
+
+        [Fact]
         public void ASessionStoppedWhileItLoadsClosesOnceItStarts()
         {
             using var station = new Station();
