@@ -170,6 +170,12 @@ namespace Unity.Netcode
             if (destroy) Destroy(gameObject);
         }
 
+        /// <summary>Destroying a spawned object despawns it, as Netcode does.</summary>
+        private void OnDestroy()
+        {
+            if (IsSpawned) Despawn(false);
+        }
+
         public bool TrySetParent(Transform parent, bool worldPositionStays = true)
         {
             transform.SetParent(parent, worldPositionStays);
