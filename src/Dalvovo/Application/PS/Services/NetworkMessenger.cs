@@ -26,7 +26,7 @@ namespace Dalvovo.Application.PS.Services
 
         UdpClient _udpServer;
         UdpClient _udpClient;
-        long _uniqueApplicationId;
+        [SerializeField] long _uniqueApplicationId;
 
         bool _isRunning;
 

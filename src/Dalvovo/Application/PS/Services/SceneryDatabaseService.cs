@@ -46,8 +46,8 @@ namespace Dalvovo.Application.PS.Services
 
             if (!Enum.TryParse(scene, out SceneryParams.TScenery parsedScenery) || !Enum.IsDefined(typeof(SceneryParams.TScenery), parsedScenery))
             {
-                scene = SceneryParams.TScenery.DEFAULT.ToString();
                 Debug.LogWarning("No existe la escena " + scene + " definida en SceneryParams.TScenery");
+                scene = SceneryParams.TScenery.DEFAULT.ToString();
 
             }
 
