@@ -39,32 +39,8 @@ namespace Dalvovo.Tests
             World.BehindLicence();
             World.SetProfile("PS");
             prepare?.Invoke(World);
-            World.Boot();
-            PSLifetimeScope ps = null;
-            Assert.True(World.Until(() => (ps = Object.FindObjectOfType<PSLifetimeScope>()) != null));
-            var sessions = ps.Container.Resolve<ISessionManager>();
-            _serial = ps.Container.Resolve<ITelematicService>().GetSerialNumber();
-            var session = new SessionInfo { scenery = "City", vehicle = "Dragon8x8", durationType = "FREE", duration = "00", dayTime = dayTime, weatherType = weather, weatherIntensity = intensity };
-            int frame = 0;
-            Assert.True(World.Until(() =>
-            {
-                if (frame++ % 25 == 0) Send(MessageType.StartSession, session);
-                return sessions.SimulatorInfo != null;
-            }));
-            Assert.True(World.Until(() => ps.Container.Resolve<IFlowManager>().CurrentState == WorkflowState.Simulation));
-            Host = Object.FindObjectOfType<HostLifetimeScope>().Container;
-        }
-
-        private void Send(MessageType type, SessionInfo session)
-        {
-            var data = new SessionBroadcastData { serialNumber = _serial, hostIP = "127.0.0.1", sessionPort = 7778, session = JsonUtility.ToJson(session) };
-            using var writer = new FastBufferWriter(1024, Allocator.Temp);
-            writer.WriteValueSafe("SN-INSTRUCTOR", false);
-            writer.WriteByteSafe((byte)type);
-            writer.WriteValueSafe(data);
-            var bytes = writer.ToArray();
-            using var udp = new UdpClient { EnableBroadcast = true };
-            udp.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Parse("127.255.255.255"), 7777));
+            Host = World.RunPSSession(new SessionInfo { scenery = "City", vehicle = "Dragon8x8", durationType = "FREE", duration = "00", dayTime = dayTime, weatherType = weather, weatherIntensity = intensity });
+            _serial = Object.FindObjectOfType<PSLifetimeScope>().Container.Resolve<ITelematicService>().GetSerialNumber();
         }
 
         /// <summary>The instructor stops the session; the host scope closes.</summary>
@@ -73,7 +49,7 @@ namespace Dalvovo.Tests
             int frame = 0;
             Assert.True(World.Until(() =>
             {
-                if (frame++ % 25 == 0) Send(MessageType.StopSession, new SessionInfo());
+                if (frame++ % 25 == 0) World.SendSession(MessageType.StopSession, _serial, new SessionInfo());
                 return Object.FindObjectOfType<HostLifetimeScope>() == null;
             }));
             World.Frames(2);

@@ -99,32 +99,7 @@ namespace Dalvovo.Tests
                 World.SetProfile("PS");
                 WriteProbe(World);
                 configure?.Invoke(World);
-                World.Boot();
-                PSLifetimeScope ps = null;
-                Assert.True(World.Until(() => (ps = Object.FindObjectOfType<PSLifetimeScope>()) != null));
-                var sessions = ps.Container.Resolve<ISessionManager>();
-                var serial = ps.Container.Resolve<ITelematicService>().GetSerialNumber();
-                int frame = 0;
-                Assert.True(World.Until(() =>
-                {
-                    if (frame++ % 25 == 0) StartSession(serial);
-                    return sessions.SimulatorInfo != null;
-                }));
-                Assert.True(World.Until(() => ps.Container.Resolve<IFlowManager>().CurrentState == WorkflowState.Simulation));
-                Host = Object.FindObjectOfType<HostLifetimeScope>().Container;
-            }
-
-            private static void StartSession(string serial)
-            {
-                var session = new SessionInfo { scenery = "City", vehicle = "Dragon8x8", durationType = "FREE", duration = "00", Ip = "127.0.0.1", Port = 7778 };
-                var data = new SessionBroadcastData { serialNumber = serial, hostIP = session.Ip, sessionPort = session.Port, session = JsonUtility.ToJson(session) };
-                using var writer = new FastBufferWriter(1024, Allocator.Temp);
-                writer.WriteValueSafe("SN-INSTRUCTOR", false);
-                writer.WriteByteSafe((byte)MessageType.StartSession);
-                writer.WriteValueSafe(data);
-                var bytes = writer.ToArray();
-                using var udp = new UdpClient { EnableBroadcast = true };
-                udp.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Parse("127.255.255.255"), 7777));
+                Host = World.RunPSSession(new SessionInfo { scenery = "City", vehicle = "Dragon8x8", durationType = "FREE", duration = "00" });
             }
 
             public IRecordService Record => Host.Resolve<IRecordService>();

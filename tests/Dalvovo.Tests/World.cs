@@ -2,7 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Dalvovo.Application.Managers.Flow;
+using Dalvovo.Application.Managers.Session;
+using Dalvovo.Application.PI.Instructor.Services;
+using Dalvovo.Application.PS.Client.Core;
+using Dalvovo.Application.PS.Core;
+using Dalvovo.Application.PS.Host.Core;
+using Dalvovo.Application.PS.Services;
+using Dalvovo.Application.Services.Telematics;
+using Unity.Collections;
+using Unity.Netcode;
 using UnityEngine;
+using VContainer;
+using VContainer.Unity;
 using Object = UnityEngine.Object;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -75,6 +89,43 @@ namespace Dalvovo.Tests
                 System.Threading.Thread.Sleep(1);
             }
             return condition();
+        }
+
+        /// <summary>Sends an instructor's session message to the PS stations of this machine, as
+        /// InstructorNetworkSync writes it.</summary>
+        public static void SendSession(MessageType message, string serial, SessionInfo session)
+        {
+            var data = new SessionBroadcastData { serialNumber = serial, hostIP = session.Ip, sessionPort = session.Port, session = JsonUtility.ToJson(session) };
+            using var writer = new FastBufferWriter(1024, Allocator.Temp);
+            writer.WriteValueSafe("SN-INSTRUCTOR", false);
+            writer.WriteByteSafe((byte)message);
+            writer.WriteValueSafe(data);
+            var bytes = writer.ToArray();
+            using var udp = new UdpClient { EnableBroadcast = true };
+            udp.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Parse("127.255.255.255"), 7777));
+        }
+
+        /// <summary>
+        /// Boots this folder as a PS station, sends it the instructor's message until it takes the
+        /// session, lets configure change its SimulatorInfo before the session scope opens, and
+        /// waits for the simulation; returns the host or client scope's container.
+        /// </summary>
+        public IObjectResolver RunPSSession(SessionInfo session, MessageType message = MessageType.StartSession, Action<SimulatorInfo> configure = null)
+        {
+            Boot();
+            PSLifetimeScope ps = null;
+            Xunit.Assert.True(Until(() => (ps = Object.FindObjectOfType<PSLifetimeScope>()) != null));
+            var sessions = ps.Container.Resolve<ISessionManager>();
+            var serial = ps.Container.Resolve<ITelematicService>().GetSerialNumber();
+            int frame = 0;
+            Xunit.Assert.True(Until(() =>
+            {
+                if (frame++ % 25 == 0) SendSession(message, serial, session);
+                return sessions.SimulatorInfo != null;
+            }));
+            configure?.Invoke(sessions.SimulatorInfo);
+            Xunit.Assert.True(Until(() => ps.Container.Resolve<IFlowManager>().CurrentState == WorkflowState.Simulation));
+            return ((LifetimeScope)Object.FindObjectOfType<HostLifetimeScope>() ?? Object.FindObjectOfType<ClientLifetimeScope>()).Container;
         }
 
         public bool Logged(LogType type, string part) => Logs.Any(l => l.type == type && l.text.Contains(part));

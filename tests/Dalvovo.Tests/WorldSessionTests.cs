@@ -67,32 +67,7 @@ namespace Dalvovo.Tests
                 World.BehindLicence();
                 World.SetProfile("PS");
                 prepare?.Invoke(World);
-                World.Boot();
-                PSLifetimeScope ps = null;
-                Assert.True(World.Until(() => (ps = Object.FindObjectOfType<PSLifetimeScope>()) != null));
-                var sessions = ps.Container.Resolve<ISessionManager>();
-                var serial = ps.Container.Resolve<ITelematicService>().GetSerialNumber();
-                int frame = 0;
-                Assert.True(World.Until(() =>
-                {
-                    if (frame++ % 25 == 0) Send(message, serial, spawnPoint);
-                    return sessions.SimulatorInfo != null;
-                }));
-                Assert.True(World.Until(() => ps.Container.Resolve<IFlowManager>().CurrentState == WorkflowState.Simulation));
-                Scope = ((LifetimeScope)Object.FindObjectOfType<HostLifetimeScope>() ?? Object.FindObjectOfType<ClientLifetimeScope>()).Container;
-            }
-
-            private static void Send(MessageType message, string serial, int spawnPoint)
-            {
-                var session = new SessionInfo { scenery = "City", vehicle = "Dragon8x8", spawnPoint = spawnPoint, durationType = "FREE", duration = "00", Ip = "127.0.0.1", Port = 7778 };
-                var data = new SessionBroadcastData { serialNumber = serial, hostIP = session.Ip, sessionPort = session.Port, session = JsonUtility.ToJson(session) };
-                using var writer = new FastBufferWriter(1024, Allocator.Temp);
-                writer.WriteValueSafe("SN-INSTRUCTOR", false);
-                writer.WriteByteSafe((byte)message);
-                writer.WriteValueSafe(data);
-                var bytes = writer.ToArray();
-                using var udp = new UdpClient { EnableBroadcast = true };
-                udp.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Parse("127.255.255.255"), 7777));
+                Scope = World.RunPSSession(new SessionInfo { scenery = "City", vehicle = "Dragon8x8", spawnPoint = spawnPoint, durationType = "FREE", duration = "00" }, message);
             }
 
             public T Resolve<T>() => Scope.Resolve<T>();
