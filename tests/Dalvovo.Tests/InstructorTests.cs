@@ -27,6 +27,16 @@ namespace Dalvovo.Tests
     {
         private static readonly DateTime Start = new DateTime(2026, 1, 1, 10, 0, 0, DateTimeKind.Utc);
 
+        /// <summary>Simulators A and B announce themselves, and the instructor lists both.</summary>
+        private static (string a, string b) TwoSimulators(SimulatorPeer peer, InstructorStation pi)
+        {
+            string a = peer.Serial("A"), b = peer.Serial("B");
+            peer.Available(a);
+            peer.Available(b);
+            Assert.True(pi.Until(() => pi.Sync.AvailableSimulators.Count(s => s.SerialNumber == a || s.SerialNumber == b) == 2));
+            return (a, b);
+        }
+
         [Fact]
         public void J1_EnteringShowsThePanelsOnTheirDisplaysAndTheMissionsStillRunning()
         {
@@ -237,10 +247,7 @@ namespace Dalvovo.Tests
         {
             using var peer = new SimulatorPeer();
             using var pi = new InstructorStation();
-            string a = peer.Serial("A"), b = peer.Serial("B");
-            peer.Available(a);
-            peer.Available(b);
-            Assert.True(pi.Until(() => pi.Sync.AvailableSimulators.Count(s => s.SerialNumber == a || s.SerialNumber == b) == 2));
+            var (a, b) = TwoSimulators(peer, pi);
             pi.CreateMission("Ruta", (a, Ana), (b, Bo));
             Assert.Equal("", pi.Text("Telemetry/Student"));
 
@@ -286,10 +293,7 @@ namespace Dalvovo.Tests
         {
             using var peer = new SimulatorPeer();
             using var pi = new InstructorStation();
-            string a = peer.Serial("A"), b = peer.Serial("B");
-            peer.Available(a);
-            peer.Available(b);
-            Assert.True(pi.Until(() => pi.Sync.AvailableSimulators.Count(s => s.SerialNumber == a || s.SerialNumber == b) == 2));
+            var (a, b) = TwoSimulators(peer, pi);
             var card = pi.CreateMission("Ruta", (a, Ana), (b, Bo));
 
             peer.SimulationStart(b, Start);
@@ -348,10 +352,7 @@ namespace Dalvovo.Tests
             {
                 using var peer = new SimulatorPeer();
                 using var pi = new InstructorStation();
-                string a = peer.Serial("A"), b = peer.Serial("B");
-                peer.Available(a);
-                peer.Available(b);
-                Assert.True(pi.Until(() => pi.Sync.AvailableSimulators.Count(s => s.SerialNumber == a || s.SerialNumber == b) == 2));
+                var (a, b) = TwoSimulators(peer, pi);
                 pi.CreateMission("Ruta", (a, Ana), (b, Bo));
                 Assert.Equal("--:--:--", pi.Row("Control", a).transform.Find("Time").GetComponent<TMP_Text>().text);
 
@@ -387,10 +388,7 @@ namespace Dalvovo.Tests
         {
             using var peer = new SimulatorPeer();
             using var pi = new InstructorStation();
-            string a = peer.Serial("A"), b = peer.Serial("B");
-            peer.Available(a);
-            peer.Available(b);
-            Assert.True(pi.Until(() => pi.Sync.AvailableSimulators.Count(s => s.SerialNumber == a || s.SerialNumber == b) == 2));
+            var (a, b) = TwoSimulators(peer, pi);
             var card = pi.CreateMission("Ruta", (a, Ana), (b, Bo));
             Assert.Equal("SIM", pi.Row("Control", a).transform.Find("Id").GetComponent<TMP_Text>().text.Substring(0, 3));
             Assert.EndsWith("#HOST", pi.Row("Control", a).transform.Find("Id").GetComponent<TMP_Text>().text);
