@@ -109,7 +109,8 @@ public static class UiCommands
     }
 
     /// <summary>The widget text of an object for `tree`: texts, buttons, toggles, dropdowns,
-    /// inputs and sliders of its enabled components; empty when it has none.</summary>
+    /// inputs and sliders of its enabled components, and its camera's viewport, horizontal field
+    /// of view and yaw; empty when it has none.</summary>
     public static string Describe(GameObject go)
     {
         var parts = new List<string>();
@@ -133,6 +134,9 @@ public static class UiCommands
             }
             if (c is Selectable widget && !widget.interactable) parts.Add("[interactable=false]");
         }
+        foreach (var camera in go.GetComponents<Camera>().Where(c => c.enabled))
+            parts.Add(string.Format(CultureInfo.InvariantCulture, "[camera x={0:0.###} width={1:0.###} hfov={2:0.#} yaw={3:0.#}]", camera.rect.x, camera.rect.width,
+                Camera.VerticalToHorizontalFieldOfView(camera.fieldOfView, camera.aspect), Mathf.DeltaAngle(0, camera.transform.localEulerAngles.y)));
         return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
     }
 

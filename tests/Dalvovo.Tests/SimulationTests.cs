@@ -37,15 +37,17 @@ namespace Dalvovo.Tests
             public IObjectResolver Host;
 
             /// <summary>
-            /// Sends the instructor's StartSession until the station takes it, lets configure set
-            /// the station's camera settings before the host scope opens, and waits for the
+            /// Gives the station's ApplicationInfo its screens and adjustable camera parameters,
+            /// sends the instructor's StartSession until the station takes it and waits for the
             /// simulation.
             /// </summary>
-            public Simulator(Action<SimulatorInfo> configure = null)
+            public Simulator(int screens = 1, params CameraParametersEnum[] parameters)
             {
                 World.BehindLicence();
                 World.SetProfile("PS");
-                Host = World.RunPSSession(new SessionInfo { scenery = "City", vehicle = "Dragon8x8", durationType = "FREE", duration = "00" }, configure: configure);
+                World.SetApplicationInfo("HardwardSettings", $"<ScreensCount>{screens}</ScreensCount>");
+                World.SetApplicationInfo("CameraParameters", string.Concat(parameters.Select(p => $"<CameraParameter>{p}</CameraParameter>")));
+                Host = World.RunPSSession(new SessionInfo { scenery = "City", vehicle = "Dragon8x8", durationType = "FREE", duration = "00" });
             }
 
             public T Resolve<T>() => Host.Resolve<T>();
@@ -118,7 +120,7 @@ namespace Dalvovo.Tests
         [Fact]
         public void WithThreeScreensTheCamerasSitSideBySideSharingTheFieldOfView()
         {
-            using var simulator = new Simulator(info => info.HardwardSettings = new HardwardSettings { ScreensCount = 3 });
+            using var simulator = new Simulator(3);
             var cameras = simulator.Camera.SimulationCameras.Select(c => c.Cam).ToList();
 
             Assert.Equal(3, cameras.Count);
@@ -152,7 +154,7 @@ namespace Dalvovo.Tests
         [Fact]
         public void TheGainAndZoomActionsChangeTheCameraAndAnUnsupportedParameterIsRefused()
         {
-            using var simulator = new Simulator(info => info.CameraParameters = new[] { CameraParametersEnum.GAIN, CameraParametersEnum.ZOOM });
+            using var simulator = new Simulator(1, CameraParametersEnum.GAIN, CameraParametersEnum.ZOOM);
             var parameters = simulator.Camera.LogicCameraParameters;
             var camera = simulator.Camera.SimulationCameras[0].Cam;
 
@@ -180,11 +182,7 @@ namespace Dalvovo.Tests
         [Fact]
         public void WithThreeScreensZoomSpreadsTheCamerasEdgeToEdge()
         {
-            using var simulator = new Simulator(info =>
-            {
-                info.HardwardSettings = new HardwardSettings { ScreensCount = 3 };
-                info.CameraParameters = new[] { CameraParametersEnum.ZOOM };
-            });
+            using var simulator = new Simulator(3, CameraParametersEnum.ZOOM);
 
             simulator.Press(RewiredActions.Camera.ZoomDown);
 
@@ -197,7 +195,7 @@ namespace Dalvovo.Tests
         [Fact]
         public void TheCameraKeysAreWrittenEveryPhysicsStepAndAMissingKeyRaisesTheDatabusError()
         {
-            using var simulator = new Simulator(info => info.CameraParameters = new[] { CameraParametersEnum.GAIN });
+            using var simulator = new Simulator(1, CameraParametersEnum.GAIN);
             var bus = simulator.Resolve<IDatabusService>();
             int writes = 0, changes = 0;
             bus.SubscribeToWrite(DatabusChannel.Camera, DataBusKey.Gain, _ => writes++);

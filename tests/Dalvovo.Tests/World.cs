@@ -60,12 +60,12 @@ namespace Dalvovo.Tests
 
         public void SetProfile(string profile) => SetApplicationInfo("ProfileMode", profile);
 
-        /// <summary>Changes one element of the copied ApplicationInfo.xml.</summary>
+        /// <summary>Changes one element of the copied ApplicationInfo.xml: its text or inner XML.</summary>
         public void SetApplicationInfo(string element, string value)
         {
             var path = Path.Combine(DataPath, "configuration/application/ApplicationInfo.xml");
             var xml = System.Xml.Linq.XDocument.Load(path);
-            xml.Root.Element(element).Value = value;
+            xml.Root.Element(element).ReplaceNodes(System.Xml.Linq.XElement.Parse($"<x>{value}</x>").Nodes());
             xml.Save(path);
         }
 
@@ -107,10 +107,9 @@ namespace Dalvovo.Tests
 
         /// <summary>
         /// Boots this folder as a PS station, sends it the instructor's message until it takes the
-        /// session, lets configure change its SimulatorInfo before the session scope opens, and
-        /// waits for the simulation; returns the host or client scope's container.
+        /// session and waits for the simulation; returns the host or client scope's container.
         /// </summary>
-        public IObjectResolver RunPSSession(SessionInfo session, MessageType message = MessageType.StartSession, Action<SimulatorInfo> configure = null)
+        public IObjectResolver RunPSSession(SessionInfo session, MessageType message = MessageType.StartSession)
         {
             Boot();
             PSLifetimeScope ps = null;
@@ -123,7 +122,6 @@ namespace Dalvovo.Tests
                 if (frame++ % 25 == 0) SendSession(message, serial, session);
                 return sessions.SimulatorInfo != null;
             }));
-            configure?.Invoke(sessions.SimulatorInfo);
             Xunit.Assert.True(Until(() => ps.Container.Resolve<IFlowManager>().CurrentState == WorkflowState.Simulation));
             return ((LifetimeScope)Object.FindObjectOfType<HostLifetimeScope>() ?? Object.FindObjectOfType<ClientLifetimeScope>()).Container;
         }

@@ -1,4 +1,6 @@
 using System.Xml.Serialization;
+using Dalvovo.Application.Managers.Session;
+using Dalvovo.Application.PS.Services;
 
 namespace Dalvovo.Application.Core
 {
@@ -24,5 +26,18 @@ namespace Dalvovo.Application.Core
         /// </summary>
         [XmlElement("BroadcastAddress")]
         public string BroadcastAddress { get; set; }
+
+        /// <summary>
+        /// A simulator station's screens, camera configuration and adjustable camera parameters,
+        /// which its sessions take. Each one that is missing is left unset.
+        /// </summary>
+        [XmlElement("HardwardSettings")]
+        public HardwardSettings HardwardSettings { get; set; }
+
+        [XmlElement("CameraSettings")]
+        public XmlCameraSettings CameraSettings { get; set; }
+
+        [XmlArray("CameraParameters"), XmlArrayItem("CameraParameter")]
+        public CameraParametersEnum[] CameraParameters { get; set; }
     }
 }

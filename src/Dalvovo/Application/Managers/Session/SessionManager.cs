@@ -1,3 +1,4 @@
+using Dalvovo.Application.Core;
 using Dalvovo.Application.PI.Instructor.Services;
 using Dalvovo.Application.Services.Hook.utils;
 using Dalvovo.Application.Services.Telematics;
@@ -33,13 +34,15 @@ namespace Dalvovo.Application.Managers.Session
     }
 
     /// <summary>
-    /// The session the instructor gave this simulator: its mode, what it runs and the scenery to
-    /// load, added to the scenes already open. The Send methods report the session to the
+    /// The session the instructor gave this simulator: its mode, what it runs (on this station's
+    /// screens and cameras, from its ApplicationInfo) and the scenery to load, added to the scenes
+    /// already open. The Send methods report the session to the
     /// telematics back office.
     /// </summary>
     public class SessionManager : ISessionManager, ISceneryContext
     {
         private readonly ITelematicService _telematicService;
+        private readonly IApplicationManager _applicationManager;
         private SessionInfo _session;
         private string _sessionId;
         private string _beginTime;
@@ -53,16 +56,22 @@ namespace Dalvovo.Application.Managers.Session
         public string SceneryName => SimulatorInfo?.Scenery;
         public LoadSceneMode LoadMode => LoadSceneMode.Additive;
 
-        public SessionManager(ITelematicService telematicService)
+        public SessionManager(ITelematicService telematicService, IApplicationManager applicationManager)
         {
             _telematicService = telematicService;
+            _applicationManager = applicationManager;
         }
 
         public void Initialize(SimulatorMode mode, SessionInfo session)
         {
             SimulatorMode = mode;
             _session = session;
-            SimulatorInfo = new SimulatorInfo(session);
+            SimulatorInfo = new SimulatorInfo(session)
+            {
+                HardwardSettings = _applicationManager.Info.HardwardSettings,
+                CameraSettings = _applicationManager.Info.CameraSettings,
+                CameraParameters = _applicationManager.Info.CameraParameters
+            };
             NetSimulatorInfo = new NetSimulatorInfo(session);
             Debug.Log($"[{this}] {mode} of the session of {session.scenery} (mission {session.missionId})");
         }

@@ -23,9 +23,9 @@ namespace Dalvovo.Application.Managers.Session
         public EnvironmentSettings EnvironmentSettings { get; }
 
         /// <summary>
-        /// The station's screens, camera configuration and adjustable camera parameters. The
-        /// session does not carry them, so they are unset until the station sets them: the cameras
-        /// then take one screen, their default configuration and no adjustable parameter.
+        /// The station's screens, camera configuration and adjustable camera parameters, from its
+        /// ApplicationInfo. Unset, the cameras take one screen, their default configuration and no
+        /// adjustable parameter.
         /// </summary>
         public HardwardSettings HardwardSettings { get; set; }
         public XmlCameraSettings CameraSettings { get; set; }
