@@ -109,10 +109,7 @@ namespace Dalvovo.Tests
         {
             using var peer = new SimulatorPeer();
             using var pi = new InstructorStation();
-            string a = peer.Serial("A"), c = peer.Serial("C");
-            peer.Available(a);
-            peer.Available(c);
-            Assert.True(pi.Until(() => pi.Sync.AvailableSimulators.Count(s => s.SerialNumber == a || s.SerialNumber == c) == 2));
+            var (a, c) = TwoSimulators(peer, pi);
             var first = pi.CreateMission("Primera", (a, Ana));
             pi.CreateMission("Segunda", (c, Cris));
             Assert.Equal("Segunda", pi.Text("Settings/Mission"));
@@ -224,10 +221,7 @@ namespace Dalvovo.Tests
         {
             using var peer = new SimulatorPeer();
             using var pi = new InstructorStation();
-            string a = peer.Serial("A"), c = peer.Serial("C");
-            peer.Available(a);
-            peer.Available(c);
-            Assert.True(pi.Until(() => pi.Sync.AvailableSimulators.Count(s => s.SerialNumber == a || s.SerialNumber == c) == 2));
+            var (a, c) = TwoSimulators(peer, pi);
             var first = pi.CreateMission("Primera", (a, Ana));
             var second = pi.CreateMission("Segunda", (c, Cris));
             Assert.NotEqual(first.MissionInfo.Id, second.MissionInfo.Id);
@@ -261,10 +255,8 @@ namespace Dalvovo.Tests
         {
             using var peer = new SimulatorPeer();
             using var pi = new InstructorStation();
-            string a = peer.Serial("A"), c = peer.Serial("C"), d = peer.Serial("D");
-            peer.Available(a);
-            peer.Available(c);
-            Assert.True(pi.Until(() => pi.Sync.AvailableSimulators.Count(s => s.SerialNumber == a || s.SerialNumber == c) == 2));
+            var (a, c) = TwoSimulators(peer, pi);
+            string d = peer.Serial("D");
             pi.CreateMission("Ruta", (a, Ana));
 
             pi.Click("Control/AddStudent");

@@ -36,8 +36,7 @@ namespace Dalvovo.Application.Managers.Session
     /// <summary>
     /// The session the instructor gave this simulator: its mode, what it runs (on this station's
     /// screens and cameras, from its ApplicationInfo) and the scenery to load, added to the scenes
-    /// already open. The Send methods report the session to the
-    /// telematics back office.
+    /// already open. The Send methods report the session to the telematics back office.
     /// </summary>
     public class SessionManager : ISessionManager, ISceneryContext
     {
