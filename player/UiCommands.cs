@@ -109,8 +109,9 @@ public static class UiCommands
     }
 
     /// <summary>The widget text of an object for `tree`: texts, buttons, toggles, dropdowns,
-    /// inputs and sliders of its enabled components, and its camera's viewport, horizontal field
-    /// of view and yaw; empty when it has none.</summary>
+    /// inputs and sliders of its enabled components, its camera's viewport, horizontal field
+    /// of view and yaw, and its renderer's property block values per material slot; empty when it
+    /// has none.</summary>
     public static string Describe(GameObject go)
     {
         var parts = new List<string>();
@@ -137,6 +138,13 @@ public static class UiCommands
         foreach (var camera in go.GetComponents<Camera>().Where(c => c.enabled))
             parts.Add(string.Format(CultureInfo.InvariantCulture, "[camera x={0:0.###} width={1:0.###} hfov={2:0.#} yaw={3:0.#}]", camera.rect.x, camera.rect.width,
                 Camera.VerticalToHorizontalFieldOfView(camera.fieldOfView, camera.aspect), Mathf.DeltaAngle(0, camera.transform.localEulerAngles.y)));
+        var block = new MaterialPropertyBlock();
+        foreach (var renderer in go.GetComponents<Renderer>())
+            for (int slot = 0; slot < renderer.sharedMaterials.Length; slot++)
+            {
+                renderer.GetPropertyBlock(block, slot);
+                if (!block.isEmpty) parts.Add($"[slot {slot} {block}]");
+            }
         return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
     }
 

@@ -1,6 +1,5 @@
 // Stand-in for NodeCanvas's included CheckEvent condition (NodeCanvas.Tasks.Conditions): true
-// on the graph update that has received an event of that name through GraphOwner.SendEvent,
-// which it uses up.
+// on the graph update that has received an event of that name through GraphOwner.SendEvent.
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 
@@ -13,6 +12,6 @@ namespace NodeCanvas.Tasks.Conditions
 
         protected override string info => "[" + eventName + "]";
 
-        protected override bool OnCheck() => ownerGraph.ConsumeEvent(eventName.value);
+        protected override bool OnCheck() => ownerGraph.HasEvent(eventName.value);
     }
 }

@@ -240,14 +240,8 @@ namespace NodeCanvas.Framework
         /// <summary>Kept until the end of the graph's next update, for the conditions checking it.</summary>
         public void SendEvent(EventData data) => _events.Add(data);
 
-        /// <summary>Whether an event of that name came; it is used up.</summary>
-        internal bool ConsumeEvent(string eventName)
-        {
-            int index = _events.FindIndex(e => e.name == eventName);
-            if (index < 0) return false;
-            _events.RemoveAt(index);
-            return true;
-        }
+        /// <summary>Whether an event of that name came; every condition checking during this update sees it.</summary>
+        internal bool HasEvent(string eventName) => _events.Exists(e => e.name == eventName);
 
         protected void ClearEvents() => _events.Clear();
     }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.MaterialPropertyBlock (Unity engine): per-renderer values that
 // override a material slot's own (Renderer.Get/SetPropertyBlock).
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -17,5 +18,8 @@ namespace UnityEngine
         public Color GetColor(string name) => Values.TryGetValue(name, out var value) && value is Color c ? c : default;
         public Vector4 GetVector(string name) => Values.TryGetValue(name, out var value) && value is Vector4 v ? v : default;
         public void Clear() => Values.Clear();
+
+        /// <summary>The values, "name=value" each.</summary>
+        public override string ToString() => string.Join(" ", Values.Select(pair => $"{pair.Key}={pair.Value}"));
     }
 }

@@ -262,8 +262,8 @@ namespace Dalvovo.Tests
 
             var block = new MaterialPropertyBlock();
             segments.Single(s => s.name == "East").meshRenderer.GetPropertyBlock(block, 0);
-            Assert.Equal(new Vector4(4, 1, 0, 0), block.GetVector("_BaseMap_ST"));
-            Assert.Equal(new Vector4(4, 1, 0, 0), block.GetVector("_DetailMap_ST"));
+            Assert.Equal(new Vector4(4, 1, 0.5f, 0.25f), block.GetVector("_BaseMap_ST"));
+            Assert.Equal(new Vector4(4, 1, 0.5f, 0.25f), block.GetVector("_DetailMap_ST"));
         }
     }
 }

@@ -117,10 +117,12 @@ namespace Dalvovo.Tests
             public PSLifetimeScope Scope;
             public string Serial;
 
-            public Station()
+            public Station(string simulationType = "SIMULATION")
             {
                 World.BehindLicence();
                 World.SetProfile("PS");
+                World.Write("configuration/application/ConfigurationInfo.xml",
+                    $"<ConfigurationInfo><SimulationInfoType>{simulationType}</SimulationInfoType></ConfigurationInfo>");
                 World.Boot();
                 Assert.True(World.Until(() => (Scope = Object.FindObjectOfType<PSLifetimeScope>()) != null));
                 Serial = Resolve<ITelematicService>().GetSerialNumber();
@@ -290,16 +292,18 @@ namespace Dalvovo.Tests
             Assert.True(station.World.Until(() => TimeShown == "00:00:01"));
         }
 
-        [Fact]
-        public void AClientSessionsFlowGraphReachesTheConfiguredSimulationType()
+        [Theory]
+        [InlineData("SIMULATION", "Simulation")]
+        [InlineData("REPLAY", "Replay")]
+        public void AClientSessionsFlowGraphReachesTheConfiguredSimulationType(string simulationType, string state)
         {
-            using var station = new Station();
+            using var station = new Station(simulationType);
 
             station.Send(MessageType.JoinSession, Session());
 
             Assert.True(station.World.Until(() => Object.FindObjectOfType<ClientLifetimeScope>() != null && station.State == WorkflowState.Simulation));
             var flow = (NodeCanvas.StateMachines.FSM)Object.FindObjectOfType<ClientLifetimeScope>().GetComponentInChildren<NodeCanvas.StateMachines.FSMOwner>().graph;
-            Assert.True(station.World.Until(() => flow.currentStateName == "Simulation"));
+            Assert.True(station.World.Until(() => flow.currentStateName == state));
         }
 
         [Fact]
