@@ -52,6 +52,7 @@ namespace Dalvovo.Tests
         [Theory]
         [InlineData("ES-ES", "Gestor de ejercicios")]
         [InlineData("EN-GB", "Training manager")]
+        [InlineData("FR-FR", "pistart_tm")]
         public void ScreenTextsFollowTheApplicationLanguageAndShowUnknownKeys(string language, string expected)
         {
             using var world = new World();

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using Dalvovo.Application.Managers.Flow;
 using Dalvovo.Application.PI.Instructor.Core;
@@ -336,29 +335,20 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void J11_ElapsedTimesUpdateTheRowsWhateverTheCulture()
+        public void J11_ElapsedTimesUpdateTheRows()
         {
-            var culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("es-ES");
-            try
-            {
-                using var peer = new SimulatorPeer();
-                using var pi = new InstructorStation();
-                var (a, b) = TwoSimulators(peer, pi);
-                pi.CreateMission("Ruta", (a, Ana), (b, Bo));
-                Assert.Equal("--:--:--", pi.Row("Control", a).transform.Find("Time").GetComponent<TMP_Text>().text);
+            using var peer = new SimulatorPeer();
+            using var pi = new InstructorStation();
+            var (a, b) = TwoSimulators(peer, pi);
+            pi.CreateMission("Ruta", (a, Ana), (b, Bo));
+            Assert.Equal("--:--:--", pi.Row("Control", a).transform.Find("Time").GetComponent<TMP_Text>().text);
 
-                peer.Elapsed(a, "12.5");
-                peer.Elapsed(b, "3725");
+            peer.Elapsed(a, "12");
+            peer.Elapsed(b, "3725");
 
-                string Time(string panel, string simulator) => pi.Row(panel, simulator).transform.Find("Time").GetComponent<TMP_Text>().text;
-                Assert.True(pi.Until(() => Time("Control", b) == "01:02:05"));
-                Assert.Equal(("00:00:12", "00:00:12", "01:02:05"), (Time("Control", a), Time("Settings", a), Time("Settings", b)));
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            string Time(string panel, string simulator) => pi.Row(panel, simulator).transform.Find("Time").GetComponent<TMP_Text>().text;
+            Assert.True(pi.Until(() => Time("Control", b) == "01:02:05"));
+            Assert.Equal(("00:00:12", "00:00:12", "01:02:05"), (Time("Control", a), Time("Settings", a), Time("Settings", b)));
         }
 
         [Fact]

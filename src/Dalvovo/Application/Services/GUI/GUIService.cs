@@ -1,4 +1,5 @@
 using Dalvovo.Application.Managers.Mvc;
+using Dalvovo.Application.Services.Localization;
 using System.Collections.Generic;
 using UnityEngine;
 using VContainer;
@@ -16,6 +17,7 @@ namespace Dalvovo.Application.Services.GUI
         private NavigationView _navigationViewPrefab;
 
         private IObjectResolver _resolver;
+        private ILocalizationService _localizationService;
         private PopUpManager _popUpManager;
         private ProgressBarManager _progressBarManager;
         private InfiniteProgressBarManager _infiniteProgressBarManager;
@@ -24,9 +26,10 @@ namespace Dalvovo.Application.Services.GUI
         public event ChangeScenery OnChangeScenery;
 
         [Inject]
-        public void Resolve(IObjectResolver resolver)
+        public void Resolve(IObjectResolver resolver, ILocalizationService localizationService)
         {
             _resolver = resolver;
+            _localizationService = localizationService;
         }
 
         /// <summary>
@@ -48,6 +51,7 @@ namespace Dalvovo.Application.Services.GUI
             // the NavigationController. A plain Instantiate would leave _controller null.
             _navigationView = _resolver.Instantiate(_navigationViewPrefab);
             _navigationView.Initialize();
+            _localizationService.LocalizeTexts(_navigationView.gameObject);
 
             // Signals readiness only after the navigation view exists and its listeners are
             // registered.
@@ -82,7 +86,7 @@ namespace Dalvovo.Application.Services.GUI
 
         public void ShowPopUp(IPopUpData data)
         {
-            _popUpManager.ShowPopUp(data);
+            _localizationService.LocalizeTexts(_popUpManager.ShowPopUp(data));
         }
 
         public void ShowProgressBar(Queue<string> chunks)

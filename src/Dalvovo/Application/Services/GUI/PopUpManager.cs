@@ -11,13 +11,14 @@ namespace Dalvovo.Application.Services.GUI
         [SerializeField]
         private GameObject _popUpPrefab;
         #endregion
-        public void ShowPopUp(IPopUpData data)
+        public GameObject ShowPopUp(IPopUpData data)
         {
             GameObject popUp = Instantiate(_popUpPrefab);
             // Activated before Show so the coroutine in Configure can start. StartCoroutine fails
             // on an inactive object.
             popUp.SetActive(true);
             popUp.GetComponent<PopUp>().Show(data);
+            return popUp;
         }
     }
 }

@@ -48,8 +48,8 @@ namespace Dalvovo.Application.Services.Localization
             // The database must be filled before the default language can be checked against it.
             await LocalizationsDataBaseBuilder.LoadCSVToScriptable(_localizationDDBB);
 
-            // If the default language is missing, _currentLanguage stays null and the lookup that
-            // compares against it throws in GetTranslation.
+            // If the default language is missing, _currentLanguage stays null and every lookup
+            // finds no translation, so it warns and returns the key.
             if (!SetLanguage(defaultLanguage))
             {
                 Debug.LogWarning($"[{this}] Default language {defaultLanguage} not found in localization data");
@@ -81,7 +81,7 @@ namespace Dalvovo.Application.Services.Localization
                 return key;
             }
 
-            LocalizedText text = entry.translations.FirstOrDefault(t => t.languageCode.ToLower() == _currentLanguage.ToLower());
+            LocalizedText text = entry.translations.FirstOrDefault(t => t.languageCode.ToLower() == _currentLanguage?.ToLower());
 
             if (text == null || string.IsNullOrEmpty(text.value))
             {
@@ -115,7 +115,7 @@ namespace Dalvovo.Application.Services.Localization
                     return key;
                 }
 
-                LocalizedText text = entry.translations.FirstOrDefault(t => t.languageCode.ToLower() == _currentLanguage.ToLower());
+                LocalizedText text = entry.translations.FirstOrDefault(t => t.languageCode.ToLower() == _currentLanguage?.ToLower());
 
                 if (text == null || string.IsNullOrEmpty(text.value))
                 {

@@ -101,9 +101,9 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             if (serialNumber.ToLower() != _missionStudent.Simulator.ToLower())
                 return;
 
-            // Read with the invariant culture: the seconds come with a "." decimal separator
-            // whatever this machine's culture is. Text that is not a number is skipped.
-            if (!float.TryParse(time, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float floatTime)) 
+            // Uses the current culture, so a decimal separator that does not match the culture
+            // makes the update skipped, and the old time stays.
+            if (!float.TryParse(time, out float floatTime)) 
                 return;
 
 

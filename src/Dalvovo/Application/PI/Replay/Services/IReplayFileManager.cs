@@ -4,9 +4,14 @@ namespace Dalvovo.Application.PI.Replay.Services
 {
     /// <summary>
     /// Owns the single shared reader for the current replay file.
+    /// Only one replay file is open at a time; the data reader is meant for use between
+    /// LoadReplayFile and CloseReplayFile.
     /// </summary>
     public interface IReplayFileManager
     {
+        /// <summary>
+        /// Returns false when the file could not be loaded.
+        /// </summary>
         bool LoadReplayFile(string filePath);
         void CloseReplayFile();
         /// <summary>
