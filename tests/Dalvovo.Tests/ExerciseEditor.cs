@@ -214,13 +214,21 @@ namespace Dalvovo.Tests
             Press(list, $"List/{category}/Items/{action}");
         }
 
-        public void Rename(short id, string name)
+        public void Rename(short id, string name) => Type(Properties(id).Find("Name"), name);
+
+        /// <summary>Text typed into an input field and Enter pressed, as the start's type command does.</summary>
+        public void Type(Transform field, string text)
         {
-            var input = Properties(id).Find("Name").GetComponent<TMP_InputField>();
-            input.text = name;
-            input.onSubmit.Invoke(name);
+            var input = field.GetComponent<TMP_InputField>();
+            input.text = text;
+            input.onSubmit.Invoke(text);
+            input.onEndEdit.Invoke(text);
             Frames(1);
         }
+
+        /// <summary>The node panels of a route, in node order.</summary>
+        public Transform[] NodePanels(short route) => Properties(route).Cast<Transform>()
+            .Where(t => t.GetComponent<RouteNodePropertiesView>() != null).OrderBy(t => Text(t, "Id")).ToArray();
 
         public void Select(Transform dropdown, int option)
         {

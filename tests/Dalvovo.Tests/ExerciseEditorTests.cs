@@ -333,7 +333,8 @@ namespace Dalvovo.Tests
         }
 
         /// <summary>An object moved, rotated, scaled, renamed and hidden; a spawn point with an
-        /// event of two actions; a trigger deleted between them; a route of three nodes.</summary>
+        /// event of two actions; a trigger deleted between them; a route of three nodes with speeds
+        /// typed on the first and the last.</summary>
         private static void BuildExercise(ExerciseEditor editor)
         {
             var barrier = (ObjectWidgetView)editor.Create(LocalElements.Object, A, "Barrier");
@@ -363,6 +364,10 @@ namespace Dalvovo.Tests
             editor.Press(editor.Actions(2, "Start")[1], "Up");
             editor.Click(C + new Vector3(0, 0, 20));
             editor.CreateRoute(C, C + new Vector3(0, 0, 10), C + new Vector3(10, 0, 10));
+            editor.Click(C);
+            editor.Type(editor.NodePanels(3)[0].Find("Speed"), "30");
+            editor.Click(C + new Vector3(10, 0, 10));
+            editor.Type(editor.NodePanels(3)[2].Find("Speed"), "50");
         }
 
         [Fact]
@@ -387,6 +392,7 @@ namespace Dalvovo.Tests
             Assert.Equal(saved.exerciseElements.elementsList[0].transform.rotation.y, barrier.transform.Find("Spawn").localEulerAngles.y, 2);
             Near(new[] { C, C + new Vector3(0, 0, 10), C + new Vector3(10, 0, 10) }, editor.Nodes(3).Select(n => n.WidgetPosition));
             Assert.Equal(new short[] { 0, 1, 2 }, editor.Nodes(3).Select(n => n.idRouteNode));
+            Assert.Equal(new[] { "30", "", "50" }, editor.NodePanels(3).Select(p => p.Find("Speed").GetComponent<TMP_InputField>().text));
             editor.Click(A + new Vector3(5, 0, 0));
             Assert.Equal(("Valla", false), (editor.Properties(0).Find("Name").GetComponent<TMP_InputField>().text,
                 editor.Properties(0).Find("Visible").GetComponent<Toggle>().isOn));
@@ -400,7 +406,7 @@ namespace Dalvovo.Tests
             string Json(IEnumerable<ExerciseElementStruct> elements) => JsonConvert.SerializeObject(elements.OrderBy(e => e.id).Select(e => new
             {
                 e.id, e.elementType, e.prefabIndex, e.properties.mainProperties,
-                nodes = e.properties.secondaryProperties.Select(n => (n.position.x, n.position.z)),
+                nodes = e.properties.secondaryProperties.Select(n => (n.position.x, n.position.z, n.properties)),
                 position = (e.transform.position.x, e.transform.position.z), rotation = Mathf.Round(e.transform.rotation.y),
                 scale = (e.transform.scale.x, e.transform.scale.y, e.transform.scale.z),
                 events = e.events.Select(ev => new { ev.eventType, actions = ev.actions.Select(a => new { a.actionType, a.values }) })

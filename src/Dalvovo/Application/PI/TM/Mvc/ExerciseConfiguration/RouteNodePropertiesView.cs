@@ -1,7 +1,9 @@
+using Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mvc;
 using Dalvovo.Application.Managers.Mvc;
 using Dalvovo.Application.PI.TM.Mvc.ExerciseMap;
 using TMPro;
 using VContainer;
+using static Assets.dalvovo.core.application.managers.exercise.ExerciseSetup;
 
 namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
 {
@@ -52,6 +54,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
             SignalHub.GetSignal<SelectWidgetSignal>().AddListener(SelectRouteNode);
             SignalHub.GetSignal<AddMiddleRouteNodeSignal>().AddListener(UpdateNodeID);
             SignalHub.GetSignal<RemoveVisualRouteNodeSignal>().AddListener(RemoveRouteNode);
+            SignalHub.GetSignal<LoadSecondaryPropertiesFromSaveSignal>().AddListener(LoadSpeedFromSave);
         }
 
         protected override void RemoveListeners()
@@ -61,6 +64,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
             SignalHub.GetSignal<SelectWidgetSignal>().RemoveListener(SelectRouteNode);
             SignalHub.GetSignal<AddMiddleRouteNodeSignal>().RemoveListener(UpdateNodeID);
             SignalHub.GetSignal<RemoveVisualRouteNodeSignal>().RemoveListener(RemoveRouteNode);
+            SignalHub.GetSignal<LoadSecondaryPropertiesFromSaveSignal>().RemoveListener(LoadSpeedFromSave);
         }
 
         /// <summary>
@@ -110,6 +114,19 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
                 _nodeID++;
                 _idText.text = $"{_nodeID}";
             }
+        }
+
+        /// <summary>
+        /// Each node panel hears every saved node property, so it ignores those of other elements
+        /// and nodes.
+        /// </summary>
+        private void LoadSpeedFromSave(short elementID, short nodeID, IndividualProperty property)
+        {
+            if (elementID != _elementID || nodeID != _nodeID)
+                return;
+
+            _initialSpeed.SetTextWithoutNotify(property.value);
+            OnChangeInitialSpeed(property.value);
         }
 
         private void OnChangeInitialSpeed(string value)

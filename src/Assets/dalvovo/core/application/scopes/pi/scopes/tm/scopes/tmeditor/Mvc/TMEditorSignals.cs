@@ -23,6 +23,12 @@ namespace Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mv
     {
     }
     /// <summary>
+    /// Also carries the index of the route node that this property belongs to.
+    /// </summary>
+    public class LoadSecondaryPropertiesFromSaveSignal : Signal<short, short, ExerciseSetup.IndividualProperty>
+    {
+    }
+    /// <summary>
     /// Also carries the type of the event that this action belongs to.
     /// </summary>
     public class LoadActionFromSaveSignal : Signal<short, TMEventsEnum, ExerciseSetup.ExerciseActionStruct>

@@ -22,6 +22,7 @@ namespace Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mv
             SignalHub.AddSignal<ExitTMEditorSignal>();
             SignalHub.AddSignal<CreateExerciseElementFromSaveSignal>();
             SignalHub.AddSignal<LoadPropertiesFromSaveSignal>();
+            SignalHub.AddSignal<LoadSecondaryPropertiesFromSaveSignal>();
             SignalHub.AddSignal<LoadEventFromSaveSignal>();
             SignalHub.AddSignal<LoadActionFromSaveSignal>();
         }
@@ -34,6 +35,7 @@ namespace Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mv
             SignalHub.RemoveSignal<ExitTMEditorSignal>();
             SignalHub.RemoveSignal<CreateExerciseElementFromSaveSignal>();
             SignalHub.RemoveSignal<LoadPropertiesFromSaveSignal>();
+            SignalHub.RemoveSignal<LoadSecondaryPropertiesFromSaveSignal>();
             SignalHub.RemoveSignal<LoadEventFromSaveSignal>();
             SignalHub.RemoveSignal<LoadActionFromSaveSignal>();
         }

@@ -61,8 +61,9 @@ namespace Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mv
 
         /// <summary>
         /// Replays a saved setup as signals in a fixed order. Each element is created first, then
-        /// its main properties follow, then each event followed by its own actions. All of these
-        /// are keyed by the element id. An empty element list dispatches nothing.
+        /// its main properties follow, then the properties of each route node with the node's
+        /// index, then each event followed by its own actions. All of these are keyed by the
+        /// element id. An empty element list dispatches nothing.
         /// </summary>
         public void LoadExerciseElements(ExerciseSetup exerciseSetup)
         {
@@ -79,8 +80,12 @@ namespace Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mv
                     SignalHub.GetSignal<LoadPropertiesFromSaveSignal>().Dispatch(elementCopy.id, property);
                 }
 
-                foreach (var dependency in elementCopy.properties.secondaryProperties)
+                for (short node = 0; node < elementCopy.properties.secondaryProperties.Count; node++)
                 {
+                    foreach (IndividualProperty property in elementCopy.properties.secondaryProperties[node].properties)
+                    {
+                        SignalHub.GetSignal<LoadSecondaryPropertiesFromSaveSignal>().Dispatch(elementCopy.id, node, property);
+                    }
                 }
 
                 foreach (ExerciseEventStruct event_ in elementCopy.events)
