@@ -20,6 +20,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.HighDefinition;
 using VContainer;
+using VehiclePhysics;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -218,9 +219,46 @@ namespace Dalvovo.Tests
             Assert.Equal(0.6f, bus.Read<float>(DatabusChannel.Camera, DataBusKey.Gain), 5);
 
             Assert.Equal(0f, bus.Read<float>(DatabusChannel.Vehicle, DataBusKey.CurrentVehicleSpeed));
-            Assert.True(simulator.World.Logged(LogType.Error, "[Error 100.0] Channel [Vehicle] Key [CurrentVehicleSpeed] Not found on bus"));
+            Assert.False(simulator.World.Logged(LogType.Error, "Channel [Vehicle]"));
+            Assert.Equal(0f, bus.Read<float>(DatabusChannel.Vehicle, DataBusKey.Pitch));
+            Assert.True(simulator.World.Logged(LogType.Error, "[Error 100.0] Channel [Vehicle] Key [Pitch] Not found on bus"));
             Assert.Equal(0, bus.Read<int>(DatabusChannel.Camera, DataBusKey.Gain));
             Assert.True(simulator.World.Logged(LogType.Error, "[Error 100.1] Channel [Camera] Key [Gain] Cannot convert value from System.Single to System.Int32."));
+        }
+
+        [Fact]
+        public void TheVehiclesVelocityIsItsSpeedOnTheBusStartsItsEngineSoundAndGoesToTheMotionPlatformInG()
+        {
+            using var simulator = new Simulator();
+            using var platform = new UdpClient(new IPEndPoint(IPAddress.Loopback, VPCxcOutput.defaultPort)) { Client = { ReceiveTimeout = 2000 } };
+            var body = simulator.Vehicle.GetComponentByPiece<Rigidbody>(PieceType.PHYSIC);
+            body.GetComponent<VPCxcOutput>().sendAngularData = true;
+
+            // Speeding up by 4.9 m/s² forward and turning at 0.2 rad/s.
+            body.angularVelocity = new Vector3(0f, 0.2f, 0f);
+            for (int step = 1; step <= 3; step++)
+            {
+                body.velocity = body.transform.forward * (4.9f * Time.fixedDeltaTime * step);
+                simulator.World.Frames(1);
+            }
+            byte[] last = null;
+            while (platform.Available > 0 || last == null)
+            {
+                IPEndPoint from = null;
+                last = platform.Receive(ref from);
+                Assert.Equal(VPCxcOutput.defaultPort + 20, from.Port);
+            }
+
+            Assert.Equal(24, last.Length);
+            var data = Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5 }, i => BitConverter.ToSingle(last, i * 4));
+            Assert.Equal(-0.4997f, data[0], 3);
+            Assert.Equal(new[] { 0f, 0f, 0.2f, 0f, 0f }, data[1..]);
+
+            Assert.Equal(body.velocity.magnitude, simulator.Resolve<IDatabusService>().Read<float>(DatabusChannel.Vehicle, DataBusKey.CurrentVehicleSpeed));
+            var engine = Assert.Single(simulator.Vehicle.PlayerTransform.GetComponentsInChildren<AudioSource>());
+            Assert.Same(simulator.Vehicle.PlayerTransform, engine.transform.parent);
+            Assert.Equal(("Dragon8x8Engine", true, 50f, 5f), (engine.clip.name, engine.loop, engine.maxDistance, engine.minDistance));
+            Assert.InRange(engine.volume, 0.65f, 0.75f);
         }
 
         [Fact]

@@ -38,12 +38,6 @@ namespace Dalvovo.Tests
         private void Resolve(IVehicleService vehicleService) => VehicleService = vehicleService;
     }
 
-    /// <summary>The Dragon 8x8's engine sound with its engine clip mapped, as its vehicle piece would have it.</summary>
-    public class EngineSound : Dragon8x8AudioComponent
-    {
-        public void Map(SoundClip engine) => vehicleSFX = new Dalvovo.Utils.SerializableDictionary<VehicleSFXEnum, SoundClip> { [VehicleSFXEnum.SFX_8x8Dragon_Engine] = engine };
-    }
-
     /// <summary>
     /// A PS station behind the licence check in a session of the Dragon8x8 on the City: its spawn
     /// zones and station spawn points, the scenery's settings and ambience, spawning through the
@@ -194,7 +188,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void TheScenerysSettingsAreReadAndItsAmbiencePlaysAndTheEngineSoundsOnTheVehicleOnceItMoves()
+        public void TheScenerysSettingsAreReadAndItsAmbiencePlays()
         {
             using var session = new Session();
             var scenery = session.Resolve<ISceneryDatabaseService>();
@@ -207,21 +201,6 @@ namespace Dalvovo.Tests
 
             var ambience = Object.FindObjectOfType<SceneAudioService>().GetComponents<AudioSource>();
             Assert.Equal(new[] { "Birds 0.6 True", "InsideCar 0.4 True" }, ambience.Select(s => $"{s.clip.name} {s.volume} {s.loop}"));
-
-            var engine = new GameObject("EngineSound").AddComponent<EngineSound>();
-            session.Scope.Inject(engine);
-            engine.Map(new SoundClip { clip = (AudioClip)AssetFiles.Load("Data/Audio/Dragon8x8Engine"), volume = 1 });
-            engine.InjectDependencies(session.Resolve<IVehicleService>().Vehicle.MainVehicle);
-            var databus = session.Resolve<IDatabusService>();
-            databus.Write(DatabusChannel.Vehicle, DataBusKey.CurrentVehicleSpeed, new DatabusObject(DatabusChannel.Vehicle, DataBusKey.CurrentVehicleSpeed, 12f));
-            engine.OnFixedUpdate();
-            engine.OnFixedUpdate();
-
-            var source = Assert.Single(session.Vehicle.GetComponentsInChildren<AudioSource>(), s => s.clip?.name == "Dragon8x8Engine");
-            Assert.True(source.loop);
-            Assert.Equal(50f, source.maxDistance);
-            Assert.Equal(5f, source.minDistance);
-            Assert.InRange(source.volume, 0.65f, 0.75f);
         }
 
         [Fact]
