@@ -1,5 +1,5 @@
 // Stand-in for Enviro.EnviroManager (Enviro 3 sky and weather): the scene's sky manager with its
-// time module (date and time of day), weather module (the weather types and the current one)
+// time module (date and time of day), weather module (the current weather type)
 // and the cameras it renders for (the main one and additional ones). Nothing is rendered: the
 // state is kept for whoever reads it.
 using System;
@@ -75,7 +75,6 @@ namespace Enviro
     [Serializable]
     public class EnviroWeatherModule
     {
-        public List<EnviroWeatherType> weatherTypes = new List<EnviroWeatherType>();
         public EnviroWeatherType targetWeatherType;
 
         public void ChangeWeather(EnviroWeatherType type)

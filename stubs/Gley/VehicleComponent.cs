@@ -23,7 +23,6 @@ namespace Gley.TrafficSystem
         private float _speed;
 
         public MovementInfo MovementInfo { get; private set; }
-        public int VehicleIndex { get; private set; } = -1;
 
         /// <summary>Speed in metres per second.</summary>
         public float GetCurrentSpeedMS() => _speed;
@@ -47,7 +46,6 @@ namespace Gley.TrafficSystem
 
         internal void Initialize(int vehicleIndex, MovementInfo movementInfo, bool lightsOn)
         {
-            VehicleIndex = vehicleIndex;
             MovementInfo = movementInfo;
             _lights = GetComponent<IVehicleLightsComponent>();
             _lights?.Initialize();

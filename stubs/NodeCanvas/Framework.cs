@@ -289,8 +289,6 @@ namespace NodeCanvas.Framework
 
         public BBParameter() { }
 
-        public BBParameter(T value) { _value = value; }
-
         internal override Type valueType => typeof(T);
 
         public T value

@@ -3,7 +3,6 @@
 // WaitForFixedUpdate for the next fixed step, WaitUntil polls each frame.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -17,10 +16,8 @@ namespace Cysharp.Threading.Tasks
         internal readonly Task Task;
         internal UniTask(Task task) { Task = task; }
 
-        public static UniTask CompletedTask => new UniTask(System.Threading.Tasks.Task.CompletedTask);
         public TaskAwaiter GetAwaiter() => (Task ?? System.Threading.Tasks.Task.CompletedTask).GetAwaiter();
         public Task AsTask() => Task ?? System.Threading.Tasks.Task.CompletedTask;
-        public static UniTask<T> FromResult<T>(T value) => new UniTask<T>(System.Threading.Tasks.Task.FromResult(value));
 
         public void Forget() => Observe(Task);
 
@@ -58,8 +55,6 @@ namespace Cysharp.Threading.Tasks
         public static UniTask NextFrame() => NextFrameStart();
         public static UniTask WaitForFixedUpdate() => OnLoop(EngineLoop.FixedUpdate, () => true);
         public static UniTask WaitUntil(Func<bool> predicate) => OnLoop(EngineLoop.Update, predicate);
-        public static UniTask WaitWhile(Func<bool> predicate) => OnLoop(EngineLoop.Update, () => !predicate());
-        public static UniTask Delay(int millisecondsDelay) => Delay(TimeSpan.FromMilliseconds(millisecondsDelay));
 
         public static UniTask Delay(TimeSpan delay)
         {
@@ -67,14 +62,10 @@ namespace Cysharp.Threading.Tasks
             return OnLoop(EngineLoop.Update, () => Time.time >= until);
         }
 
-        public static UniTask WhenAll(IEnumerable<UniTask> tasks) => new UniTask(System.Threading.Tasks.Task.WhenAll(tasks.Select(t => t.AsTask())));
         public static UniTask WhenAll(IEnumerable<Task> tasks) => new UniTask(System.Threading.Tasks.Task.WhenAll(tasks));
-        public static UniTask WhenAll(params UniTask[] tasks) => WhenAll((IEnumerable<UniTask>)tasks);
-        public static async UniTask<T[]> WhenAll<T>(IEnumerable<UniTask<T>> tasks) => await System.Threading.Tasks.Task.WhenAll(tasks.Select(t => t.AsTask()));
 
         public static SwitchToThreadPoolAwaitable SwitchToThreadPool() => default;
         public static SwitchToMainThreadAwaitable SwitchToMainThread() => default;
-        public static UniTask RunOnThreadPool(Func<UniTask> action) => new UniTask(System.Threading.Tasks.Task.Run(() => action().AsTask()));
     }
 
     [AsyncMethodBuilder(typeof(AsyncUniTaskMethodBuilder<>))]
@@ -83,9 +74,6 @@ namespace Cysharp.Threading.Tasks
         internal readonly Task<T> Task;
         internal UniTask(Task<T> task) { Task = task; }
         public TaskAwaiter<T> GetAwaiter() => Task.GetAwaiter();
-        public Task<T> AsTask() => Task;
-        public void Forget() => UniTask.Observe(Task);
-        public static implicit operator UniTask(UniTask<T> task) => new UniTask(task.Task);
     }
 
     [AsyncMethodBuilder(typeof(AsyncUniTaskVoidMethodBuilder))]

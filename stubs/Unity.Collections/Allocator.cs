@@ -4,10 +4,7 @@ namespace Unity.Collections
 {
     public enum Allocator
     {
-        Invalid,
-        None,
         Temp,
-        TempJob,
         Persistent,
     }
 }

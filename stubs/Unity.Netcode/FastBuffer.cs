@@ -19,11 +19,8 @@ namespace Unity.Netcode
 
     public interface IReaderWriter
     {
-        bool IsReader { get; }
-        bool IsWriter { get; }
         void SerializeValue(ref string s, bool oneByteChars = false);
         void SerializeValue<T>(ref T value) where T : unmanaged;
-        void SerializeNetworkSerializable<T>(ref T value) where T : INetworkSerializable, new();
     }
 
     public struct BufferSerializer<TReaderWriter> where TReaderWriter : IReaderWriter
@@ -32,11 +29,8 @@ namespace Unity.Netcode
 
         public BufferSerializer(TReaderWriter implementation) { _implementation = implementation; }
 
-        public bool IsReader => _implementation.IsReader;
-        public bool IsWriter => _implementation.IsWriter;
         public void SerializeValue(ref string s, bool oneByteChars = false) => _implementation.SerializeValue(ref s, oneByteChars);
         public void SerializeValue<T>(ref T value) where T : unmanaged => _implementation.SerializeValue(ref value);
-        public void SerializeNetworkSerializable<T>(ref T value) where T : INetworkSerializable, new() => _implementation.SerializeNetworkSerializable(ref value);
     }
 
     public struct FastBufferWriter : IDisposable
@@ -55,7 +49,6 @@ namespace Unity.Netcode
         }
 
         public int Length => _buffer.Bytes.Count;
-        public int Capacity => _buffer.MaxSize;
 
         private void Append(ReadOnlySpan<byte> bytes)
         {
@@ -98,11 +91,8 @@ namespace Unity.Netcode
         {
             private readonly FastBufferWriter _writer;
             public Writer(FastBufferWriter writer) { _writer = writer; }
-            public bool IsReader => false;
-            public bool IsWriter => true;
             public void SerializeValue(ref string s, bool oneByteChars = false) => _writer.WriteValueSafe(s, oneByteChars);
             public void SerializeValue<T>(ref T value) where T : unmanaged => _writer.WriteValueSafe(value);
-            public void SerializeNetworkSerializable<T>(ref T value) where T : INetworkSerializable, new() => _writer.WriteNetworkSerializable(value);
         }
     }
 
@@ -125,9 +115,6 @@ namespace Unity.Netcode
 
         public FastBufferReader(byte[] buffer, Allocator allocator, int length = -1, int offset = 0)
             : this(new ArraySegment<byte>(buffer), allocator, length, offset) { }
-
-        public int Length => _buffer.Bytes.Length;
-        public int Position => _buffer.Position;
 
         private ReadOnlySpan<byte> Take(int count)
         {
@@ -163,11 +150,8 @@ namespace Unity.Netcode
         {
             private readonly FastBufferReader _reader;
             public Reader(FastBufferReader reader) { _reader = reader; }
-            public bool IsReader => true;
-            public bool IsWriter => false;
             public void SerializeValue(ref string s, bool oneByteChars = false) => _reader.ReadValueSafe(out s, oneByteChars);
             public void SerializeValue<T>(ref T value) where T : unmanaged => _reader.ReadValueSafe(out value);
-            public void SerializeNetworkSerializable<T>(ref T value) where T : INetworkSerializable, new() => _reader.ReadNetworkSerializable(out value);
         }
     }
 }

@@ -121,7 +121,6 @@ namespace Unity.Netcode
     {
         public NetworkTime(double time) { Time = time; }
         public double Time { get; }
-        public float TimeAsFloat => (float)Time;
     }
 
     public class NetworkSpawnManager
@@ -175,27 +174,17 @@ namespace Unity.Netcode
         {
             if (IsSpawned) Despawn(false);
         }
-
-        public bool TrySetParent(Transform parent, bool worldPositionStays = true)
-        {
-            transform.SetParent(parent, worldPositionStays);
-            return true;
-        }
-
-        public bool TrySetParent(NetworkObject parent, bool worldPositionStays = true) => TrySetParent(parent.transform, worldPositionStays);
     }
 
     public abstract class NetworkBehaviour : MonoBehaviour
     {
         public NetworkManager NetworkManager => NetworkManager.Singleton;
         public NetworkObject NetworkObject => GetComponentInParent<NetworkObject>();
-        public ulong NetworkObjectId => NetworkObject != null ? NetworkObject.NetworkObjectId : 0;
         public ulong OwnerClientId => NetworkObject != null ? NetworkObject.OwnerClientId : 0;
         public bool IsServer => NetworkManager != null && NetworkManager.IsServer;
         public bool IsClient => NetworkManager != null && NetworkManager.IsClient;
         public bool IsHost => NetworkManager != null && NetworkManager.IsHost;
         public bool IsOwner => NetworkObject != null && NetworkObject.IsOwner;
-        public bool IsSpawned => NetworkObject != null && NetworkObject.IsSpawned;
 
         public virtual void OnNetworkSpawn() { }
         public virtual void OnNetworkDespawn() { }
@@ -219,17 +208,15 @@ namespace Unity.Netcode
         public void NetworkSerialize<T>(BufferSerializer<T> serializer) where T : IReaderWriter => serializer.SerializeValue(ref _networkObjectId);
 
         public static implicit operator NetworkObjectReference(NetworkObject networkObject) => new NetworkObjectReference(networkObject);
-        public static implicit operator NetworkObjectReference(GameObject gameObject) => new NetworkObjectReference(gameObject.GetComponent<NetworkObject>());
     }
 
-    public enum SendTo { Server, NotServer, Owner, NotOwner, Everyone, ClientsAndHost, Me, NotMe }
+    public enum SendTo { Server, NotServer }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class RpcAttribute : Attribute
     {
         public RpcAttribute(SendTo target) { Target = target; }
         public SendTo Target { get; }
-        public bool RequireOwnership;
     }
 
     [AttributeUsage(AttributeTargets.Method)]

@@ -36,7 +36,5 @@ namespace UnityEngine.Audio
             _parameters[name] = value;
             return true;
         }
-
-        public bool GetFloat(string name, out float value) => _parameters.TryGetValue(name, out value);
     }
 }

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public enum MonoOrStereoscopicEye { Left, Right, Mono }
+        public enum MonoOrStereoscopicEye { Mono }
 
         private const float _DISPLAY_WIDTH = 1920f;
         private const float _DISPLAY_HEIGHT = 1080f;

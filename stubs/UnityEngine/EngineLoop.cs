@@ -46,7 +46,6 @@ namespace UnityEngine
         public static readonly List<Action> Update = new List<Action>();
         public static readonly List<Action> LateUpdate = new List<Action>();
 
-        public static SynchronizationContext MainContext => _context;
         public static bool IsMainThread => Thread.CurrentThread.ManagedThreadId == _mainThread;
 
         /// <summary>Clears the world and opens the first build scene of dataPath.</summary>
@@ -64,7 +63,7 @@ namespace UnityEngine
             AssetFiles.Clear();
             Application.dataPath = System.IO.Path.GetFullPath(dataPath);
             Application.QuitRequested = false;
-            Time.time = 0f; Time.fixedTime = 0f; Time.frameCount = 0; Time.timeScale = 1f;
+            Time.time = 0f; Time.fixedTime = 0f; Time.frameCount = 0;
             InstallContext();
             SceneManager.Reset();
         }
@@ -131,17 +130,6 @@ namespace UnityEngine
         {
             foreach (var c in Coroutines.ToList())
                 if (!c.Done && c.WakeAt == phase && c.SteppedFrame != Time.frameCount) c.Step();
-        }
-
-        /// <summary>Runs frames until the condition holds or maxFrames have run; returns the condition.</summary>
-        public static bool RunUntil(Func<bool> condition, int maxFrames = 1000)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (condition()) return true;
-                RunFrame();
-            }
-            return condition();
         }
 
         public static void RunFrames(int frames)

@@ -42,8 +42,6 @@ namespace UnityEngine
         public Scene scene => new Scene(_scene);
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -101,7 +99,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => ComponentList.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
-        public Component GetComponent(string type) => ComponentList.FirstOrDefault(c => c.GetType().Name == type);
 
         public bool TryGetComponent<T>(out T component)
         {
@@ -110,18 +107,12 @@ namespace UnityEngine
         }
 
         public T[] GetComponents<T>() => ComponentList.Where(c => !c._destroyed).OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => ComponentList.Where(c => !c._destroyed && type.IsInstanceOfType(c)).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-            => Descendants(includeInactive).SelectMany(g => g.GetComponents(type)).FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
             => Descendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive)
@@ -134,45 +125,10 @@ namespace UnityEngine
                 }
             return default;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = transform; t != null; t = t.parent) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
         private IEnumerable<GameObject> Descendants(bool includeInactive)
             => transform.SelfAndDescendants().Select(t => t.gameObject)
                 .Where(g => includeInactive || g._activeInHierarchy || g._scene == null);
-
-        public static GameObject Find(string name)
-        {
-            foreach (var scene in SceneManager.LiveScenes)
-            foreach (var root in scene.roots.ToList())
-            {
-                var found = name.Contains('/') ? root.transform.FindPath(name, true) : null;
-                if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
-                foreach (var t in root.transform.SelfAndDescendants())
-                    if (t.name == name && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-            => SceneManager.LiveScenes.SelectMany(s => s.roots.ToList())
-                .SelectMany(r => r.transform.SelfAndDescendants()).Select(t => t.gameObject)
-                .Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (var c in ComponentList.OfType<MonoBehaviour>().ToList())
-            {
-                var m = c.GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-                m?.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
-            }
-        }
 
         internal override void DestroyNow()
         {
@@ -202,22 +158,15 @@ namespace UnityEngine
         public Transform transform => _gameObject?.transform;
         public override string name { get => _gameObject?.name; set { if (_gameObject != null) _gameObject.name = value; } }
         public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
-        public bool CompareTag(string t) => _gameObject.tag == t;
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => _gameObject.GetComponents(results);
         public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => _gameObject.GetComponentsInChildren(includeInactive, results);
         public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
-        public T GetComponentInParent<T>(bool includeInactive) => _gameObject.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => _gameObject.SendMessage(methodName, value);
 
         internal override void DestroyNow()
         {
@@ -242,8 +191,5 @@ namespace UnityEngine
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 }

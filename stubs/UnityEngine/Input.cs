@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Input and KeyCode (Unity engine): the keyboard's held keys. A key
-// held through SimulatedKeyboard counts as down in the next frame the loop runs.
+// Stand-in for UnityEngine.Input and KeyCode (Unity engine): the keyboard's held keys.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,12 +16,5 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => DownFrames.TryGetValue(key, out int frame) && frame <= Time.frameCount;
 
         public static bool GetKeyDown(KeyCode key) => DownFrames.TryGetValue(key, out int frame) && frame == Time.frameCount;
-    }
-
-    public static class SimulatedKeyboard
-    {
-        public static void Hold(KeyCode key) => Input.DownFrames.TryAdd(key, Time.frameCount + 1);
-
-        public static void Release(KeyCode key) => Input.DownFrames.Remove(key);
     }
 }

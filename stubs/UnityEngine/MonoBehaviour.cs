@@ -139,43 +139,11 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
-        public void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine == null) return;
-            coroutine.Stop();
-            _coroutines.Remove(coroutine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in _coroutines.ToArray()) if (c.Routine == routine) StopCoroutine(c);
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in _coroutines.ToArray()) c.Stop();
             _coroutines.Clear();
         }
-
-        public void Invoke(string methodName, float time)
-        {
-            var m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            StartCoroutine(InvokeLater(() => m.Invoke(this, null), time));
-        }
-
-        private static IEnumerator InvokeLater(Action action, float time)
-        {
-            yield return new WaitForSeconds(time);
-            action();
-        }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -200,37 +168,8 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { Seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float _until;
-        public WaitForSecondsRealtime(float time) { _until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
 
     /// <summary>A running coroutine: a stack of enumerators advanced by the player loop.</summary>
     public sealed class Coroutine : YieldInstruction
@@ -240,7 +179,6 @@ namespace UnityEngine
         private readonly MonoBehaviour _owner;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _waitingOn;
-        internal readonly IEnumerator Routine;
         internal bool Done;
         internal int SteppedFrame = -1;
         internal Wake WakeAt = Wake.Update;
@@ -248,7 +186,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             _owner = owner;
-            Routine = routine;
             _stack.Push(routine);
             EngineLoop.Coroutines.Add(this);
         }

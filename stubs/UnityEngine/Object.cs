@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
     public enum FindObjectsInactive { Exclude, Include }
-    public enum FindObjectsSortMode { None, InstanceID }
+    public enum FindObjectsSortMode { None }
 
     public class Object
     {
@@ -21,7 +21,6 @@ namespace UnityEngine
         public virtual string name { get => _name; set => _name = value; }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => _instanceId;
         public override int GetHashCode() => _instanceId;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && _destroyed;
         public override string ToString() => $"{name} ({GetType().FullName})";
@@ -37,17 +36,12 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => (T)Clone(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => (T)Clone(original, null, false, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)Clone(original, parent, true, (position, rotation));
-        public static Object Instantiate(Object original) => Clone(original, null, false, null);
+            => (T)Clone(original, parent, worldPositionStays);
 
-        private static Object Clone(Object original, Transform parent, bool worldPositionStays, (Vector3, Quaternion)? pose)
+        private static Object Clone(Object original, Transform parent, bool worldPositionStays)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is ScriptableObject so)
@@ -61,12 +55,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             var clone = SerializedCopy.CloneHierarchy(source, map);
             clone.name = source.name + "(Clone)";
-            if (pose.HasValue)
-            {
-                clone.transform.position = pose.Value.Item1;
-                clone.transform.rotation = pose.Value.Item2;
-            }
-            clone.transform.SetParentInternal(parent, worldPositionStays && !pose.HasValue);
+            clone.transform.SetParentInternal(parent, worldPositionStays);
             clone.MoveToScene(parent != null ? parent.gameObject._scene : SceneManager.ActiveSceneData);
             clone.RefreshActivation();
             return original is Component ? map[original] : clone;
@@ -101,7 +90,6 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindObjectOfType<T>(false);
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object
             => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>(false);
         public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>(false);
         public static T FindAnyObjectByType<T>(FindObjectsInactive inactive) where T : Object
             => FindObjectOfType<T>(inactive == FindObjectsInactive.Include);
@@ -110,8 +98,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
             => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>(false);
-        public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode sortMode) where T : Object
-            => FindObjectsOfType<T>(inactive == FindObjectsInactive.Include);
 
         public static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {
@@ -129,5 +115,5 @@ namespace UnityEngine
     }
 
     [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { DontSave = 52 }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
         private static int _nextHandle;
         public readonly int handle = ++_nextHandle;
         public string name, path;
-        public int buildIndex = -1;
         public bool isLoaded = true;
         public readonly List<GameObject> roots = new List<GameObject>();
     }
@@ -26,11 +25,8 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneData Data;
         internal Scene(SceneData data) { Data = data; }
         public string name => Data?.name;
-        public string path => Data?.path;
-        public int buildIndex => Data?.buildIndex ?? -1;
         public bool isLoaded => Data != null && Data.isLoaded;
         public int handle => Data?.handle ?? 0;
-        public int rootCount => Data?.roots.Count ?? 0;
         public bool IsValid() => Data != null;
         public GameObject[] GetRootGameObjects() => Data?.roots.ToArray() ?? new GameObject[0];
         public static bool operator ==(Scene a, Scene b) => a.Data == b.Data;
@@ -47,8 +43,6 @@ namespace UnityEngine.SceneManagement
         internal static SceneData DontDestroyScene;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         internal static IEnumerable<SceneData> LiveScenes => Loaded.Concat(new[] { DontDestroyScene }).Where(s => s != null);
 
@@ -69,7 +63,7 @@ namespace UnityEngine.SceneManagement
             Loaded.Clear();
             DontDestroyScene = new SceneData { name = "DontDestroyOnLoad", path = "" };
             var first = BuildScenes.FirstOrDefault();
-            ActiveSceneData = new SceneData { name = first != null ? Path.GetFileNameWithoutExtension(first) : "Main", path = first ?? "", buildIndex = first != null ? 0 : -1 };
+            ActiveSceneData = new SceneData { name = first != null ? Path.GetFileNameWithoutExtension(first) : "Main", path = first ?? "" };
             Loaded.Add(ActiveSceneData);
         }
 
@@ -78,23 +72,13 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => new Scene(ActiveSceneData);
         public static Scene GetSceneAt(int index) => new Scene(Loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(Loaded.FirstOrDefault(s => s.name == name || s.path == name));
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(Loaded.FirstOrDefault(s => s.buildIndex == index));
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.IsValid() || !scene.isLoaded) return false;
-            var previous = ActiveSceneData;
-            ActiveSceneData = scene.Data;
-            activeSceneChanged?.Invoke(new Scene(previous), scene);
-            return true;
-        }
-
-        private static SceneData Resolve(string nameOrPath, out int buildIndex)
+        private static SceneData Resolve(string nameOrPath)
         {
             var scenes = BuildScenes;
-            buildIndex = Array.FindIndex(scenes, p => p == nameOrPath || Path.GetFileNameWithoutExtension(p) == nameOrPath);
+            var buildIndex = Array.FindIndex(scenes, p => p == nameOrPath || Path.GetFileNameWithoutExtension(p) == nameOrPath);
             if (buildIndex < 0) throw new ArgumentException($"Scene '{nameOrPath}' couldn't be loaded because it has not been added to the build settings");
-            return new SceneData { name = Path.GetFileNameWithoutExtension(scenes[buildIndex]), path = scenes[buildIndex], buildIndex = buildIndex };
+            return new SceneData { name = Path.GetFileNameWithoutExtension(scenes[buildIndex]), path = scenes[buildIndex] };
         }
 
         private static void Open(SceneData data, LoadSceneMode mode)
@@ -106,7 +90,6 @@ namespace UnityEngine.SceneManagement
                     foreach (var root in old.roots.ToList()) root.DestroyNow();
                     old.isLoaded = false;
                     Loaded.Remove(old);
-                    sceneUnloaded?.Invoke(new Scene(old));
                 }
                 ActiveSceneData = data;
             }
@@ -115,21 +98,15 @@ namespace UnityEngine.SceneManagement
         }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Open(Resolve(sceneName, out _), mode);
-        public static void LoadScene(int buildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(BuildScenes[buildIndex], mode);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => Open(Resolve(sceneName), mode);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            var data = Resolve(sceneName, out _);
+            var data = Resolve(sceneName);
             var op = new AsyncOperation();
             EngineLoop.Post(() => { Open(data, mode); op.Complete(); });
             return op;
         }
-
-        public static AsyncOperation LoadSceneAsync(int buildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-            => LoadSceneAsync(BuildScenes[buildIndex], mode);
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
@@ -141,13 +118,10 @@ namespace UnityEngine.SceneManagement
                 scene.Data.isLoaded = false;
                 Loaded.Remove(scene.Data);
                 if (ActiveSceneData == scene.Data) ActiveSceneData = Loaded.FirstOrDefault();
-                sceneUnloaded?.Invoke(scene);
                 op.Complete();
             });
             return op;
         }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
     }
 
     public static class SceneUtility
@@ -157,7 +131,5 @@ namespace UnityEngine.SceneManagement
             var scenes = SceneManager.BuildScenes;
             return buildIndex >= 0 && buildIndex < scenes.Length ? scenes[buildIndex] : "";
         }
-
-        public static int GetBuildIndexByScenePath(string scenePath) => Array.IndexOf(SceneManager.BuildScenes, scenePath);
     }
 }

@@ -7,10 +7,6 @@ namespace UnityEngine
     {
         public int x, y;
 
-        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
-
-        public static bool operator ==(Vector2Int a, Vector2Int b) => a.Equals(b);
-        public static bool operator !=(Vector2Int a, Vector2Int b) => !a.Equals(b);
         public bool Equals(Vector2Int o) => x == o.x && y == o.y;
         public override bool Equals(object o) => o is Vector2Int v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y);

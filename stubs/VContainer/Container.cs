@@ -1,6 +1,6 @@
 // Stand-in for VContainer (dependency injection for Unity): a small working container.
 // Register (Singleton, Scoped, Transient), RegisterInstance, As/AsSelf/AsImplementedInterfaces,
-// WithParameter by constructor parameter name or by type, [Inject] on fields, properties and
+// WithParameter by constructor parameter name, [Inject] on fields, properties and
 // methods (public and private), IReadOnlyList<T>/IEnumerable<T> of every registration of T
 // in the scope and its parents, and child scopes (Scoped gives each child its own instance).
 using System;
@@ -24,19 +24,15 @@ namespace VContainer
 
     public interface IObjectResolver : IDisposable
     {
-        object ApplicationOrigin { get; }
         object Resolve(Type type);
         bool TryResolve(Type type, out object resolved);
         void Inject(object instance);
-        IObjectResolver CreateScope(Action<IContainerBuilder> installation = null);
     }
 
     public interface IContainerBuilder
     {
-        object ApplicationOrigin { get; set; }
         T Register<T>(T registrationBuilder) where T : RegistrationBuilder;
         void RegisterBuildCallback(Action<IObjectResolver> container);
-        bool Exists(Type type, bool includeInterfaceTypes = false);
     }
 
     public class RegistrationBuilder
@@ -44,11 +40,10 @@ namespace VContainer
         internal readonly Type ImplementationType;
         internal readonly Lifetime Lifetime;
         internal readonly List<Type> InterfaceTypes = new List<Type>();
-        internal readonly List<(string name, Type type, object value)> Parameters = new List<(string, Type, object)>();
+        internal readonly List<(string name, object value)> Parameters = new List<(string, object)>();
         internal object Instance;
         internal Func<IObjectResolver, object> Factory;
         internal bool InjectInstance;
-        internal bool IsEntryPoint;
 
         public RegistrationBuilder(Type implementationType, Lifetime lifetime)
         {
@@ -57,8 +52,6 @@ namespace VContainer
         }
 
         public RegistrationBuilder As<TInterface>() => As(typeof(TInterface));
-        public RegistrationBuilder As<T1, T2>() => As(typeof(T1)).As(typeof(T2));
-        public RegistrationBuilder As<T1, T2, T3>() => As(typeof(T1)).As(typeof(T2)).As(typeof(T3));
 
         public RegistrationBuilder As(Type interfaceType)
         {
@@ -78,19 +71,7 @@ namespace VContainer
 
         public RegistrationBuilder WithParameter(string name, object value)
         {
-            Parameters.Add((name, null, value));
-            return this;
-        }
-
-        public RegistrationBuilder WithParameter<TParam>(TParam value)
-        {
-            Parameters.Add((null, typeof(TParam), value));
-            return this;
-        }
-
-        public RegistrationBuilder WithParameter(Type type, object value)
-        {
-            Parameters.Add((null, type, value));
+            Parameters.Add((name, value));
             return this;
         }
     }
@@ -99,7 +80,6 @@ namespace VContainer
     {
         internal readonly List<RegistrationBuilder> Registrations = new List<RegistrationBuilder>();
         internal readonly List<Action<IObjectResolver>> BuildCallbacks = new List<Action<IObjectResolver>>();
-        public object ApplicationOrigin { get; set; }
 
         public T Register<T>(T registrationBuilder) where T : RegistrationBuilder
         {
@@ -109,14 +89,11 @@ namespace VContainer
 
         public void RegisterBuildCallback(Action<IObjectResolver> callback) => BuildCallbacks.Add(callback);
 
-        public bool Exists(Type type, bool includeInterfaceTypes = false)
-            => Registrations.Any(r => r.ImplementationType == type || (includeInterfaceTypes && r.InterfaceTypes.Contains(type)));
-
         public IObjectResolver Build() => Build(null);
 
         internal Container Build(Container parent)
         {
-            var container = new Container(parent, Registrations, ApplicationOrigin);
+            var container = new Container(parent, Registrations);
             foreach (var r in Registrations.Where(r => r.InjectInstance && r.Instance != null))
                 container.Inject(r.Instance);
             foreach (var callback in BuildCallbacks) callback(container);
@@ -134,25 +111,15 @@ namespace VContainer
         private readonly HashSet<RegistrationBuilder> _resolving = new HashSet<RegistrationBuilder>();
         private bool _disposed;
 
-        public object ApplicationOrigin { get; }
-
-        internal Container(Container parent, List<RegistrationBuilder> registrations, object origin)
+        internal Container(Container parent, List<RegistrationBuilder> registrations)
         {
             _parent = parent;
-            ApplicationOrigin = origin;
             Registrations = registrations.ToList();
             foreach (var r in Registrations)
             {
                 if (r.InterfaceTypes.Count == 0) r.AsSelf();
                 foreach (var t in r.InterfaceTypes) _byType[t] = r;
             }
-        }
-
-        public IObjectResolver CreateScope(Action<IContainerBuilder> installation = null)
-        {
-            var builder = new ContainerBuilder();
-            installation?.Invoke(builder);
-            return builder.Build(this);
         }
 
         /// <summary>Registrations of this scope (not its parents) that provide type.</summary>
@@ -244,7 +211,7 @@ namespace VContainer
             return Construct(r.ImplementationType, r.Parameters);
         }
 
-        internal object Construct(Type type, List<(string name, Type type, object value)> parameters)
+        internal object Construct(Type type, List<(string name, object value)> parameters)
         {
             var ctors = type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             var ctor = ctors.FirstOrDefault(c => c.IsDefined(typeof(InjectAttribute), true))
@@ -256,11 +223,11 @@ namespace VContainer
             return instance;
         }
 
-        private object Argument(string name, Type type, List<(string name, Type type, object value)> parameters, Type owner)
+        private object Argument(string name, Type type, List<(string name, object value)> parameters, Type owner)
         {
             if (parameters != null)
                 foreach (var p in parameters)
-                    if ((p.name != null && p.name == name) || (p.name == null && p.type == type))
+                    if (p.name == name)
                         return p.value;
             if (TryResolve(type, out var value)) return value;
             throw new VContainerException(type, $"Failed to resolve {owner} : No such registration of type: {type}");
@@ -268,7 +235,7 @@ namespace VContainer
 
         public void Inject(object instance) => Inject(instance, null);
 
-        private void Inject(object instance, List<(string name, Type type, object value)> parameters)
+        private void Inject(object instance, List<(string name, object value)> parameters)
         {
             if (instance == null) return;
             var hierarchy = new List<Type>();
@@ -308,38 +275,16 @@ namespace VContainer
         public static RegistrationBuilder Register<T>(this IContainerBuilder builder, Lifetime lifetime)
             => builder.Register(new RegistrationBuilder(typeof(T), lifetime));
 
-        public static RegistrationBuilder Register<TInterface, TImplement>(this IContainerBuilder builder, Lifetime lifetime) where TImplement : TInterface
-            => builder.Register<TImplement>(lifetime).As<TInterface>();
-
-        public static RegistrationBuilder Register(this IContainerBuilder builder, Type type, Lifetime lifetime)
-            => builder.Register(new RegistrationBuilder(type, lifetime));
-
-        public static RegistrationBuilder Register<T>(this IContainerBuilder builder, Func<IObjectResolver, T> factory, Lifetime lifetime)
-            => builder.Register(new RegistrationBuilder(typeof(T), lifetime) { Factory = r => factory(r) });
-
         public static RegistrationBuilder RegisterInstance<T>(this IContainerBuilder builder, T instance)
         {
             var type = instance?.GetType() ?? typeof(T);
             var registration = builder.Register(new RegistrationBuilder(type, Lifetime.Singleton) { Instance = instance });
             return registration.As(typeof(T));
         }
-
-        public static RegistrationBuilder RegisterInstance<TInterface, TImplement>(this IContainerBuilder builder, TImplement instance) where TImplement : TInterface
-            => builder.RegisterInstance(instance).As<TInterface>();
     }
 
     public static class ObjectResolverExtensions
     {
         public static T Resolve<T>(this IObjectResolver resolver) => (T)resolver.Resolve(typeof(T));
-
-        public static bool TryResolve<T>(this IObjectResolver resolver, out T resolved)
-        {
-            var found = resolver.TryResolve(typeof(T), out var value);
-            resolved = found ? (T)value : default;
-            return found;
-        }
-
-        public static T ResolveOrDefault<T>(this IObjectResolver resolver, T defaultValue = default)
-            => resolver.TryResolve(out T value) ? value : defaultValue;
     }
 }

@@ -25,7 +25,6 @@ namespace VContainer.Unity
         public string TypeName;
         [NonSerialized] public LifetimeScope Object;
         public Type Type => string.IsNullOrEmpty(TypeName) ? null : AssetFiles.FindType(TypeName);
-        public static ParentReference Create<T>() where T : LifetimeScope => new ParentReference { TypeName = typeof(T).FullName };
     }
 
     public class LifetimeScope : MonoBehaviour, IDisposable
@@ -70,7 +69,7 @@ namespace VContainer.Unity
         public void Build()
         {
             Parent = GetRuntimeParent();
-            var builder = new ContainerBuilder { ApplicationOrigin = this };
+            var builder = new ContainerBuilder();
             builder.RegisterInstance(this).As<LifetimeScope>();
             Configure(builder);
             var container = builder.Build(Parent?.Container as Container);
@@ -123,9 +122,7 @@ namespace VContainer.Unity
     {
         public static RegistrationBuilder RegisterEntryPoint<T>(this IContainerBuilder builder, Lifetime lifetime = Lifetime.Singleton)
         {
-            var registration = builder.Register<T>(lifetime).AsImplementedInterfaces();
-            registration.IsEntryPoint = true;
-            return registration;
+            return builder.Register<T>(lifetime).AsImplementedInterfaces();
         }
 
         public static RegistrationBuilder RegisterComponent<T>(this IContainerBuilder builder, T component)
@@ -162,18 +159,6 @@ namespace VContainer.Unity
                     return component;
                 }
             }).As(typeof(T));
-
-        public static RegistrationBuilder RegisterComponentInHierarchy<T>(this IContainerBuilder builder)
-            => builder.Register(new RegistrationBuilder(typeof(T), Lifetime.Scoped)
-            {
-                Factory = resolver =>
-                {
-                    var found = UnityEngine.Object.FindObjectsOfType(typeof(T), true).FirstOrDefault()
-                                ?? throw new VContainerException(typeof(T), $"Component {typeof(T)} is not in this scene");
-                    resolver.Inject(found);
-                    return found;
-                }
-            }).As(typeof(T));
     }
 
     public static class ObjectResolverUnityExtensions
@@ -201,15 +186,9 @@ namespace VContainer.Unity
             => Spawn(resolver, prefab, () => UnityEngine.Object.Instantiate(prefab));
         public static T Instantiate<T>(this IObjectResolver resolver, T prefab, Transform parent, bool worldPositionStays = false) where T : Component
             => Spawn(resolver, prefab, () => UnityEngine.Object.Instantiate(prefab, parent, worldPositionStays));
-        public static T Instantiate<T>(this IObjectResolver resolver, T prefab, Vector3 position, Quaternion rotation) where T : Component
-            => Spawn(resolver, prefab, () => UnityEngine.Object.Instantiate(prefab, position, rotation));
-        public static T Instantiate<T>(this IObjectResolver resolver, T prefab, Vector3 position, Quaternion rotation, Transform parent) where T : Component
-            => Spawn(resolver, prefab, () => UnityEngine.Object.Instantiate(prefab, position, rotation, parent));
         public static GameObject Instantiate(this IObjectResolver resolver, GameObject prefab)
             => Spawn(resolver, prefab, () => UnityEngine.Object.Instantiate(prefab));
         public static GameObject Instantiate(this IObjectResolver resolver, GameObject prefab, Transform parent, bool worldPositionStays = false)
             => Spawn(resolver, prefab, () => UnityEngine.Object.Instantiate(prefab, parent, worldPositionStays));
-        public static GameObject Instantiate(this IObjectResolver resolver, GameObject prefab, Vector3 position, Quaternion rotation)
-            => Spawn(resolver, prefab, () => UnityEngine.Object.Instantiate(prefab, position, rotation));
     }
 }
