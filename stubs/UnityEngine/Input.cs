@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input and KeyCode (Unity engine): the keyboard's held keys.
+// Stand-in for UnityEngine.Input and KeyCode (Unity engine): the keyboard's held keys; no keyboard is
+// driven here, so none is ever held.
 using System.Collections.Generic;
 
 namespace UnityEngine
