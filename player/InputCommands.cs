@@ -1,11 +1,13 @@
 // The start's input commands, standing for the input devices: `press ACTION_ID [SECONDS]`
 // holds the button of a Rewired action (0.1 s by default) and `axis ACTION_ID VALUE` holds its
 // axis, both for the current player; `mouse X Y` moves the cursor; `cabin SIGNAL VALUE` sets a
-// cabin board signal by its BabelSignal name.
+// cabin board signal by its BabelSignal name; `key KEY+KEY [SECONDS]` holds keyboard keys together
+// (0.1 s by default).
 using System;
 using System.Globalization;
 using Dalvovo.Application.Services;
 using Rewired;
+using UnityEngine;
 
 public static class InputCommands
 {
@@ -23,6 +25,9 @@ public static class InputCommands
                 return true;
             case "mouse":
                 SimulatedInput.MoveMouse(Number(args[0]), Number(args[1]));
+                return true;
+            case "key":
+                SimulatedKeyboard.Hold(args.Length > 1 ? Number(args[1]) : 0.1f, Array.ConvertAll(args[0].Split('+'), Enum.Parse<KeyCode>));
                 return true;
             case "cabin":
                 CabinBoard.Board.Set(Enum.Parse<BabelSignal>(args[0], true).ToString(), Number(args[1]));

@@ -64,6 +64,7 @@ namespace UnityEngine
             Application.dataPath = System.IO.Path.GetFullPath(dataPath);
             Application.QuitRequested = false;
             Time.time = 0f; Time.fixedTime = 0f; Time.frameCount = 0;
+            Input.Held.Clear();
             InstallContext();
             SceneManager.Reset();
         }

@@ -184,6 +184,30 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
+        public void CtrlHShowsTheHostsNetworkStatusAndAgainHidesItWhileHAloneDoesNothing()
+        {
+            using var station = new Station();
+            station.Send(MessageType.StartSession, Session());
+            Assert.True(station.World.Until(() => Object.FindObjectOfType<HostLifetimeScope>() != null));
+            var status = station.Service.transform.Find("NetworkStatusHUD/Status");
+
+            SimulatedKeyboard.Hold(0.1f, KeyCode.H);
+            station.World.Frames(10);
+            Assert.False(status.gameObject.activeSelf);
+
+            SimulatedKeyboard.Hold(0.1f, KeyCode.LeftControl, KeyCode.H);
+            station.World.Frames(10);
+            Assert.True(status.gameObject.activeSelf);
+            var text = status.GetComponent<UnityEngine.UI.Text>().text;
+            Assert.StartsWith("Server\nLatency: 0.00 ms\nConnected Clients: 1\nServer Time: ", text);
+            Assert.EndsWith("\nNo traffic data available", text);
+
+            SimulatedKeyboard.Hold(0.1f, KeyCode.LeftControl, KeyCode.H);
+            station.World.Frames(10);
+            Assert.False(status.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void TheSessionsSceneryIsLoadedWithTheProgressBar()
         {
             using var station = new Station();
