@@ -5,6 +5,7 @@ using Dalvovo.Application.PS.Services;
 using Dalvovo.Application.Services;
 using Gley.TrafficSystem.Internal;
 using Gley.UrbanSystem.Internal;
+using Unity.Netcode;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -59,7 +60,7 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
-        public void ThePoolHasTheConfiguredCarsInTheDatabasesColoursWithTheDensitysShareOnTheRoad()
+        public void ThePoolHasTheConfiguredCarsAsTheHostsNetworkObjectsInTheDatabasesColoursWithTheDensitysShareOnTheRoad()
         {
             using var session = new HostSession("Day", "Sunny", "None");
             var colours = new[] { new Color(0.95f, 0.95f, 0.95f), new Color(0.6f, 0.05f, 0.05f), new Color(0.1f, 0.15f, 0.4f) };
@@ -67,6 +68,12 @@ namespace Dalvovo.Tests
             var cars = Cars();
             Assert.Equal(10, cars.Length);
             Assert.All(cars, car => Assert.StartsWith("KiaNiro", car.name));
+            Assert.All(cars, car =>
+            {
+                var networkObject = car.GetComponent<NetworkObject>();
+                Assert.Same(networkObject, NetworkManager.Singleton.SpawnManager.SpawnedObjects[networkObject.NetworkObjectId]);
+                Assert.Equal(NetworkManager.ServerClientId, networkObject.OwnerClientId);
+            });
             Assert.Equal(5, Active().Count);
             Assert.All(cars, car =>
             {

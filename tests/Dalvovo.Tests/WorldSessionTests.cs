@@ -215,7 +215,8 @@ namespace Dalvovo.Tests
                     { ""type"": ""Dalvovo.Tests.SpawnProbe"" },
                     { ""type"": ""Dalvovo.Application.PI.Replay.Services.RegistrableIdentity"", ""_registryTypes"": [ ""Replay"" ] } ] }");
                 world.Write("Data/Network/NetworkPrefabs.asset.json", @"{ ""type"": ""Unity.Netcode.NetworkPrefabsList"", ""PrefabList"": [
-                    { ""Prefab"": ""@Prefabs/Network/PersistentPlayer"" }, { ""Prefab"": ""@Prefabs/Network/CameraDiscovery"" }, { ""Prefab"": ""@Prefabs/Network/Probe"" } ] }");
+                    { ""Prefab"": ""@Prefabs/Network/PersistentPlayer"" }, { ""Prefab"": ""@Prefabs/Network/CameraDiscovery"" },
+                    { ""Prefab"": ""@Prefabs/Traffic/KiaNiro"" }, { ""Prefab"": ""@Prefabs/Network/Probe"" } ] }");
             });
             var instantiate = session.Resolve<IInstantiateService>();
             var vehicleService = session.Resolve<IVehicleService>();

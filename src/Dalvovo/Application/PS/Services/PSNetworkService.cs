@@ -205,7 +205,8 @@ namespace Dalvovo.Application.PS.Services
         }
 
         /// <summary>
-        /// A session stopped while it still loads closes once its simulation has started.
+        /// A session stopped while it still loads keeps its network, which its scope's networked
+        /// objects are spawned through, and closes once its simulation has started.
         /// </summary>
         private void StopSession()
         {
@@ -214,11 +215,16 @@ namespace Dalvovo.Application.PS.Services
 
             Debug.Log($"[{this}] Session stopped");
             _inSession = false;
-            Shutdown();
             SendBroadcastData(MessageType.SimulatorOutSession);
 
             if (_flowManager.CurrentState == WorkflowState.Simulation)
-                _flowManager.UpdateToPreviousScope();
+                LeaveSession();
+        }
+
+        private void LeaveSession()
+        {
+            Shutdown();
+            _flowManager.UpdateToPreviousScope();
         }
 
         private void OnWorkflowStateChanged(WorkflowState state)
@@ -228,7 +234,7 @@ namespace Dalvovo.Application.PS.Services
 
             if (!_inSession)
             {
-                _flowManager.UpdateToPreviousScope();
+                LeaveSession();
                 return;
             }
 
