@@ -303,6 +303,7 @@ namespace Dalvovo.Tests
             Assert.True(station.World.Until(() => Object.FindObjectOfType<HostLifetimeScope>() == null
                                                   && !SceneManager.GetSceneByName("City_oc").isLoaded));
             Assert.Null(Object.FindObjectOfType<PSStatusScreenView>());
+            Assert.Empty(Object.FindObjectsOfType<PopUp>());
             Assert.Equal(new ulong[] { 0 }, disconnected);
             Assert.True(station.World.Until(() => station.Has(MessageType.SimulatorOutSession)
                                                   && station.Count(MessageType.SimulatorAvailable) > available));

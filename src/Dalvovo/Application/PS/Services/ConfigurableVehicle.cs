@@ -100,10 +100,14 @@ namespace Dalvovo.Application.PS.Services
             OnFinishSpawn();
         }
 
+        /// <summary>
+        /// Its parts shut down, and the vehicle steps them no more until it is gone.
+        /// </summary>
         public void Shutdown()
         {
             foreach (var component in _components) component.Shutdown();
             _isReady = false;
+            enabled = false;
             Destroy(gameObject);
         }
 
