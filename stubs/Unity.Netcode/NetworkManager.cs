@@ -28,8 +28,13 @@ namespace Unity.Netcode
         public ulong LocalClientId { get; private set; }
         public NetworkClient LocalClient { get; private set; }
         public NetworkSpawnManager SpawnManager { get; } = new NetworkSpawnManager();
-        public List<NetworkClient> ConnectedClientsList { get; } = new List<NetworkClient>();
-        public IReadOnlyList<ulong> ConnectedClientsIds => ConnectedClientsList.Select(c => c.ClientId).ToList();
+        internal readonly List<NetworkClient> _connectedClients = new List<NetworkClient>();
+
+        /// <summary>Only the server may read the connected clients, as in Netcode.</summary>
+        public IReadOnlyList<NetworkClient> ConnectedClientsList
+            => IsServer ? _connectedClients : throw new NotServerException("ConnectedClientsList should only be accessed on server.");
+
+        public IReadOnlyList<ulong> ConnectedClientsIds => _connectedClients.Select(c => c.ClientId).ToList();
         public NetworkTime ServerTime => new NetworkTime(Time.timeAsDouble);
         public NetworkTime LocalTime => new NetworkTime(Time.timeAsDouble);
 
@@ -60,7 +65,7 @@ namespace Unity.Netcode
         {
             LocalClientId = clientId;
             LocalClient = new NetworkClient { ClientId = clientId };
-            ConnectedClientsList.Add(LocalClient);
+            _connectedClients.Add(LocalClient);
             if (NetworkConfig.PlayerPrefab != null)
             {
                 var player = Instantiate(NetworkConfig.PlayerPrefab).GetComponent<NetworkObject>();
@@ -75,10 +80,16 @@ namespace Unity.Netcode
             if (!IsListening) return;
             foreach (var spawned in SpawnManager.SpawnedObjects.Values.ToList()) spawned.Despawn();
             IsServer = IsClient = IsListening = false;
-            ConnectedClientsList.Clear();
+            _connectedClients.Clear();
             LocalClient = null;
             OnClientDisconnectCallback?.Invoke(LocalClientId);
         }
+    }
+
+    /// <summary>Thrown when a server-only member is used elsewhere.</summary>
+    public class NotServerException : Exception
+    {
+        public NotServerException(string message) : base(message) { }
     }
 
     [Serializable]
@@ -136,7 +147,7 @@ namespace Unity.Netcode
         }
 
         public NetworkObject GetPlayerNetworkObject(ulong clientId)
-            => NetworkManager.Singleton.ConnectedClientsList.FirstOrDefault(c => c.ClientId == clientId)?.PlayerObject;
+            => NetworkManager.Singleton._connectedClients.FirstOrDefault(c => c.ClientId == clientId)?.PlayerObject;
     }
 
     public class NetworkObject : MonoBehaviour

@@ -183,12 +183,15 @@ namespace Dalvovo.Tests
             Assert.Single(Object.FindObjectsOfType<HostLifetimeScope>().Cast<Object>().Concat(Object.FindObjectsOfType<ClientLifetimeScope>()));
         }
 
-        [Fact]
-        public void CtrlHShowsTheHostsNetworkStatusAndAgainHidesItWhileHAloneDoesNothing()
+        /// <summary>Only a server may read the connected clients: a client shows none.</summary>
+        [Theory]
+        [InlineData(MessageType.StartSession, "Server", "1")]
+        [InlineData(MessageType.JoinSession, "Client", "N/A")]
+        public void CtrlHShowsTheNetworkStatusAndAgainHidesItWhileHAloneDoesNothing(MessageType message, string role, string clients)
         {
             using var station = new Station();
-            station.Send(MessageType.StartSession, Session());
-            Assert.True(station.World.Until(() => Object.FindObjectOfType<HostLifetimeScope>() != null));
+            station.Send(message, Session());
+            Assert.True(station.World.Until(() => station.State == WorkflowState.Simulation));
             var status = station.Service.transform.Find("NetworkStatusHUD/Status");
 
             SimulatedKeyboard.Hold(0.1f, KeyCode.H);
@@ -199,7 +202,7 @@ namespace Dalvovo.Tests
             station.World.Frames(10);
             Assert.True(status.gameObject.activeSelf);
             var text = status.GetComponent<UnityEngine.UI.Text>().text;
-            Assert.StartsWith("Server\nLatency: 0.00 ms\nConnected Clients: 1\nServer Time: ", text);
+            Assert.StartsWith($"{role}\nLatency: 0.00 ms\nConnected Clients: {clients}\nServer Time: ", text);
             Assert.EndsWith("\nNo traffic data available", text);
 
             SimulatedKeyboard.Hold(0.1f, KeyCode.LeftControl, KeyCode.H);

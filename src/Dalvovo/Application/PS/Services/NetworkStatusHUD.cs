@@ -75,7 +75,8 @@ namespace Dalvovo.Application.PS.Services
 
                 statusText.text = $"{role}\n" +
                                   $"Latency: {latency:F2} ms\n" +
-                                  $"Connected Clients: {NetworkManager.Singleton.ConnectedClientsList.Count}\n" +
+                                  // Only the server may read the connected clients.
+                                  $"Connected Clients: {(NetworkManager.Singleton.IsServer ? NetworkManager.Singleton.ConnectedClientsList.Count.ToString() : "N/A")}\n" +
                                   $"Server Time: {NetworkManager.Singleton.ServerTime.Time:F2}\n" +
                                   $"{trafficData}";
             }
