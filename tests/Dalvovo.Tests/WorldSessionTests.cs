@@ -38,6 +38,15 @@ namespace Dalvovo.Tests
         private void Resolve(IVehicleService vehicleService) => VehicleService = vehicleService;
     }
 
+    /// <summary>A part that, once injected, spawns the networked probe itself.</summary>
+    public class NestingProbe : MonoBehaviour
+    {
+        public readonly List<GameObject> Spawned = new List<GameObject>();
+
+        [Inject]
+        private void Resolve(IInstantiateService instantiate) => instantiate.Create((GameObject)AssetFiles.Load("Prefabs/Network/Probe"), Spawned.Add);
+    }
+
     /// <summary>
     /// A PS station behind the licence check in a session of the Dragon8x8 on the City: its spawn
     /// zones and station spawn points, the scenery's settings and ambience, spawning through the
@@ -185,6 +194,14 @@ namespace Dalvovo.Tests
             Assert.Same(session.Vehicle, commander.transform.parent);
             AssertNear(new Vector3(0.7f, 1.6f, 2.6f), commander.transform.localPosition);
             Assert.Equal(90f, spawnPoints.GetPlayerSpawnPointFOV(0, 1));
+
+            // Shutting down takes the points and leaves what holds them.
+            spawnPoints.ShutdownService();
+            session.World.Frames(1);
+            Assert.False(driver);
+            Assert.False(commander);
+            Assert.True(collector);
+            Assert.True(session.Vehicle);
         }
 
         [Fact]
@@ -204,6 +221,25 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
+        public void ASceneryWithoutAnAudioSettingPlaysNoAmbienceAndAOneShotLeavesTheCallersSource()
+        {
+            using var session = new Session(prepare: world => world.Write("Data/Scenery/ScenesDataSetting.asset.json",
+                @"{ ""type"": ""Dalvovo.Application.PS.Services.SceneDataSetting"",
+                    ""_settings"": { ""DEFAULT"": { ""_spawnPointSetting"": ""@Data/Scenery/Default/SpawnPointSetting"" } } }"));
+
+            Assert.Null(session.Resolve<ISceneryDatabaseService>().Read<AudioSettings>());
+            Assert.Empty(Object.FindObjectOfType<SceneAudioService>().GetComponents<AudioSource>());
+
+            var own = session.Vehicle.gameObject.AddComponent<AudioSource>();
+            var source = own;
+            session.Resolve<ISceneAudioService>().PlayVehicleSFX(new SoundClip { clip = new AudioClip { length = 0.1f } }, session.Vehicle, ref source);
+            session.World.Frames(20);
+            Assert.Same(own, source);
+            Assert.True(own);
+            Assert.True(session.Vehicle);
+        }
+
+        [Fact]
         public void PrefabsSpawnedThroughTheInstantiateServiceReachTheirCallbackInjected()
         {
             GameObject networked = null;
@@ -214,6 +250,7 @@ namespace Dalvovo.Tests
                 world.Write("Prefabs/Network/LocalProbe.prefab.json", @"{ ""name"": ""LocalProbe"", ""position"": [1, 2, 3], ""components"": [
                     { ""type"": ""Dalvovo.Tests.SpawnProbe"" },
                     { ""type"": ""Dalvovo.Application.PI.Replay.Services.RegistrableIdentity"", ""_registryTypes"": [ ""Replay"" ] } ] }");
+                world.Write("Prefabs/Network/Nest.prefab.json", @"{ ""name"": ""Nest"", ""components"": [ { ""type"": ""Dalvovo.Tests.NestingProbe"" } ] }");
                 world.Write("Data/Network/NetworkPrefabs.asset.json", @"{ ""type"": ""Unity.Netcode.NetworkPrefabsList"", ""PrefabList"": [
                     { ""Prefab"": ""@Prefabs/Network/PersistentPlayer"" }, { ""Prefab"": ""@Prefabs/Network/CameraDiscovery"" },
                     { ""Prefab"": ""@Prefabs/Traffic/KiaNiro"" }, { ""Prefab"": ""@Prefabs/Network/Probe"" } ] }");
@@ -249,6 +286,12 @@ namespace Dalvovo.Tests
             Assert.Same(session.Vehicle, local.transform.parent);
             Assert.Equal(new Vector3(1, 2, 3), local.transform.localPosition);
             Assert.Same(local, replayed);
+
+            // A spawn made while another is under way: each callback gets its own object.
+            var nests = new List<GameObject>();
+            instantiate.Create((GameObject)AssetFiles.Load("Prefabs/Network/Nest"), nests.Add);
+            Assert.Equal("Nest(Clone)", Assert.Single(nests).name);
+            Assert.Equal("Probe(Clone)", Assert.Single(nests[0].GetComponent<NestingProbe>().Spawned).name);
         }
 
         [Fact]

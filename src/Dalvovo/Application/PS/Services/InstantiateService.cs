@@ -12,8 +12,6 @@ namespace Dalvovo.Application.PS.Services
     {
         private readonly IObjectResolver _objectResolver;
         private readonly IAddressablesService _assetsService;
-        
-        private Action<GameObject> _onSpawn;
 
         public event Action<GameObject> OnReplayGameObjectSpawned;
         
@@ -47,22 +45,20 @@ namespace Dalvovo.Application.PS.Services
 
         public void Create(GameObject prefab, Action<GameObject> onSpawn, SpawnSettings spawnSettings = null)
         {
-            _onSpawn = onSpawn;
-            
             if (prefab == null) throw new ArgumentNullException(nameof(prefab));
 
             // Check if it is a NetworkObject
             if (prefab.GetComponent<NetworkObject>() != null) 
             {
-                SpawnNetworked(prefab, spawnSettings);
+                SpawnNetworked(prefab, onSpawn, spawnSettings);
             }
             else 
             {
-                SpawnLocal(prefab, spawnSettings);
+                SpawnLocal(prefab, onSpawn, spawnSettings);
             }
         }
 
-        private void SpawnNetworked(GameObject prefab, SpawnSettings spawnSettings)
+        private void SpawnNetworked(GameObject prefab, Action<GameObject> onSpawn, SpawnSettings spawnSettings)
         {
             PlayerObjectSpawner playerObjectSpawner = NetworkManager.Singleton.LocalClient?.PlayerObject?.GetComponent<PlayerObjectSpawner>();
             
@@ -74,17 +70,17 @@ namespace Dalvovo.Application.PS.Services
                 
             playerObjectSpawner.RequestSpawnObject(
                 prefab,
-                OnNetworkObjectSpawned,
+                spawnedObject => OnNetworkObjectSpawned(spawnedObject, onSpawn),
                 spawnSettings
             );
         }
 
-        private void OnNetworkObjectSpawned(GameObject spawnedObject)
+        private void OnNetworkObjectSpawned(GameObject spawnedObject, Action<GameObject> onSpawn)
         {
-            BroadcastEvents(spawnedObject);
+            BroadcastEvents(spawnedObject, onSpawn);
         }
 
-        private void SpawnLocal(GameObject prefab, SpawnSettings spawnSettings)
+        private void SpawnLocal(GameObject prefab, Action<GameObject> onSpawn, SpawnSettings spawnSettings)
         {
             GameObject gameObject = _objectResolver.Instantiate(prefab);
 
@@ -96,12 +92,12 @@ namespace Dalvovo.Application.PS.Services
                     gameObject.transform.SetParent(spawnSettings.Parent.transform, false);
             }
 
-            BroadcastEvents(gameObject);
+            BroadcastEvents(gameObject, onSpawn);
         }
 
-        private void BroadcastEvents(GameObject spawnedObject)
+        private void BroadcastEvents(GameObject spawnedObject, Action<GameObject> onSpawn)
         {
-            _onSpawn?.Invoke(spawnedObject);
+            onSpawn?.Invoke(spawnedObject);
 
             if (ReplayUtils.IsReplayObject(spawnedObject))
                 OnReplayGameObjectSpawned?.Invoke(spawnedObject);

@@ -52,31 +52,32 @@ namespace Dalvovo.Application.PS.Services
             
             if (spawnSettings == null)
             {
-                RequestSpawnServerRpc(OwnerClientId, prefabIndex, requestId);
+                RequestSpawnServerRpc(prefabIndex, requestId);
             }
             else
             {
                 NetworkSpawnSettings networkSpawnSettings = new NetworkSpawnSettings(spawnSettings.Parent?.GetComponent<NetworkObject>(), spawnSettings.ResetTransformToParent);
-                RequestSpawnServerRpc(OwnerClientId, prefabIndex, networkSpawnSettings, requestId);
+                RequestSpawnServerRpc(prefabIndex, networkSpawnSettings, requestId);
             }
         }
 
         /// <summary>
-        /// Server RPC for spawning requests originating from non-authoritative clients.
+        /// Server RPC for spawning requests originating from non-authoritative clients. Only the
+        /// owner of this player object may call it, and the object is spawned for that owner.
         /// </summary>
-        [ServerRpc(RequireOwnership = false)]
-        private void RequestSpawnServerRpc(ulong networkClientId, int prefabIndex, ulong requestId)
+        [ServerRpc]
+        private void RequestSpawnServerRpc(int prefabIndex, ulong requestId)
         {
-            ServerSpawnObject(networkClientId, prefabIndex, null, requestId);
+            ServerSpawnObject(OwnerClientId, prefabIndex, null, requestId);
         }
 
         /// <summary>
         /// Server RPC for spawning requests that name a parent.
         /// </summary>
-        [ServerRpc(RequireOwnership = false)]
-        private void RequestSpawnServerRpc(ulong networkClientId, int prefabIndex, NetworkSpawnSettings spawnSettings, ulong requestId)
+        [ServerRpc]
+        private void RequestSpawnServerRpc(int prefabIndex, NetworkSpawnSettings spawnSettings, ulong requestId)
         {
-            ServerSpawnObject(networkClientId, prefabIndex, spawnSettings, requestId);
+            ServerSpawnObject(OwnerClientId, prefabIndex, spawnSettings, requestId);
         }
         
         private void ServerSpawnObject(ulong clientId, int prefabIndex, NetworkSpawnSettings spawnSettings, ulong requestId)

@@ -27,12 +27,15 @@ namespace Dalvovo.Application.PS.Services
         public override void Initialize()
         {
             // Every configured clip gets its own AudioSource on this GameObject, so all of them
-            // play at once.
+            // play at once. A scenery with no audio setting plays no ambience.
             AudioSettings data = _sceneryService.Read<AudioSettings>();
 
-            foreach (AudioClipConfig clipConfig in data.Clips)
+            if (data != null)
             {
-                PlayAmbient(clipConfig);
+                foreach (AudioClipConfig clipConfig in data.Clips)
+                {
+                    PlayAmbient(clipConfig);
+                }
             }
 
             // The manager is created only here, so PlayVehicleSFX called before Initialize finds

@@ -56,13 +56,13 @@ namespace Dalvovo.Application.PS.Services
             {
                 Destroy(spawnZone.Value.transform.root.gameObject);
             }
-            // Player spawn points parented under this service or under a vehicle share that root,
-            // and Destroy on it takes the whole tree with them.
+            // Player spawn points sit under this service, a vehicle or a scene object, so only
+            // each point's own object is destroyed.
             foreach (KeyValuePair<int, Dictionary<int,SpawnPointDescriptor>> spawnPoints in _playerSpawnPoints)
             {
                 foreach (KeyValuePair<int, SpawnPointDescriptor> spawnPoint in spawnPoints.Value)
                 {
-                    Destroy(spawnPoint.Value.transform.root.gameObject);
+                    Destroy(spawnPoint.Value.gameObject);
                 }
             }
             _spawnZones.Clear();
@@ -136,8 +136,7 @@ namespace Dalvovo.Application.PS.Services
             GameObject spawnPointObject = new($"SpawnPoint_{playerId}_{spawnPointIndex}");
             spawnPointObject.transform.position = spawnPointData.Position;
             spawnPointObject.transform.eulerAngles = spawnPointData.Rotation;
-            // Parented under this service, so these points share its root and are destroyed with
-            // it on Shutdown.
+            // Parented under this service; Shutdown destroys each point.
             spawnPointObject.transform.parent = this.transform;
 
             SpawnPointDescriptor spawnPointDescriptor = spawnPointObject.AddComponent<SpawnPointDescriptor>();

@@ -33,16 +33,17 @@ namespace Dalvovo.Application.PS.Services
         /// </summary>
         public void PlayVehicleSFX(SoundClip soundClip, Transform vehicleTransform, ref AudioSource audioSource, float volume = -1f, bool loop = false, float maxDistance = 50f, float minDistance = 5f)
         {
-            if (audioSource == null)
+            bool created = audioSource == null;
+            if (created)
             {
                 audioSource = GameObject.Instantiate(_vehicleSFXSourcePrefab, vehicleTransform);
             }
 
             ConfigureAudioSource(audioSource, soundClip, volume, loop, maxDistance, minDistance);
 
-            // A non-looping sound destroys its GameObject after one clip length, but the caller's
-            // reference is not cleared, so reusing it afterwards hits a destroyed object.
-            if (!loop) GameObject.Destroy(audioSource.gameObject, soundClip.clip.length);
+            // A non-looping sound destroys the source created for it after one clip length; a
+            // source the caller gave stays the caller's.
+            if (!loop && created) GameObject.Destroy(audioSource.gameObject, soundClip.clip.length);
         }
 
         /// <summary>
