@@ -31,8 +31,13 @@ public class CameraFrustumGizmos : MonoBehaviour
     {
         Camera[] cameras = Camera.allCameras;
         // Rebuilt on every draw from cameras currently present, so colors of removed cameras
-        // become available again.
+        // become available again; those of present cameras are claimed before any new camera
+        // picks one.
         _usedColors.Clear();
+        foreach (Camera cam in cameras)
+        {
+            if (cam != null && _cameraColors.TryGetValue(cam, out Color owned)) _usedColors.Add(owned);
+        }
 
         foreach (Camera cam in cameras)
         {

@@ -36,5 +36,7 @@ namespace UnityEngine.Audio
             _parameters[name] = value;
             return true;
         }
+
+        public bool GetFloat(string name, out float value) => _parameters.TryGetValue(name, out value);
     }
 }

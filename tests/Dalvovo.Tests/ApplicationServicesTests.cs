@@ -1,13 +1,16 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Dalvovo.Application.Core.Orchestrator;
 using Dalvovo.Application.PI.Core;
+using Dalvovo.Application.PS.Services;
 using Dalvovo.Application.Services;
 using Dalvovo.Application.Services.GUI;
 using Dalvovo.Application.Services.Localization;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.UI;
 using VContainer;
 using VContainer.Unity;
@@ -38,6 +41,19 @@ namespace Dalvovo.Tests
             Assert.Single(UnityEngine.Object.FindObjectsOfType<PopUp>());
             Assert.False(app.Resolve<IApplicationOrchestrator>().IsReady);
             Assert.Null(UnityEngine.Object.FindObjectOfType<PILifetimeScope>());
+        }
+
+        [Fact]
+        public void AMutedMasterVolumeGivesTheMixersFloor()
+        {
+            using var world = new World();
+            var product = Path.Combine(world.DataPath, "configuration/application/ProductInfo.xml");
+            File.WriteAllText(product, File.ReadAllText(product).Replace("<MasterVolume>1</MasterVolume>", "<MasterVolume>0</MasterVolume>"));
+            var app = Boot(world);
+
+            Assert.True(world.Until(() => app.Resolve<IAudioService>().IsServiceReady));
+            Assert.True(((AudioMixer)AssetFiles.Load("Data/Audio/MasterMixer")).GetFloat("MasterVolume", out float decibels));
+            Assert.Equal(-80f, decibels, 3);
         }
 
         private static LocalizedStringTMP Text(string key)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -20,6 +21,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.HighDefinition;
 using VContainer;
+using VContainer.Unity;
 using VehiclePhysics;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -132,6 +134,22 @@ namespace Dalvovo.Tests
             Assert.Equal(new[] { "Untagged", "MainCamera", "Untagged" }, cameras.Select(c => c.tag));
             Assert.Same(cameras[1], EnviroManager.instance.Camera);
             Assert.Single(cameras, c => c.GetComponent<AudioListener>() != null);
+        }
+
+        [Fact]
+        public void AScreensFieldOfViewOverrideShapesItsOffAxisProjection()
+        {
+            using var session = new HostSession(prepare: world =>
+            {
+                world.SetApplicationInfo("HardwardSettings", "<ScreensCount>2</ScreensCount>");
+                var vehicle = Path.Combine(world.DataPath, "Data/Vehicles/Dragon8x8.asset.json");
+                File.WriteAllText(vehicle, File.ReadAllText(vehicle).Replace(@"""3"": {", @"""2"": { ""screenConfigurations"": [ { ""_screenPos"": ""Main"" },
+                    { ""_screenPos"": ""MainRight"", ""_overrideConfiguration"": { ""_fovOverride"": true, ""_hFov"": 40 } } ] }, ""3"": {"));
+            });
+            var mainRight = ((LogicCamera)session.Resolve<ICameraService>().LogicCamera).SimulationCameras[1].Cam;
+
+            Assert.Equal(40f, HorizontalFov(mainRight), 3);
+            Assert.Equal(1f / Mathf.Tan(20f * Mathf.Deg2Rad), mainRight.projectionMatrix[0, 0], 4);
         }
 
         [Fact]
@@ -259,6 +277,31 @@ namespace Dalvovo.Tests
             Assert.Same(simulator.Vehicle.PlayerTransform, engine.transform.parent);
             Assert.Equal(("Dragon8x8Engine", true, 50f, 5f), (engine.clip.name, engine.loop, engine.maxDistance, engine.minDistance));
             Assert.InRange(engine.volume, 0.65f, 0.75f);
+        }
+
+        /// <summary>A component writer that keeps the calls it gets, a run of steps as one.</summary>
+        private sealed class ProbeWriter : IDatabusComponentWriter
+        {
+            public readonly List<string> Calls = new List<string>();
+            public void Inject(IDatabusService databusService) => Calls.Add("Inject");
+            public void Initialize() => Calls.Add("Initialize");
+            public void FixedUpdate() { if (Calls.Last() != "FixedUpdate") Calls.Add("FixedUpdate"); }
+            public void Dispose() => Calls.Add("Dispose");
+        }
+
+        [Fact]
+        public void AWriterMadeWhileTheSimulationRunsStartsItsWritersAtOnceAndDisposesThemWhenItEnds()
+        {
+            using var session = new HostSession();
+            var writer = session.Host.Instantiate((GameObject)AssetFiles.Load("Prefabs/Services/DatabusWriter")).GetComponent<DatabusWriter>();
+            var probe = new ProbeWriter();
+
+            writer.AddWriter(probe);
+            session.World.Frames(2);
+            session.Stop();
+
+            Assert.Equal(new[] { "Inject", "Initialize", "FixedUpdate", "Dispose" }, probe.Calls);
+            Assert.False(writer);
         }
 
         [Fact]

@@ -108,11 +108,13 @@ namespace Dalvovo.Application.PS.Services
         }
 
         /// <summary>
-        /// Removes every subscription made in OnInputServiceReady. If the service never became
-        /// ready, the fields are still null when these calls run.
+        /// Removes every subscription made in OnInputServiceReady, and the wait for the ready
+        /// event. If the service never became ready, the fields are still null when these calls
+        /// run.
         /// </summary>
         public void Dispose()
         {
+            _inputService.OnServiceReady -= OnInputServiceReady;
             _inputService.UnsubscribeButtonPressed(_driving, (int)ActionEnum.CHANGECAMERAPIVOTTODRIVING);
 
             _inputService.UnsubscribeButtonPressed(_spawnAt1, (int)ActionEnum.CHANGECAMERAPIVOTOUT1);

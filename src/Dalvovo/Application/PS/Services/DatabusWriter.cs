@@ -22,12 +22,11 @@ namespace Dalvovo.Application.PS.Services
             _databusService = databusService;
             _flowManager = flowManager;
 
-            // If the simulation is already running, the writers are started now and the state
-            // handler is never subscribed. In that case ExitSimulation will not dispose them.
+            // If the simulation is already running, the writers are started now; the state
+            // handler is subscribed either way, so ExitSimulation disposes them.
             if (_flowManager.CurrentState == WorkflowState.Simulation)
             {
                 InitializeWriters();
-                return;
             }
             
             _flowManager.OnWorkflowStateChanged += OnWorkflowStateChanged;
@@ -49,7 +48,8 @@ namespace Dalvovo.Application.PS.Services
         }
         
         /// <summary>
-        /// The writer gets the bus before being listed, so it can write on its first step.
+        /// The writer gets the bus before being listed, so it can write on its first step. A
+        /// writer added while the simulation runs is initialized at once.
         /// </summary>
         public void AddWriter(IDatabusComponentWriter writer)
         {
@@ -57,6 +57,10 @@ namespace Dalvovo.Application.PS.Services
             {
                 writer.Inject(_databusService);
                 _writers.Add(writer);
+                if (_flowManager.CurrentState == WorkflowState.Simulation)
+                {
+                    writer.Initialize();
+                }
             }
         }
 

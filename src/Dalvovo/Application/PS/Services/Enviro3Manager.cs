@@ -156,7 +156,8 @@ namespace Dalvovo.Application.PS.Services
         {
             if (_currentWeather != null)
             {
-                // Resets the previous pair before the new clone replaces it.
+                // Destroys the previous clone and resets the pair before the new clone replaces it.
+                UnityEngine.Object.Destroy(_currentWeather.copyWeather);
                 _currentWeather.Reset();
             }
 

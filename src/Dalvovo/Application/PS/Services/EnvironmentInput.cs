@@ -99,12 +99,13 @@ namespace Dalvovo.Application.PS.Services
 
         /// <summary>
         /// Uses the same button numbers as the subscriptions; if Dispose runs before readiness, the
-        /// delegates passed are still null.
+        /// delegates passed are still null and the wait for the ready event ends.
         /// </summary>
         public void Dispose()
         {
             if (_inputService != null)
             {
+                _inputService.OnServiceReady -= OnInputServiceReady;
                 _inputService.UnsubscribeButtonPressed(_dayPhaseSunrise, 50);
                 _inputService.UnsubscribeButtonPressed(_dayPhaseDay, 51);
                 _inputService.UnsubscribeButtonPressed(_dayPhaseSunset, 52);

@@ -72,9 +72,9 @@ namespace Dalvovo.Application.PS.Services
 
         public void SetVolume(float volume)
         {
-            // Converts linear volume to decibels: 1 gives 0 dB and 0.1 gives -20 dB. A value of 0
-            // gives log10(0), which is negative infinity.
-            audioMixer.SetFloat("MasterVolume", Mathf.Log10(volume) * 20);
+            // Converts linear volume to decibels: 1 gives 0 dB and 0.1 gives -20 dB. A muted 0
+            // gives the mixer's floor of -80 dB, as 0.0001 does.
+            audioMixer.SetFloat("MasterVolume", Mathf.Log10(Mathf.Max(volume, 0.0001f)) * 20);
         }
 
         public static void PlayAmbient(AmbientEnum clipEnum, Transform transform, float volume = -1f)

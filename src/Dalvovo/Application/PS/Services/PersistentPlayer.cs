@@ -79,10 +79,10 @@ namespace Dalvovo.Application.PS.Services
 
             internal set
             {
+                _isReady = value;
+
                 if (value)
                     onReady?.Invoke(this);
-
-                _isReady = value;
             }
         }
 

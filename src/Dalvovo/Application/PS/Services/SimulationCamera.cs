@@ -41,8 +41,10 @@ namespace Dalvovo.Application.PS.Services
             if (useOffAxis)
             {
                 // A custom matrix freezes projection. Later changes to fieldOfView or aspect do
-                // not affect it until the next reset.
-                Cam.projectionMatrix = GetOffAxisProjection(Cam, offsetDegrees, horizontalFOV);
+                // not affect it until the next reset, so it is built with the screen's FOV
+                // override when there is one.
+                var overrideConfig = ScreenConfiguration.OverrideConfig;
+                Cam.projectionMatrix = GetOffAxisProjection(Cam, offsetDegrees, overrideConfig.FovOverride ? overrideConfig.HFov : horizontalFOV);
             }
 
             // Overrides run last so they win over the computed layout.
