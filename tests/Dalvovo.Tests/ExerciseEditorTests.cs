@@ -258,6 +258,19 @@ namespace Dalvovo.Tests
 
             editor.Zoom(-30f);
             Assert.All(editor.Nodes(id), node => Near(new Vector3(10, 10, 10), node.transform.Find("Interactables").localScale));
+
+            // While the route is edited, a click on another widget adds no node, and a click held
+            // past the drag time without moving adds one.
+            editor.Create(LocalElements.SpawnPoints, C);
+            editor.Click(points[2]);
+            editor.Submenu(editor.Nodes(id)[2], "Route");
+            editor.Click(C);
+            var end = points[2] + new Vector3(10, 0, 0);
+            editor.Point(end);
+            SimulatedInput.Press(RewiredActions.TrainingManager.SelectElement, 0.4f);
+            editor.Frames(30);
+            editor.RightClick(end);
+            Near(new[] { points[0], middle, points[2], end }, editor.Nodes(id).Select(n => n.WidgetPosition));
         }
 
         [Fact]
@@ -427,7 +440,8 @@ namespace Dalvovo.Tests
                 { ""id"": 5, ""elementType"": ""SpawnPoints"", ""prefabIndex"": 0,
                   ""properties"": { ""mainProperties"": [ { ""propertyType"": ""Name"", ""value"": ""Salida"" }, { ""propertyType"": ""Visible"", ""value"": ""True"" } ], ""secondaryProperties"": [] },
                   ""transform"": { ""position"": { ""x"": 10, ""y"": 0, ""z"": 0 }, ""rotation"": { ""x"": 0, ""y"": 90, ""z"": 0 }, ""scale"": { ""x"": 1, ""y"": 1, ""z"": 1 } },
-                  ""events"": [ { ""eventType"": ""Start"", ""actions"": [ { ""actionType"": ""Weather"", ""values"": [ ""Snow"", ""Moderate"" ] } ] } ] },
+                  ""events"": [ { ""eventType"": ""Start"", ""actions"": [ { ""actionType"": ""Weather"", ""values"": [ ""Snow"", ""Moderate"" ] },
+                    { ""actionType"": ""Hour"", ""values"": [ ""Dusk"" ] }, { ""actionType"": ""Weather"", ""values"": [ ""Storm"", ""High"" ] } ] } ] },
                 { ""id"": 1, ""elementType"": ""Route"", ""prefabIndex"": 0,
                   ""properties"": { ""mainProperties"": [ { ""propertyType"": ""Name"", ""value"": ""Ruta"" }, { ""propertyType"": ""Visible"", ""value"": ""False"" } ],
                     ""secondaryProperties"": [ { ""position"": { ""x"": -10, ""y"": 0, ""z"": 0 }, ""properties"": [] }, { ""position"": { ""x"": -10, ""y"": 0, ""z"": 10 }, ""properties"": [] } ] },
@@ -441,7 +455,9 @@ namespace Dalvovo.Tests
             Assert.Equal(90f, editor.Widget(5).WidgetInfo.rotation.eulerAngles.y, 2);
             Assert.Equal(2, editor.Nodes(1).Length);
             Assert.Equal(("Ruta", false), (((RouteProperty)editor.Configuration.Elements[1].ElementProperty).Name, ((RouteProperty)editor.Configuration.Elements[1].ElementProperty).Visible));
-            Assert.Equal(new[] { "Snow", "Moderate" }, editor.Configuration.Elements[5].Events[TMEventsEnum.Start].Actions.Single().Values);
+            // A day phase or weather this product does not offer comes back as its first one.
+            Assert.Equal(new[] { "Snow,Moderate", "Sunrise", "Sunny,None" },
+                editor.Configuration.Elements[5].Events[TMEventsEnum.Start].Actions.Select(a => string.Join(",", a.Values)));
             Assert.Equal((short)6, editor.Create(LocalElements.Trigger, C).IdElement);
         }
 

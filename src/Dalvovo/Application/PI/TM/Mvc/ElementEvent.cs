@@ -69,7 +69,7 @@ namespace Dalvovo.Application.PI.TM.Mvc
                 return true;
             }
 
-            Debug.LogError("Cant move to index" + index + move);
+            Debug.LogError("Cant move to index" + (index + move));
             return false;
         }
     }

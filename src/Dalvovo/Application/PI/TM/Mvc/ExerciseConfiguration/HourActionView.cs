@@ -59,11 +59,11 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
                 return;
             }
             
-            // FindIndex returns -1 when the saved phase is not among the options, and
-            // SelectDaytime then indexes options with -1 and throws.
-            var initDropdown =
+            // A saved phase that is not among the options falls back to the first phase, as a
+            // new action does.
+            var initDropdown = Math.Max(0,
                 _dayTimeDropdown.options.FindIndex(option =>
-                    string.Equals(option.text, values[0], StringComparison.OrdinalIgnoreCase));
+                    string.Equals(option.text, values[0], StringComparison.OrdinalIgnoreCase)));
             _dayTimeDropdown.SetValueWithoutNotify(initDropdown);
             SelectDaytime(initDropdown);
         }

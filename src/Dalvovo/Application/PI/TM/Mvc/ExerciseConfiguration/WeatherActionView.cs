@@ -42,11 +42,11 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
                 return;
             }
 
-            // The intensity list starts on its first option, and the saved intensity is then
-            // selected again.
-            InitializeIntensityDropdown(values[0]);
-            var savedIntensity = _weatherIntensity.options.FindIndex(option =>
-                string.Equals(option.text, values[1], StringComparison.OrdinalIgnoreCase));
+            // The intensity list of the weather shown starts on its first option, and the saved
+            // intensity is then selected again; one the weather does not offer keeps the first.
+            InitializeIntensityDropdown(_weatherDropdown.options[_weatherDropdown.value].text);
+            var savedIntensity = Math.Max(0, _weatherIntensity.options.FindIndex(option =>
+                string.Equals(option.text, values[1], StringComparison.OrdinalIgnoreCase)));
             _weatherIntensity.SetValueWithoutNotify(savedIntensity);
             SelectIntensity(savedIntensity);
         }
@@ -76,11 +76,11 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
                 return;
             }
             
-            // A saved weather missing from the product options gives -1, and SelectWeather then
-            // throws on the index.
-            var initDropdown =
+            // A saved weather missing from the product options falls back to the first weather,
+            // as a new action does.
+            var initDropdown = Math.Max(0,
                 _weatherDropdown.options.FindIndex(option =>
-                    string.Equals(option.text, values[0], StringComparison.OrdinalIgnoreCase));
+                    string.Equals(option.text, values[0], StringComparison.OrdinalIgnoreCase)));
             _weatherDropdown.SetValueWithoutNotify(initDropdown);
             SelectWeather(initDropdown);
         }

@@ -80,9 +80,10 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
         public void Dispose()
         {
             // These are the delegates subscribed at setup. If the service never became ready, they
-            // are still null.
+            // are still null, and the wait for the ready event ends.
             if (_inputService != null)
             {
+                _inputService.OnServiceReady -= OnInputServiceReady;
                 _inputService.UnsubscribeButtonPressed(_mainClick, 44);
                 _inputService.UnsubscribeButtonPressed(_secondaryClick, 43);
                 _inputService.UnsubscribeAxis(_wheelClick, 45);

@@ -44,6 +44,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
         private ClickType _currentClickType;
 
         private Vector3 _currentMousePosition;
+        private Vector3 _mainClickPosition;
         private bool _didDragDuringClick;
 
         public ExerciseMapModel(WidgetFactory widgetFactory, ITMCameraService iTMCameraService)
@@ -71,8 +72,9 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
         public void HandleMainClick(Vector3 mousePosition)
         {
             // The drag flag is cleared on every press. HandleDrag sets it once the cursor moves
-            // more than 1 unit from _currentMousePosition.
+            // more than 1 unit from where this press began.
             _didDragDuringClick = false;
+            _mainClickPosition = mousePosition;
             _iTMCameraService.UpdateLastMousePosition(mousePosition);
             DetectClick(mousePosition);
         }
@@ -86,7 +88,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
                     SignalHub.GetSignal<ShowElementPanelSignal>().Dispatch(_currentMousePosition);
                     break;
                 case InteractableMapState.Route:
-                    if (!_widgets.ContainsKey(_currentElementID.Value)) return;
+                    if (!_currentElementID.HasValue || !_widgets.ContainsKey(_currentElementID.Value)) return;
                     if (_currentElementID.HasValue && _currentWidgetID.HasValue)
                     {
                         // Finishing a route returns to Navigating and clears the selection.
@@ -132,7 +134,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
 
         public void HandleDrag(Vector3 mousePosition)
         {
-            if((mousePosition - _currentMousePosition).magnitude > 1f)
+            if((mousePosition - _mainClickPosition).magnitude > 1f)
             {
                 _didDragDuringClick = true;
             }
@@ -251,9 +253,10 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
 
         private void HandleCustomStateRelease(Vector3 mousePosition)
         {
-            if (!_didDragDuringClick)
+            if (!_didDragDuringClick && _currentClickType == ClickType.OutSide)
             {
-                // A click without a drag appends a node to the end of the selected route.
+                // A click on the map without a drag appends a node to the end of the selected
+                // route; one on the UI or a widget does not.
                 CreateNextRoutePointFromClick(_currentElementID.Value, mousePosition);
             }
         }

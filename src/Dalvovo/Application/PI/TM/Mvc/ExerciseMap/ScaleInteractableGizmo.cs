@@ -150,7 +150,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
         {
             // The delta is measured from the widget's last mouse position. scaleDelta is that
             // delta projected on the dragged axis.
-            Vector3 delta = mousePosition - widget.LastMousePosition;
+            Vector3 delta = widget != null ? mousePosition - widget.LastMousePosition : Vector3.zero;
             Vector3 localMousePosition = transform.InverseTransformPoint(mousePosition);
             float scaleDelta = 0;
 

@@ -54,7 +54,7 @@ namespace Assets.dalvovo.core.application.services.GUIService.ScreenViews
                 });
             }
 
-            _toggleDictionary[options[0]].isOn = true;
+            _toggleDictionary[options[0]].SetIsOnWithoutNotify(true);
             onSetToggleOn?.Invoke(options[0]);
         }
 
