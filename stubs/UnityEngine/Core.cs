@@ -31,14 +31,27 @@ namespace UnityEngine
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
     }
 
+    /// <summary>Thrown by an engine member used where Unity does not allow it.</summary>
+    public class UnityException : Exception
+    {
+        public UnityException(string message) : base(message) { }
+    }
+
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         internal static void RaiseLog(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
 
-        /// <summary>Set by the start (--data); Unity's Assets folder of the shipped program.</summary>
-        public static string dataPath { get; set; } = Path.GetFullPath("Assets");
+        private static string _dataPath = Path.GetFullPath("Assets");
+
+        /// <summary>Set by the start (--data); Unity's Assets folder of the shipped program. As in
+        /// Unity, only the main thread may read it.</summary>
+        public static string dataPath
+        {
+            get => EngineLoop.IsMainThread ? _dataPath : throw new UnityException("get_dataPath can only be called from the main thread.");
+            set => _dataPath = value;
+        }
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static string version { get; set; } = "1.0.0";
         public static bool isPlaying => true;

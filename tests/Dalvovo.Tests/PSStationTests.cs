@@ -211,6 +211,19 @@ namespace Dalvovo.Tests
         }
 
         [Fact]
+        public void ASessionWhoseSceneryHasNoScenesShowsTheFailure()
+        {
+            using var station = new Station();
+            var session = Session();
+            session.scenery = "Desert";
+
+            station.Send(MessageType.StartSession, session);
+
+            Assert.True(station.World.Until(() => Object.FindObjectsOfType<PopUp>().Any(p => p.message.text == "No scenes found for Desert")));
+            Assert.False(station.Resolve<IPSOrchestrator>().IsReady);
+        }
+
+        [Fact]
         public void TheSessionsSceneryIsLoadedWithTheProgressBar()
         {
             using var station = new Station();

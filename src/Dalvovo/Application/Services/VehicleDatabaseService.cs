@@ -48,9 +48,9 @@ namespace Dalvovo.Application.Services
         public ScreensConfiguration GetScreensConfiguration(int nScreens, string userVehicles)
         {
             var vehicleKey = GetUserVehicleKey(userVehicles);
-            // A key that parses but has no database entry makes GetVehicle return null, and this
-            // dereference then throws.
-            return !GetVehicle(vehicleKey).VehicleConfiguration.ScreensConfiguration.TryGetValue(nScreens, out var screensConfiguration)
+            // A key that parses but has no database entry gives null too.
+            var vehicle = GetVehicle(vehicleKey);
+            return vehicle == null || !vehicle.VehicleConfiguration.ScreensConfiguration.TryGetValue(nScreens, out var screensConfiguration)
                 ? null
                 : screensConfiguration;
         }

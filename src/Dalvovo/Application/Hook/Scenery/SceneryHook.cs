@@ -86,9 +86,9 @@ namespace Dalvovo.Application.Hook.Scenery
                 worldBounds.center.z + worldBounds.size.z / 2f
             );
 
-            // The camera is placed 50 units above the terrain's full height span. For example, a
-            // size.y of 120 gives a camera height of 170.
-            float desiredCameraHeight = worldBounds.size.y + 50f;
+            // The camera is placed 50 units above the top of the terrain. For example, a top at
+            // 120 gives a camera height of 170.
+            float desiredCameraHeight = worldBounds.max.y + 50f;
             float terrainHeight = worldBounds.size.y;
             Vector3 cameraPosition = new Vector3(worldBounds.center.x, desiredCameraHeight, worldBounds.center.z);
 
@@ -227,8 +227,9 @@ namespace Dalvovo.Application.Hook.Scenery
             if (!matchedScenes.Any())
             {
                 Debug.LogError("No scenes found for " + _sceneryContext.SceneryName);
-                // With no matching scenes nothing is queued, StartSceneLoading finds an empty
-                // queue, and OnReady is never raised.
+                // With no matching scenes nothing is queued and OnReady is never raised, so the
+                // hook reports the failure.
+                OnFailed?.Invoke((int)ErrorSystem.Application, (int)ErrorType.ApplicationError, "No scenes found for " + _sceneryContext.SceneryName, "");
                 return;
             }
 

@@ -15,11 +15,10 @@ namespace Dalvovo.Application.Services.Localization
     {
         public static async UniTask LoadCSVToScriptable(LocalizationDatabase localizationDB)
         {
-            // File I/O and parsing run off the main thread, and every exit switches back before
-            // returning.
-            await UniTask.SwitchToThreadPool();
-
+            // The path is read on the main thread, as Unity requires; file I/O and parsing run off
+            // it, and every exit switches back before returning.
             string csvPath = LocalizationConst.CSVPATH;
+            await UniTask.SwitchToThreadPool();
             if (!File.Exists(csvPath))
             {
                 Debug.LogError($"[{nameof(LocalizationsDataBaseBuilder)}] CSV not found: {csvPath}");
