@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Dalvovo.Application.Managers.Flow;
 using Dalvovo.Application.PI.Instructor.Core;
@@ -8,6 +9,7 @@ using Dalvovo.Application.PS.Services;
 using Dalvovo.Application.Managers.Mvc;
 using Dalvovo.Application.Services.GUI.Mvc;
 using Dalvovo.Application.Services.Telematics;
+using SFB;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -103,22 +105,31 @@ namespace Dalvovo.Tests
             Assert.Equal(1, pi.Display("AddStudent"));
         }
 
+        /// <summary>A simulator waiting to join one mission is still free, so it may be in another.</summary>
         [Fact]
         public void J4_ACardMakesItsMissionCurrentOnBothPanels()
         {
             using var peer = new SimulatorPeer();
             using var pi = new InstructorStation();
             var (a, c) = TwoSimulators(peer, pi);
-            var first = pi.CreateMission("Primera", (a, Ana));
-            pi.CreateMission("Segunda", (c, Cris));
+            string b = peer.Serial("B2");
+            peer.Available(b);
+            Assert.True(pi.Until(() => pi.Sync.AvailableSimulators.Any(s => s.SerialNumber == b)));
+            var first = pi.CreateMission("Primera", (a, Ana), (b, Bo));
+            var second = pi.CreateMission("Segunda", (c, Cris), (b, Dani));
             Assert.Equal("Segunda", pi.Text("Settings/Mission"));
 
             first.GetComponent<Button>().onClick.Invoke();
 
             Assert.Contains("Alumno: " + Ana, pi.Text("Control/MissionInfo"));
             Assert.Equal("Primera", pi.Text("Settings/Mission"));
-            Assert.Equal(new[] { a }, pi.Rows("Settings").Select(r => r.SimulatorID));
-            Assert.Equal(new[] { a }, pi.Rows("Control").Select(r => r.SimulatorID));
+            string Rows(string panel) => string.Join(", ", pi.Rows(panel).Select(r => $"{r.SimulatorID} {r.transform.Find("Name").GetComponent<TMP_Text>().text}"));
+            Assert.Equal($"{a} {Ana}, {b} {Bo}", Rows("Settings"));
+            Assert.Equal($"{a} {Ana}, {b} {Bo}", Rows("Control"));
+
+            second.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal($"{c} {Cris}, {b} {Dani}", Rows("Settings"));
+            Assert.Equal($"{c} {Cris}, {b} {Dani}", Rows("Control"));
         }
 
         [Fact]
@@ -167,6 +178,47 @@ namespace Dalvovo.Tests
                 (string)start.Info["duration"], (string)start.Info["vehicle"], (string)start.Info["connectionTime"]));
             Assert.Equal(1, (int)start.Info["spawnPoint"]);
             Assert.Empty(peer.To(b, MessageType.JoinSession));
+        }
+
+        [Fact]
+        public void J5_AnExerciseGivesTheMissionItsSceneryAndFileAndOneOnAnotherSceneryIsRefused()
+        {
+            using var peer = new SimulatorPeer();
+            using var pi = new InstructorStation();
+            string a = peer.Serial("A");
+            peer.Available(a);
+            Assert.True(pi.Until(() => pi.Sync.AvailableSimulators.Any(s => s.SerialNumber == a)));
+            // Kept deep in the exercises folder, its path makes a long session message.
+            var folder = Path.Combine(pi.World.DataPath, "StreamingAssets/tm/exercises",
+                "Conduccion en ciudad con trafico denso y lluvia intensa para conductores profesionales", "Curso de invierno del segundo semestre");
+            Directory.CreateDirectory(folder);
+            string Exercise(string name, string scenery)
+            {
+                var file = Path.Combine(folder, name + ".tm");
+                File.WriteAllText(file, $@"{{ ""exerciseInitialConfig"": {{ ""exerciseName"": ""{name}"", ""scenery"": ""{scenery}"", ""dayTime"": ""Night"",
+                    ""weather"": ""Rain"", ""weatherIntensity"": ""High"" }}, ""exerciseElements"": {{ ""elementsList"": [] }} }}");
+                return file;
+            }
+            pi.Click("Control/Missions/AddMission");
+            Choose(pi.Find<TMP_Dropdown>("AddMission/Mode/Dropdown"), "Exercise");
+
+            StandaloneFileBrowser.Answer(Exercise("Cumbres", "Mountain"));
+            pi.Click("AddMission/LoadExercise");
+            Assert.Equal("La escena 'Mountain' del ejercicio no está disponible.", pi.Text("AddMission/Console"));
+            Assert.Equal("", pi.Text("AddMission/Exercise/Name"));
+
+            var path = Exercise("Dunas", "Desert");
+            StandaloneFileBrowser.Answer(path);
+            pi.Click("AddMission/LoadExercise");
+            Assert.Equal("Dunas", pi.Text("AddMission/Exercise/Name"));
+            pi.Find<TMP_InputField>("AddMission/Name/Input").text = "Dunas";
+            pi.AddRow(a, Ana);
+            pi.Click("AddMission/Save");
+
+            Assert.True(pi.Until(() => peer.To(a, MessageType.StartSession).Count == 1));
+            var start = peer.To(a, MessageType.StartSession)[0].Info;
+            Assert.Equal(("Desert", path, "Night", "Rain", "High"), ((string)start["scenery"], (string)start["exerciseElements"],
+                (string)start["dayTime"], (string)start["weatherType"], (string)start["weatherIntensity"]));
         }
 
         [Fact]

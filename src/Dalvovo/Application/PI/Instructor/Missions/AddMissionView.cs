@@ -76,7 +76,9 @@ namespace Dalvovo.Application.PI.Instructor.Missions
 
         private void ParseDurationInput(string duration)
         {
-            int durationValue = int.Parse(duration);
+            // Text that is not a number is left as typed; the save checks refuse it.
+            if (!int.TryParse(duration, out int durationValue))
+                return;
             // "D2" pads to at least two digits, for example 5 becomes "05", while 120 stays "120".
             string formattedDurationValue = durationValue.ToString("D2");
             _durationInputField.text = formattedDurationValue;
@@ -322,6 +324,16 @@ namespace Dalvovo.Application.PI.Instructor.Missions
                 int sceneryIndex = _missionSceneryDropdown.options.FindIndex(
                     option => string.Equals(option.text, _exerciseSetup.exerciseInitialConfig.scenery, StringComparison.OrdinalIgnoreCase)
                     );
+
+                // An exercise whose scenery is not offered is refused, so that no mission goes out
+                // with another scenery.
+                if (sceneryIndex < 0)
+                {
+                    ShowError($"La escena '{_exerciseSetup.exerciseInitialConfig.scenery}' del ejercicio no está disponible.");
+                    _exerciseSetup = null;
+                    _exercisePath = "";
+                    return;
+                }
 
                 _missionSceneryDropdown.value = sceneryIndex;
                 _missionSceneryDropdown.RefreshShownValue();

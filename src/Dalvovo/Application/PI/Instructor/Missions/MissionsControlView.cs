@@ -144,10 +144,9 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             // Sort students: host-enabled first
             var sortedStudents = missionInfo.Students.OrderByDescending(s => s.IsHost).ToList();
 
-            // Views are matched by Simulator, so students sharing a Simulator value get a single
-            // view between them.
-            var newSimulators = sortedStudents.Select(s => s.Simulator)
-                .ToHashSet(); // HashSet for efficient lookup
+            // Views are matched by student, so a row whose student is not in this mission, even
+            // on the same simulator, is replaced.
+            var newStudents = sortedStudents.ToHashSet(); // HashSet for efficient lookup
             // A row that destroyed itself on RemoveStudentSignal is dropped, so it is neither
             // shut down again nor taken for a row of its simulator.
             _activeStudentViews.RemoveAll(v => v == null);
@@ -156,7 +155,7 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             for (var i = _activeStudentViews.Count - 1; i >= 0; i--)
             {
                 var studentView = _activeStudentViews[i];
-                if (!newSimulators.Contains(studentView.SimulatorID))
+                if (!newStudents.Contains(studentView.Student))
                 {
                     studentView.ShutDown();
                     studentView.gameObject.SetActive(false);
@@ -167,16 +166,17 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             // Add new students in sorted order (maintains host-first order)
             foreach (var student in sortedStudents)
             {
-                // Views that already exist keep their place in the container, and new views are
-                // appended after them.
-                var existingView = _activeStudentViews.FirstOrDefault(v => v.SimulatorID == student.Simulator);
+                // Every view, old or new, is moved to the end in turn, so the container keeps the
+                // host-first order.
+                var existingView = _activeStudentViews.FirstOrDefault(v => v.Student == student);
                 if (existingView == null)
                 {
-                    StudentView studentView = Instantiate(_studentPrefab, _studentContainer);
-                    studentView.Initialize(student, _missionsController);
+                    existingView = Instantiate(_studentPrefab, _studentContainer);
+                    existingView.Initialize(student, _missionsController);
                                     
-                    _activeStudentViews.Add(studentView);
+                    _activeStudentViews.Add(existingView);
                 }
+                existingView.transform.SetAsLastSibling();
             }
         }
 
@@ -199,7 +199,7 @@ namespace Dalvovo.Application.PI.Instructor.Missions
         
         private void RemoveMission(Mission missionInfo)
         {
-            for (int i = 0; i < _missionViews.Count; i++)
+            for (int i = _missionViews.Count - 1; i >= 0; i--)
             {
                 if (_missionViews[i].MissionInfo.Id == missionInfo.Id)
                 {

@@ -110,8 +110,7 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             // Sort students: host-enabled first
             var sortedStudents = missionInfo.Students.OrderByDescending(s => s.IsHost).ToList();
 
-            var newSimulators = sortedStudents.Select(s => s.Simulator)
-                .ToHashSet(); // HashSet for efficient lookup
+            var newStudents = sortedStudents.ToHashSet(); // HashSet for efficient lookup
             // A row that destroyed itself on RemoveStudentSignal is dropped, so it is neither
             // shut down again nor taken for a row of its simulator.
             _activeStudentViews.RemoveAll(v => v == null);
@@ -120,7 +119,7 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             for (var i = _activeStudentViews.Count - 1; i >= 0; i--)
             {
                 var studentView = _activeStudentViews[i];
-                if (!newSimulators.Contains(studentView.SimulatorID))
+                if (!newStudents.Contains(studentView.Student))
                 {
                     studentView.ShutDown();
                     studentView.gameObject.SetActive(false);
@@ -131,16 +130,17 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             // Add new students in sorted order (maintains host-first order)
             foreach (var student in sortedStudents)
             {
-                // There is one view per Simulator value. Existing views stay in place and new ones
-                // go to the end of the container.
-                var existingView = _activeStudentViews.FirstOrDefault(v => v.SimulatorID == student.Simulator);
+                // There is one view per student. Every view, old or new, is moved to the end in
+                // turn, so the container keeps the host-first order.
+                var existingView = _activeStudentViews.FirstOrDefault(v => v.Student == student);
                 if (existingView == null)
                 {
-                    StudentView studentView = Instantiate(_studentPrefab, _studentContainer);
-                    studentView.Initialize(student, _missionsController);
+                    existingView = Instantiate(_studentPrefab, _studentContainer);
+                    existingView.Initialize(student, _missionsController);
                                     
-                    _activeStudentViews.Add(studentView);
+                    _activeStudentViews.Add(existingView);
                 }
+                existingView.transform.SetAsLastSibling();
             }
         }
 

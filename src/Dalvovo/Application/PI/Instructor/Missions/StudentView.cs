@@ -38,6 +38,8 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             get { return _missionStudent.Simulator; }
         }
 
+        public MissionStudent Student => _missionStudent;
+
         public void Initialize(MissionStudent missionStudent, MissionsController missionsController)
         {
             _missionStudent = missionStudent;

@@ -347,8 +347,10 @@ namespace Dalvovo.Application.PI.Instructor.Services
             MessageType messageType
         )
         {
+            // The session info grows with its ids and exercise, so the buffer may grow up to the
+            // largest UDP datagram.
             using FastBufferWriter writer =
-                new(1024, Allocator.Temp);
+                new(1024, Allocator.Temp, 65507);
 
             WriteHeader(writer, messageType);
 

@@ -66,6 +66,7 @@ namespace Dalvovo.Application.Services.GUI.Mvc
             base.RemoveListeners();
             _instructorButton.onClick.RemoveListener(GoToInstructor);
             _tmButton.onClick.RemoveListener(GoToTM);
+            _telematicsButton.onClick.RemoveListener(OpenTelematics);
         }
     }
 }
