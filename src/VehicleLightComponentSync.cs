@@ -58,6 +58,7 @@ public class VehicleLightComponentSync : AutoInjectNetworkBehaviour
 
     public override void OnDestroy()
     {
+        if (_vehicleService != null) _vehicleService.OnServiceReady -= OnVehicleServiceReady;
         RemoveListeners();
         base.OnDestroy();
     }
@@ -171,6 +172,9 @@ public class VehicleLightComponentSync : AutoInjectNetworkBehaviour
     {
         ulong senderClientId = serverRpcParams.Receive.SenderClientId;
         ulong id = NetworkObject.NetworkObjectId;
+        // The server keeps the state, so a client that asks later gets the lights as they are.
+        if (_lightState.TryGetValue((VehicleLightType)typeIndex, out var lightState))
+            lightState.State = enable;
         // The sender is left out of the targets, so the owner never gets its own toggle back.
         BroadcastToggleLightClientRpc(typeIndex, enable, id, GetOtherClients(senderClientId));
     }

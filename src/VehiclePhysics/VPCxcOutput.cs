@@ -293,10 +293,11 @@ public class VPCxcOutput : VehicleBehaviour
 			m_genericData.yaw = 0;
 		}
 
+		// Pedal inputs come as integers scaled by 10000, so 5000 becomes 0.5.
 		int[] input = vehicle.data.Get (0);
-		m_genericData.brakePosition = Mathf.Clamp01 (input[2]);
-		m_genericData.clutchPosition = Mathf.Clamp01 (input[4]);
-		m_genericData.throttlePosition = Mathf.Clamp01 (input[1]);
+		m_genericData.brakePosition = Mathf.Clamp01 (input[2] / 10000.0f);
+		m_genericData.clutchPosition = Mathf.Clamp01 (input[4] / 10000.0f);
+		m_genericData.throttlePosition = Mathf.Clamp01 (input[1] / 10000.0f);
 
 		Vector3 position = vehicle.cachedTransform.position;
 		m_genericData.posX = position.x;

@@ -217,6 +217,11 @@ namespace Dalvovo.Tests
             var colours = Enumerable.Range(0, 8).Select(_ => factory.GetNextVehicle()?.color).ToList();
 
             Assert.Equal(Enumerable.Repeat<Color?>(Color.red, 4).Concat(Enumerable.Repeat<Color?>(Color.blue, 3)).Append(null), colours);
+
+            // Halves of an odd pool both round up: the last vehicle gives one back.
+            var halves = new TrafficVehicleFactory(Database(world, "Halves", Vehicle("KiaNiro", 50, ("1, 0, 0", 100)) + ", " + Vehicle("1", 50, ("0, 0, 1", 100))), 7);
+            colours = Enumerable.Range(0, 8).Select(_ => halves.GetNextVehicle()?.color).ToList();
+            Assert.Equal(Enumerable.Repeat<Color?>(Color.red, 4).Concat(Enumerable.Repeat<Color?>(Color.blue, 3)).Append(null), colours);
         }
 
         [Fact]

@@ -41,7 +41,9 @@ namespace Dalvovo.Application.PS.Services
 
         public void Dispose()
         {
-            // If input never became ready, _resetTraffic is still null here.
+            // If input never became ready, _resetTraffic is still null here, and the wait for the
+            // ready event ends.
+            _inputService.OnServiceReady -= OnInputServiceReady;
             _inputService.UnsubscribeButtonPressed(_resetTraffic, InputActions.RESET_TRAFFIC);
         }
     }

@@ -64,7 +64,7 @@ namespace Dalvovo.Application.PS.Services
             foreach (var entry in _vehicleData)
             {
                 // Example: 7 vehicles at 50/50 gives RoundToInt(3.5) = 4 each, because Unity
-                // rounds halves to even; that makes 8, remaining is -1 and nothing is removed.
+                // rounds halves to even; that makes 8, and remaining is -1.
                 int count = Mathf.RoundToInt(totalToSpawn * entry.Value.Percent / (float)totalPercent);
                 _spawnPlan[entry.Key] = count;
                 _spawnedCount[entry.Key] = 0;
@@ -79,6 +79,17 @@ namespace Dalvovo.Application.PS.Services
                 {
                     _spawnPlan[key] += 1;
                     remaining--;
+                    if (remaining == 0) break;
+                }
+            }
+            // Too many after rounding: the last types give one back each.
+            else if (remaining < 0)
+            {
+                var keys = _spawnPlan.Keys.Reverse().ToList();
+                foreach (var key in keys)
+                {
+                    _spawnPlan[key] -= 1;
+                    remaining++;
                     if (remaining == 0) break;
                 }
             }

@@ -66,8 +66,8 @@ namespace Dalvovo.Application.PS.Services
         }
 
         /// <summary>
-        /// Applies states received from elsewhere, but the stored _lightState is not updated from
-        /// them.
+        /// Applies states received from elsewhere and keeps them as the stored _lightState, so
+        /// later changes start from them.
         /// </summary>
         public void InitializeClient(Dictionary<VehicleLightType, VehicleLightState> initialLightState)
         {
@@ -77,6 +77,10 @@ namespace Dalvovo.Application.PS.Services
                 return;
             }
             
+            foreach (var lightState in initialLightState)
+            {
+                _lightState[lightState.Key].State = lightState.Value.State;
+            }
             SetDefaultLights(initialLightState);
             _isInitialized = true;
         }
@@ -103,9 +107,7 @@ namespace Dalvovo.Application.PS.Services
             if (_vehicleGraphic == null)
             {
                 Debug.LogError($"[{this}] not asigned renderer");
-                // Evaluates to true, so a missing renderer does not stop InitializeLights here;
-                // the call to TryFindMaterialIndex then throws.
-                return _vehicleGraphic == null;
+                return false;
             }
              
             TryFindMaterialIndex();
@@ -179,11 +181,13 @@ namespace Dalvovo.Application.PS.Services
                     TurnOffIfActive(VehicleLightType.BlinkRight);
                     TurnOffIfActive(VehicleLightType.Warning);
                     break;
-                // Switching directly from Left to Right leaves the left blinker on.
+                // Switching directly from one side to the other turns the first side off.
                 case BlinkType.Left:
+                    TurnOffIfActive(VehicleLightType.BlinkRight);
                     SetLightState(VehicleLightType.BlinkLeft, true);
                     break;
                 case BlinkType.Right:
+                    TurnOffIfActive(VehicleLightType.BlinkLeft);
                     SetLightState(VehicleLightType.BlinkRight, true);
                     break;
                 case BlinkType.StartHazard:
@@ -275,8 +279,11 @@ namespace Dalvovo.Application.PS.Services
         public void ShutDown()
         {
             // Lights are switched off first, while the descriptor and property block are still
-            // present.
+            // present; later calls are ignored until the next initialization, which makes a new
+            // descriptor.
             DeactivateLights();
+            _isInitialized = false;
+            if (_lightsDescriptor != null) Destroy(_lightsDescriptor.gameObject);
             _lightsDescriptor = null;
             _propertyBlock?.Clear();
             _propertyBlock = null;

@@ -9,9 +9,10 @@ namespace Dalvovo.Application.PS.Services
     public class VehicleLightState
     {
         /// <summary>
-        /// Every light the lights shader draws, all off.
+        /// Every light the lights shader draws, all off; a new set on each read, so each vehicle
+        /// keeps its own states.
         /// </summary>
-        public static readonly Dictionary<VehicleLightType, VehicleLightState> defaultLightState = new()
+        public static Dictionary<VehicleLightType, VehicleLightState> defaultLightState => new()
         {
             { VehicleLightType.Position, new VehicleLightState("_Position", false) },
             { VehicleLightType.Beams, new VehicleLightState("_Beams", false) },
