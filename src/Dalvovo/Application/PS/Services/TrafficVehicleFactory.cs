@@ -82,9 +82,9 @@ namespace Dalvovo.Application.PS.Services
                     if (remaining == 0) break;
                 }
             }
-            // Too many after rounding: the last types give one back each.
             else if (remaining < 0)
             {
+                // Too many after rounding: the last types give one back each.
                 var keys = _spawnPlan.Keys.Reverse().ToList();
                 foreach (var key in keys)
                 {
