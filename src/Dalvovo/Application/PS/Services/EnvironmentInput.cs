@@ -77,24 +77,24 @@ namespace Dalvovo.Application.PS.Services
             _weatherEventSlipperyRoad = data => ApplyWeatherEvent(EnvironmentEventType.SlipperyRoad);
             _weatherEventAquaplaning = data => ApplyWeatherEvent(EnvironmentEventType.Aquaplaning);
 
-            _inputService.SubscribeButtonPressed(_dayPhaseSunrise, 50);
-            _inputService.SubscribeButtonPressed(_dayPhaseDay, 51);
-            _inputService.SubscribeButtonPressed(_dayPhaseSunset, 52);
-            _inputService.SubscribeButtonPressed(_dayPhaseNight, 53);
+            _inputService.SubscribeButtonPressed(_dayPhaseSunrise, RewiredActions.Environment.DayPhaseSunrise);
+            _inputService.SubscribeButtonPressed(_dayPhaseDay, RewiredActions.Environment.DayPhaseDay);
+            _inputService.SubscribeButtonPressed(_dayPhaseSunset, RewiredActions.Environment.DayPhaseSunset);
+            _inputService.SubscribeButtonPressed(_dayPhaseNight, RewiredActions.Environment.DayPhaseNight);
 
-            _inputService.SubscribeButtonPressed(_weatherTypeSunny, 54);
-            _inputService.SubscribeButtonPressed(_weatherTypeCloudy, 55);
-            _inputService.SubscribeButtonPressed(_weatherTypeRain, 56);
-            _inputService.SubscribeButtonPressed(_weatherTypeHail, 57);
-            _inputService.SubscribeButtonPressed(_weatherTypeSnow, 58);
+            _inputService.SubscribeButtonPressed(_weatherTypeSunny, RewiredActions.Environment.Sunny);
+            _inputService.SubscribeButtonPressed(_weatherTypeCloudy, RewiredActions.Environment.Cloudy);
+            _inputService.SubscribeButtonPressed(_weatherTypeRain, RewiredActions.Environment.Rainy);
+            _inputService.SubscribeButtonPressed(_weatherTypeHail, RewiredActions.Environment.Hail);
+            _inputService.SubscribeButtonPressed(_weatherTypeSnow, RewiredActions.Environment.Snow);
 
 
-            _inputService.SubscribeButtonPressed(_weatherIntensityUp, 60);
-            _inputService.SubscribeButtonPressed(_weatherIntensityDown, 62);
+            _inputService.SubscribeButtonPressed(_weatherIntensityUp, RewiredActions.Environment.WeatherIntensityUp);
+            _inputService.SubscribeButtonPressed(_weatherIntensityDown, RewiredActions.Environment.WeatherIntensityDown);
 
-            _inputService.SubscribeButtonPressed(_weatherEventFog, 63);
-            _inputService.SubscribeButtonPressed(_weatherEventSlipperyRoad, 64);
-            _inputService.SubscribeButtonPressed(_weatherEventAquaplaning, 65);
+            _inputService.SubscribeButtonPressed(_weatherEventFog, RewiredActions.Environment.Fog);
+            _inputService.SubscribeButtonPressed(_weatherEventSlipperyRoad, RewiredActions.Environment.SlipperyRoad);
+            _inputService.SubscribeButtonPressed(_weatherEventAquaplaning, RewiredActions.Environment.Aquaplanning);
         }
 
         /// <summary>
@@ -106,24 +106,24 @@ namespace Dalvovo.Application.PS.Services
             if (_inputService != null)
             {
                 _inputService.OnServiceReady -= OnInputServiceReady;
-                _inputService.UnsubscribeButtonPressed(_dayPhaseSunrise, 50);
-                _inputService.UnsubscribeButtonPressed(_dayPhaseDay, 51);
-                _inputService.UnsubscribeButtonPressed(_dayPhaseSunset, 52);
-                _inputService.UnsubscribeButtonPressed(_dayPhaseNight, 53);
+                _inputService.UnsubscribeButtonPressed(_dayPhaseSunrise, RewiredActions.Environment.DayPhaseSunrise);
+                _inputService.UnsubscribeButtonPressed(_dayPhaseDay, RewiredActions.Environment.DayPhaseDay);
+                _inputService.UnsubscribeButtonPressed(_dayPhaseSunset, RewiredActions.Environment.DayPhaseSunset);
+                _inputService.UnsubscribeButtonPressed(_dayPhaseNight, RewiredActions.Environment.DayPhaseNight);
 
-                _inputService.UnsubscribeButtonPressed(_weatherTypeSunny, 54);
-                _inputService.UnsubscribeButtonPressed(_weatherTypeCloudy, 55);
-                _inputService.UnsubscribeButtonPressed(_weatherTypeRain, 56);
-                _inputService.UnsubscribeButtonPressed(_weatherTypeHail, 57);
-                _inputService.UnsubscribeButtonPressed(_weatherTypeSnow, 58);
+                _inputService.UnsubscribeButtonPressed(_weatherTypeSunny, RewiredActions.Environment.Sunny);
+                _inputService.UnsubscribeButtonPressed(_weatherTypeCloudy, RewiredActions.Environment.Cloudy);
+                _inputService.UnsubscribeButtonPressed(_weatherTypeRain, RewiredActions.Environment.Rainy);
+                _inputService.UnsubscribeButtonPressed(_weatherTypeHail, RewiredActions.Environment.Hail);
+                _inputService.UnsubscribeButtonPressed(_weatherTypeSnow, RewiredActions.Environment.Snow);
 
 
-                _inputService.UnsubscribeButtonPressed(_weatherIntensityUp, 60);
-                _inputService.UnsubscribeButtonPressed(_weatherIntensityDown, 62);
+                _inputService.UnsubscribeButtonPressed(_weatherIntensityUp, RewiredActions.Environment.WeatherIntensityUp);
+                _inputService.UnsubscribeButtonPressed(_weatherIntensityDown, RewiredActions.Environment.WeatherIntensityDown);
 
-                _inputService.UnsubscribeButtonPressed(_weatherEventFog, 63);
-                _inputService.UnsubscribeButtonPressed(_weatherEventSlipperyRoad, 64);
-                _inputService.UnsubscribeButtonPressed(_weatherEventAquaplaning, 65);
+                _inputService.UnsubscribeButtonPressed(_weatherEventFog, RewiredActions.Environment.Fog);
+                _inputService.UnsubscribeButtonPressed(_weatherEventSlipperyRoad, RewiredActions.Environment.SlipperyRoad);
+                _inputService.UnsubscribeButtonPressed(_weatherEventAquaplaning, RewiredActions.Environment.Aquaplanning);
             }
         }
 
@@ -139,11 +139,11 @@ namespace Dalvovo.Application.PS.Services
         }
 
         /// <summary>
-        /// The index is a step, +1 or -1, not an absolute intensity.
+        /// The direction is a step, +1 or -1, not an absolute intensity.
         /// </summary>
-        private void ApplyIntensity(int index)
+        private void ApplyIntensity(int direction)
         {
-            _environmentService.ShiftIntensity(index);
+            _environmentService.ShiftIntensity(direction);
         }
 
         private void ApplyWeatherEvent(EnvironmentEventType eventType)
