@@ -359,7 +359,7 @@ namespace Dalvovo.Application.PS.Services
 
         private void TryRemoveRoadEvent(EnvironmentEventType eventType)
         {
-            (bool, string) result = _roadManager.RemoveWeatherEvent(eventType);
+            (bool, string) result = _roadManager.RemoveRoadEvent(eventType);
 
             if (result.Item1)
             {

@@ -29,11 +29,11 @@ namespace Dalvovo.Application.PS.Services
         /// <summary>
         /// Removes every listed event; non-road events simply fail their lookup or match no case.
         /// </summary>
-        public void ShutDown(List<EnvironmentEventType> _activeEvents)
+        public void ShutDown(List<EnvironmentEventType> activeEvents)
         {
-            foreach (var weather in _activeEvents)
+            foreach (var eventType in activeEvents)
             {
-                RemoveWeatherEvent(weather);
+                RemoveRoadEvent(eventType);
             }
         }
         private bool TryGetFromDictionary<TKey, TValue>(SerializableDictionary<TKey, TValue> dictionary, TKey key, string label, out TValue value)
@@ -72,7 +72,7 @@ namespace Dalvovo.Application.PS.Services
             return (success, success ? $"[{this}] Event triggered {eventData} like road event" : $"[{this}] Problem at trigger {eventData}");
         }
 
-        public (bool, string) RemoveWeatherEvent(EnvironmentEventType eventType)
+        public (bool, string) RemoveRoadEvent(EnvironmentEventType eventType)
         {
             bool success = false;
 
