@@ -13,14 +13,14 @@ namespace Dalvovo.Application.PS.Services
         private readonly IInputService _inputService;
         private readonly ICameraService _cameraService;
         private System.Action<InputEventData> _driving;
-        private System.Action<InputEventData> _spawnAt1;
-        private System.Action<InputEventData> _spawnAt2;
-        private System.Action<InputEventData> _spawnAt3;
-        private System.Action<InputEventData> _spawnAt4;
-        private System.Action<InputEventData> _spawnAt5;
-        private System.Action<InputEventData> _spawnAt6;
-        private System.Action<InputEventData> _spawnAt7;
-        private System.Action<InputEventData> _spawnAt8;
+        private System.Action<InputEventData> _external1;
+        private System.Action<InputEventData> _external2;
+        private System.Action<InputEventData> _external3;
+        private System.Action<InputEventData> _external4;
+        private System.Action<InputEventData> _external5;
+        private System.Action<InputEventData> _external6;
+        private System.Action<InputEventData> _external7;
+        private System.Action<InputEventData> _external8;
         private System.Action<InputEventData> _gainUp;
         private System.Action<InputEventData> _gainDown;
         private System.Action<InputEventData> _offsetUp;
@@ -63,25 +63,25 @@ namespace Dalvovo.Application.PS.Services
             // buttons use indices 1 to 8, so the external descriptor needs at least nine pivots or
             // a press will index past the list.
             _driving = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.DRIVING, 0);
-            _spawnAt1 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 1);
-            _spawnAt2 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 2);
-            _spawnAt3 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 3);
-            _spawnAt4 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 4);
-            _spawnAt5 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 5);
-            _spawnAt6 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 6);
-            _spawnAt7 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 7);
-            _spawnAt8 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 8);
+            _external1 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 1);
+            _external2 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 2);
+            _external3 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 3);
+            _external4 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 4);
+            _external5 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 5);
+            _external6 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 6);
+            _external7 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 7);
+            _external8 = data => _cameraService.ChangePivot(ICameraService.CameraPivotType.EXTERNAL, 8);
 
             _inputService.SubscribeButtonPressed(_driving, (int)ActionEnum.CHANGECAMERAPIVOTTODRIVING);
 
-            _inputService.SubscribeButtonPressed(_spawnAt1, (int)ActionEnum.CHANGECAMERAPIVOTOUT1);
-            _inputService.SubscribeButtonPressed(_spawnAt2, (int)ActionEnum.CHANGECAMERAPIVOTOUT2);
-            _inputService.SubscribeButtonPressed(_spawnAt3, (int)ActionEnum.CHANGECAMERAPIVOTOUT3);
-            _inputService.SubscribeButtonPressed(_spawnAt4, (int)ActionEnum.CHANGECAMERAPIVOTOUT4);
-            _inputService.SubscribeButtonPressed(_spawnAt5, (int)ActionEnum.CHANGECAMERAPIVOTOUT5);
-            _inputService.SubscribeButtonPressed(_spawnAt6, (int)ActionEnum.CHANGECAMERAPIVOTOUT6);
-            _inputService.SubscribeButtonPressed(_spawnAt7, (int)ActionEnum.CHANGECAMERAPIVOTOUT7);
-            _inputService.SubscribeButtonPressed(_spawnAt8, (int)ActionEnum.CHANGECAMERAPIVOTOUT8);
+            _inputService.SubscribeButtonPressed(_external1, (int)ActionEnum.CHANGECAMERAPIVOTOUT1);
+            _inputService.SubscribeButtonPressed(_external2, (int)ActionEnum.CHANGECAMERAPIVOTOUT2);
+            _inputService.SubscribeButtonPressed(_external3, (int)ActionEnum.CHANGECAMERAPIVOTOUT3);
+            _inputService.SubscribeButtonPressed(_external4, (int)ActionEnum.CHANGECAMERAPIVOTOUT4);
+            _inputService.SubscribeButtonPressed(_external5, (int)ActionEnum.CHANGECAMERAPIVOTOUT5);
+            _inputService.SubscribeButtonPressed(_external6, (int)ActionEnum.CHANGECAMERAPIVOTOUT6);
+            _inputService.SubscribeButtonPressed(_external7, (int)ActionEnum.CHANGECAMERAPIVOTOUT7);
+            _inputService.SubscribeButtonPressed(_external8, (int)ActionEnum.CHANGECAMERAPIVOTOUT8);
 
             InitializePostProcess();
         }
@@ -117,14 +117,14 @@ namespace Dalvovo.Application.PS.Services
             _inputService.OnServiceReady -= OnInputServiceReady;
             _inputService.UnsubscribeButtonPressed(_driving, (int)ActionEnum.CHANGECAMERAPIVOTTODRIVING);
 
-            _inputService.UnsubscribeButtonPressed(_spawnAt1, (int)ActionEnum.CHANGECAMERAPIVOTOUT1);
-            _inputService.UnsubscribeButtonPressed(_spawnAt2, (int)ActionEnum.CHANGECAMERAPIVOTOUT2);
-            _inputService.UnsubscribeButtonPressed(_spawnAt3, (int)ActionEnum.CHANGECAMERAPIVOTOUT3);
-            _inputService.UnsubscribeButtonPressed(_spawnAt4, (int)ActionEnum.CHANGECAMERAPIVOTOUT4);
-            _inputService.UnsubscribeButtonPressed(_spawnAt5, (int)ActionEnum.CHANGECAMERAPIVOTOUT5);
-            _inputService.UnsubscribeButtonPressed(_spawnAt6, (int)ActionEnum.CHANGECAMERAPIVOTOUT6);
-            _inputService.UnsubscribeButtonPressed(_spawnAt7, (int)ActionEnum.CHANGECAMERAPIVOTOUT7);
-            _inputService.UnsubscribeButtonPressed(_spawnAt8, (int)ActionEnum.CHANGECAMERAPIVOTOUT8);
+            _inputService.UnsubscribeButtonPressed(_external1, (int)ActionEnum.CHANGECAMERAPIVOTOUT1);
+            _inputService.UnsubscribeButtonPressed(_external2, (int)ActionEnum.CHANGECAMERAPIVOTOUT2);
+            _inputService.UnsubscribeButtonPressed(_external3, (int)ActionEnum.CHANGECAMERAPIVOTOUT3);
+            _inputService.UnsubscribeButtonPressed(_external4, (int)ActionEnum.CHANGECAMERAPIVOTOUT4);
+            _inputService.UnsubscribeButtonPressed(_external5, (int)ActionEnum.CHANGECAMERAPIVOTOUT5);
+            _inputService.UnsubscribeButtonPressed(_external6, (int)ActionEnum.CHANGECAMERAPIVOTOUT6);
+            _inputService.UnsubscribeButtonPressed(_external7, (int)ActionEnum.CHANGECAMERAPIVOTOUT7);
+            _inputService.UnsubscribeButtonPressed(_external8, (int)ActionEnum.CHANGECAMERAPIVOTOUT8);
 
             _inputService.UnsubscribeButtonPressed(_gainUp, (int)ActionEnum.CAMERAGAINUP);
             _inputService.UnsubscribeButtonPressed(_gainDown, (int)ActionEnum.CAMERAGAINDOWN);

@@ -27,6 +27,6 @@ namespace Dalvovo.Application.PS.Services
     /// <summary>
     /// The int selects which pivot to use within the chosen group.
     /// </summary>
-    void ChangePivot(ICameraService.CameraPivotType dRIVING, int pivot);
+    void ChangePivot(ICameraService.CameraPivotType pivotType, int pivot);
   }
 }
