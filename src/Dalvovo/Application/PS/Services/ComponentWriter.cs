@@ -24,17 +24,17 @@ namespace Dalvovo.Application.PS.Services
         /// <summary>
         /// A null component gives a null writer, which DatabusWriter.AddWriter skips.
         /// </summary>
-        public static TClass Create(TComponent c)
+        public static TClass Create(TComponent component)
         {
-            if (c == null)
+            if (component == null)
             {
                 return null;
             }
 
-            var component = new TClass();
-            component.Inject(c);
+            var writer = new TClass();
+            writer.Inject(component);
             
-            return component;
+            return writer;
         }
 
         protected void Write<T>(DatabusChannel channel, DataBusKey key, T value)

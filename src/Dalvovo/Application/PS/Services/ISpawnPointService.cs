@@ -38,6 +38,6 @@ namespace Dalvovo.Application.PS.Services
     /// <summary>
     /// Sets pivot overrides for the named vehicle relative to the player transform.
     /// </summary>
-    void InitializeOverridePivots(string vehicle, Transform _playerTransform);
+    void InitializeOverridePivots(string vehicle, Transform playerTransform);
   }
 }

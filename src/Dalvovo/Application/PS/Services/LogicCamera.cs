@@ -291,8 +291,7 @@ namespace Dalvovo.Application.PS.Services
         /// </summary>
         private float AdjustCameraParameter(float parameter, float step, float min, float max, float sign)
         {
-            parameter = Mathf.Clamp(Mathf.Round((parameter + Mathf.Sign(sign) * step) * 10) / 10, min, max);
-            return parameter;
+            return Mathf.Clamp(Mathf.Round((parameter + Mathf.Sign(sign) * step) * 10) / 10, min, max);
         }
 
         private void UpdateGain()
