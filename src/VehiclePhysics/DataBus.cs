@@ -16,10 +16,10 @@ public class DataBus
 		// ranges throw.
 		m_data = new int[4][];
 
-		m_data[0] = new int[10];
-		m_data[1] = new int[26];
-		m_data[2] = new int[12];
-		m_data[3] = new int[100];
+		m_data[Channel.Input] = new int[10];
+		m_data[Channel.Vehicle] = new int[26];
+		m_data[Channel.Settings] = new int[SettingsData.Max];
+		m_data[Channel.Custom] = new int[100];
 	}
 
 

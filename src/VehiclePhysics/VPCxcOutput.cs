@@ -237,7 +237,7 @@ public class VPCxcOutput : VehicleBehaviour
 		// the Short and test paths send nothing when it is off.
 		m_genericData.isTelemetryActive = (UInt32) (motionEnabled ? 1 : 0);
 		
-		int[] enginedata = vehicle.data.Get (1);
+		int[] enginedata = vehicle.data.Get (Channel.Vehicle);
 		m_genericData.gear = (UInt32) enginedata[12];
 		// Speed and rpm come as integers scaled by 1000, so 25000 becomes 25.0.
 		m_genericData.speed = enginedata[0] / 1000.0f;
@@ -294,7 +294,7 @@ public class VPCxcOutput : VehicleBehaviour
 		}
 
 		// Pedal inputs come as integers scaled by 10000, so 5000 becomes 0.5.
-		int[] input = vehicle.data.Get (0);
+		int[] input = vehicle.data.Get (Channel.Input);
 		m_genericData.brakePosition = Mathf.Clamp01 (input[2] / 10000.0f);
 		m_genericData.clutchPosition = Mathf.Clamp01 (input[4] / 10000.0f);
 		m_genericData.throttlePosition = Mathf.Clamp01 (input[1] / 10000.0f);
