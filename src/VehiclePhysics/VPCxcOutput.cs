@@ -237,11 +237,11 @@ public class VPCxcOutput : VehicleBehaviour
 		// the Short and test paths send nothing when it is off.
 		m_genericData.isTelemetryActive = (UInt32) (motionEnabled ? 1 : 0);
 		
-		int[] enginedata = vehicle.data.Get (Channel.Vehicle);
-		m_genericData.gear = (UInt32) enginedata[12];
+		int[] vehicleData = vehicle.data.Get (Channel.Vehicle);
+		m_genericData.gear = (UInt32) vehicleData[12];
 		// Speed and rpm come as integers scaled by 1000, so 25000 becomes 25.0.
-		m_genericData.speed = enginedata[0] / 1000.0f;
-		m_genericData.rpm = enginedata[1] / 1000.0f;
+		m_genericData.speed = vehicleData[0] / 1000.0f;
+		m_genericData.rpm = vehicleData[1] / 1000.0f;
 		
 		if (m_engine != null)
 		{
