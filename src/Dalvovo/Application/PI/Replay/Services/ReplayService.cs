@@ -90,9 +90,9 @@ namespace Dalvovo.Application.PI.Replay.Services
             _replayPlayerControllers.Add(manager);
         }
 
-        public void StartPlay() => CAR_StartPlay().Forget();
+        public void StartPlay() => PlayAsync().Forget();
         
-        private async UniTaskVoid CAR_StartPlay()
+        private async UniTaskVoid PlayAsync()
         {
             Debug.Log($"[{this}] Start Replay");
             // Frames 1 to LastIndex are played, as recording numbered them. A pause leaves the
