@@ -29,8 +29,7 @@ namespace Dalvovo.Application.PI.Replay.Core
         {
             try
             {
-                var dataPath = UnityEngine.Application.dataPath + _PATH;
-                Info = XMLUtils.ParseMessageFromFile<ReplayInfo>(dataPath);
+                Info = XMLUtils.ParseMessageFromFile<ReplayInfo>(UnityEngine.Application.dataPath + _PATH);
             }
             catch (Exception e)
             {
@@ -69,8 +68,7 @@ namespace Dalvovo.Application.PI.Replay.Core
         
         private void ReadHeader(BinaryReader binaryReader)
         {
-            var i = binaryReader.ReadInt32();
-            if (i != -1) Debug.LogWarning("");
+            if (binaryReader.ReadInt32() != -1) Debug.LogWarning("");
             binaryReader.ReadString(); //date 
             binaryReader.ReadString(); //time
         }

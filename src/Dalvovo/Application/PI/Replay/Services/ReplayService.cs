@@ -85,9 +85,8 @@ namespace Dalvovo.Application.PI.Replay.Services
             
             // Spawn order must match the order the object sections were saved in, because all
             // objects read from the same reader.
-            var manager = new ReplayPlayerController(go, _objectResolver, _replayFileManager.GetReplayDataReader(),
-                _lastReplayIndex);
-            _replayPlayerControllers.Add(manager);
+            _replayPlayerControllers.Add(new ReplayPlayerController(go, _objectResolver, _replayFileManager.GetReplayDataReader(),
+                _lastReplayIndex));
         }
 
         public void StartPlay() => PlayAsync().Forget();
