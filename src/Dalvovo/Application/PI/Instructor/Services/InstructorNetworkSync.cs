@@ -24,7 +24,7 @@ namespace Dalvovo.Application.PI.Instructor.Services
 
         private readonly List<SimulatorData> _availableSimulators = new();
         private readonly List<string> _readySimulators = new();
-        private readonly List<ushort> _reservedPorts = new() { 7777 };
+        private readonly List<ushort> _reservedPorts = new() { _DEFAULT_PORT };
 
         private UdpClient _defaultClient;
         private CancellationTokenSource _cancellationToken;
