@@ -51,7 +51,7 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             SignalHub.GetSignal<ShowNewMissionSignal>().AddListener(ShowNewMission);
             SignalHub.GetSignal<ShowNewStudentSignal>().AddListener(ShowAddStudent);
             SignalHub.GetSignal<AddStudentSignal>().AddListener(HideAddStudent);
-            SignalHub.GetSignal<AddNewMissionSignal>().AddListener(HideNewMissionSignal);
+            SignalHub.GetSignal<AddNewMissionSignal>().AddListener(HideNewMission);
         }
 
         private void ShowAddStudent(bool fromMainScreen)
@@ -71,7 +71,7 @@ namespace Dalvovo.Application.PI.Instructor.Missions
         /// <summary>
         /// Also used by Back with null, which shows the settings panel with no mission.
         /// </summary>
-        private void HideNewMissionSignal( Mission mission)
+        private void HideNewMission( Mission mission)
         {
             _addMissionView.Hide();
             _missionsSettingsView.Show(mission,2);
@@ -116,7 +116,7 @@ namespace Dalvovo.Application.PI.Instructor.Missions
                     break;
 
                 case ScreenEnum.AddMission:
-                    HideNewMissionSignal(null);
+                    HideNewMission(null);
                     break;
 
                 default:
@@ -154,7 +154,7 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             SignalHub.GetSignal<ShowNewMissionSignal>().RemoveListener(ShowNewMission);
             SignalHub.GetSignal<ShowNewStudentSignal>().RemoveListener(ShowAddStudent);
             SignalHub.GetSignal<AddStudentSignal>().RemoveListener(HideAddStudent);
-            SignalHub.GetSignal<AddNewMissionSignal>().RemoveListener(HideNewMissionSignal);
+            SignalHub.GetSignal<AddNewMissionSignal>().RemoveListener(HideNewMission);
         }
 
     }
