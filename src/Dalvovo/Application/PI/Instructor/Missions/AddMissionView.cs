@@ -80,8 +80,7 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             if (!int.TryParse(duration, out int durationValue))
                 return;
             // "D2" pads to at least two digits, for example 5 becomes "05", while 120 stays "120".
-            string formattedDurationValue = durationValue.ToString("D2");
-            _durationInputField.text = formattedDurationValue;
+            _durationInputField.text = durationValue.ToString("D2");
         }
 
         private void UpdateDurationMode(int option)

@@ -108,8 +108,7 @@ namespace Dalvovo.Application.PI.Instructor.Missions
         /// </summary>
         private void ValidateSpawnPoint(string text)
         {
-            bool isNumeric = int.TryParse(text, out int value);
-            if (isNumeric)
+            if (int.TryParse(text, out int value))
             {
                 if (value < 1)
                 {

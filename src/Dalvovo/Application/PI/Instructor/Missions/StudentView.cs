@@ -112,12 +112,10 @@ namespace Dalvovo.Application.PI.Instructor.Missions
             TimeSpan timeSpan = TimeSpan.FromSeconds(floatTime);
             // Hours come from TotalHours so they do not wrap after a day; example: 90061 seconds
             // gives "25:01:01".
-            string formatted = string.Format("{0:D2}:{1:D2}:{2:D2}",
+            _time.text = string.Format("{0:D2}:{1:D2}:{2:D2}",
                 (int)timeSpan.TotalHours,
                 timeSpan.Minutes,
                 timeSpan.Seconds);
-
-            _time.text = formatted;
         }
 
 
