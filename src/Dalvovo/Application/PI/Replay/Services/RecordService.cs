@@ -210,10 +210,10 @@ namespace Dalvovo.Application.PI.Replay.Services
             var minutes = Mathf.FloorToInt((float)_productManager.Info.ReplaySettings.MaximunTimeRecording / 60f);
             var message =
                 $"The maximum recording time of {minutes} minutes has been exceeded. Recording will now stop automatically.";
-            ShowReplayFolderWarning("Recording Time Limit Reached", message);
+            ShowWarning("Recording Time Limit Reached", message);
         }
 
-        private void ShowReplayFolderWarning(string title, string message)
+        private void ShowWarning(string title, string message)
         {
             var popUpData = new PopUpData();
             popUpData.Initialize(title, message, BUTTON_FLAGS.ACCEPT, false, 0);
