@@ -85,14 +85,13 @@ namespace Dalvovo.Application.PI.Replay.Services
             
             // Spawn order must match the order the object sections were saved in, because all
             // objects read from the same reader.
-            var manager = new ReplayPlayerController(go, _objectResolver, _replayFileManager.GetReplayDataReader(),
-                _lastReplayIndex);
-            _replayPlayerControllers.Add(manager);
+            _replayPlayerControllers.Add(new ReplayPlayerController(go, _objectResolver, _replayFileManager.GetReplayDataReader(),
+                _lastReplayIndex));
         }
 
-        public void StartPlay() => CAR_StartPlay().Forget();
+        public void StartPlay() => PlayAsync().Forget();
         
-        private async UniTaskVoid CAR_StartPlay()
+        private async UniTaskVoid PlayAsync()
         {
             Debug.Log($"[{this}] Start Replay");
             // Frames 1 to LastIndex are played, as recording numbered them. A pause leaves the
