@@ -61,15 +61,15 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
 
             _wheelClick = data => 
             {
-                _controller.HandleMouseWheel(_inputService.GetAxis(45), MouseScreenPosition());
+                _controller.HandleMouseWheel(_inputService.GetAxis(RewiredActions.TrainingManager.Zoom), MouseScreenPosition());
             };
 
-            _inputService.SubscribeButtonPressed(_mainClick, 44);
-            _inputService.SubscribeButtonPressed(_secondaryClick, 43);
-            _inputService.SubscribeAxis(_wheelClick, 45); // Zoom management
+            _inputService.SubscribeButtonPressed(_mainClick, RewiredActions.TrainingManager.SelectElement);
+            _inputService.SubscribeButtonPressed(_secondaryClick, RewiredActions.TrainingManager.AddElement);
+            _inputService.SubscribeAxis(_wheelClick, RewiredActions.TrainingManager.Zoom); // Zoom management
             // Release uses the same button as the main click, so a press and its release form a
             // pair.
-            _inputService.SubscribeButtonReleased(_releaseClick, 44);
+            _inputService.SubscribeButtonReleased(_releaseClick, RewiredActions.TrainingManager.SelectElement);
         }
 
         private Vector3 MouseScreenPosition()
@@ -84,10 +84,10 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
             if (_inputService != null)
             {
                 _inputService.OnServiceReady -= OnInputServiceReady;
-                _inputService.UnsubscribeButtonPressed(_mainClick, 44);
-                _inputService.UnsubscribeButtonPressed(_secondaryClick, 43);
-                _inputService.UnsubscribeAxis(_wheelClick, 45);
-                _inputService.UnsubscribeButtonReleased(_releaseClick, 44);
+                _inputService.UnsubscribeButtonPressed(_mainClick, RewiredActions.TrainingManager.SelectElement);
+                _inputService.UnsubscribeButtonPressed(_secondaryClick, RewiredActions.TrainingManager.AddElement);
+                _inputService.UnsubscribeAxis(_wheelClick, RewiredActions.TrainingManager.Zoom);
+                _inputService.UnsubscribeButtonReleased(_releaseClick, RewiredActions.TrainingManager.SelectElement);
             }
         }
 
@@ -95,7 +95,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
         {
             // Drag handling starts only after the button has been held for 0.2 seconds, so short
             // clicks do not pan or drag gizmos.
-            if (_inputService.GetButtonTimedPress(44, 0.2f))
+            if (_inputService.GetButtonTimedPress(RewiredActions.TrainingManager.SelectElement, 0.2f))
             {
                 _controller.HandleDrag(MouseScreenPosition());
             }
