@@ -135,9 +135,8 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
             {
                 _lastMousePosition = value;
             
-                var mousePosition = _lastMousePosition;
                 // Calculate the initial angle of the interactables parent's children based on the mouse position.
-                var directionToMouse = mousePosition - _interactablesParent.position;
+                var directionToMouse = _lastMousePosition - _interactablesParent.position;
                 // Records the starting cursor angle around the interactables parent, measured on
                 // the XZ plane; UpdateRotation subtracts the current angle from this, so the
                 // setter must run once when a drag begins.

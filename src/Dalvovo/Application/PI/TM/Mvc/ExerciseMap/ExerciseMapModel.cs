@@ -434,8 +434,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
         {
             foreach (var widget in _widgets)
             {
-                var id = widget.Key;
-                SignalHub.GetSignal<ShutDownWidgetSignal>().Dispatch(id, _currentWidgetID.Value);
+                SignalHub.GetSignal<ShutDownWidgetSignal>().Dispatch(widget.Key, _currentWidgetID.Value);
             }
             // The factory shuts down after the per-widget signals. The dictionary itself is left
             // as is.

@@ -178,10 +178,8 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
                 Mathf.Abs(localPosB.z + 0.5f));
             colliderB.isTrigger = true;
 
-            Vector3 centerLocalCenter = _centerBounds.center;
-            Vector3 centerLocalSize = _centerBounds.size;
-            colliderCenter.center = centerLocalCenter;
-            colliderCenter.size = centerLocalSize;
+            colliderCenter.center = _centerBounds.center;
+            colliderCenter.size = _centerBounds.size;
             colliderCenter.isTrigger = true;
         }
     }

@@ -260,11 +260,8 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
             colliderB.isTrigger = true;
 
             // Reads the bounds computed in RecalculateGizmoLines, so it must run after that call.
-            Vector3 centerLocalPosition = _centerBounds.center;
-            Vector3 centerSize = _centerBounds.size;
-
-            colliderCenter.center = centerLocalPosition;
-            colliderCenter.size = centerSize;
+            colliderCenter.center = _centerBounds.center;
+            colliderCenter.size = _centerBounds.size;
             colliderCenter.isTrigger = true;
         }
     }
