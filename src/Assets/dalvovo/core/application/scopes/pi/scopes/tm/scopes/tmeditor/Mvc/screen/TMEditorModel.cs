@@ -71,30 +71,28 @@ namespace Assets.dalvovo.core.application.scopes.pi.scopes.tm.scopes.tmeditor.Mv
 
             foreach (ExerciseElementStruct element in exerciseSetup.exerciseElements.elementsList)
             {
-                ExerciseElementStruct elementCopy = element;
+                SignalHub.GetSignal<CreateExerciseElementFromSaveSignal>().Dispatch(element);
 
-                SignalHub.GetSignal<CreateExerciseElementFromSaveSignal>().Dispatch(elementCopy);
-
-                foreach (IndividualProperty property in elementCopy.properties.mainProperties)
+                foreach (IndividualProperty property in element.properties.mainProperties)
                 {
-                    SignalHub.GetSignal<LoadPropertiesFromSaveSignal>().Dispatch(elementCopy.id, property);
+                    SignalHub.GetSignal<LoadPropertiesFromSaveSignal>().Dispatch(element.id, property);
                 }
 
-                for (short node = 0; node < elementCopy.properties.secondaryProperties.Count; node++)
+                for (short node = 0; node < element.properties.secondaryProperties.Count; node++)
                 {
-                    foreach (IndividualProperty property in elementCopy.properties.secondaryProperties[node].properties)
+                    foreach (IndividualProperty property in element.properties.secondaryProperties[node].properties)
                     {
-                        SignalHub.GetSignal<LoadSecondaryPropertiesFromSaveSignal>().Dispatch(elementCopy.id, node, property);
+                        SignalHub.GetSignal<LoadSecondaryPropertiesFromSaveSignal>().Dispatch(element.id, node, property);
                     }
                 }
 
-                foreach (ExerciseEventStruct event_ in elementCopy.events)
+                foreach (ExerciseEventStruct event_ in element.events)
                 {
-                    SignalHub.GetSignal<LoadEventFromSaveSignal>().Dispatch(elementCopy.id, event_);
+                    SignalHub.GetSignal<LoadEventFromSaveSignal>().Dispatch(element.id, event_);
 
                     foreach (ExerciseActionStruct action in event_.actions)
                     {
-                        SignalHub.GetSignal<LoadActionFromSaveSignal>().Dispatch(elementCopy.id, event_.eventType, action);
+                        SignalHub.GetSignal<LoadActionFromSaveSignal>().Dispatch(element.id, event_.eventType, action);
                     }
                 }
             }
