@@ -75,13 +75,13 @@ namespace Dalvovo.Application.PI.TM.Mvc.TrainingManagerMVC
         {
             // Single-file picker filtered to the .tm extension, starting in the exercises folder
             // under StreamingAssets.
-            var relativePath = StandaloneFileBrowser.OpenFilePanel(
+            var chosenPaths = StandaloneFileBrowser.OpenFilePanel(
                 "Open Exercise",
                 Path.Combine(UnityEngine.Application.streamingAssetsPath, _EXERCISESETUPPATH),
                 "tm",
                 false
             );
-            var exerciseSetupPath = Path.Combine(relativePath);
+            var exerciseSetupPath = Path.Combine(chosenPaths);
 
             // An empty path means no file was chosen, and the caller then keeps the current setup.
             if (exerciseSetupPath == "")
