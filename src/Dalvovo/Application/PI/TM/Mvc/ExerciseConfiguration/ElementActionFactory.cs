@@ -41,8 +41,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseConfiguration
         /// </summary>
         public void InstantiateElementAction(TMActionEnum actionType, Transform parent, TMEventsEnum eventType ,short elementID, string[] values)
         {
-            GameObject actionInstanceRaw = _resolver.Instantiate(_actionDictionary.ActionPrefabDictionary[actionType].gameObject, parent);
-            ElementActionView instantiatedObject = actionInstanceRaw.GetComponent<ElementActionView>();
+            ElementActionView instantiatedObject = _resolver.Instantiate(_actionDictionary.ActionPrefabDictionary[actionType].gameObject, parent).GetComponent<ElementActionView>();
             // The post-increment gives each view a distinct ID; for example views made in turn get
             // 0, 1, 2.
             instantiatedObject.Initialize(eventType, actionType ,_nextActionId++, elementID, values);
