@@ -29,20 +29,17 @@ namespace Dalvovo.Application.PS.Services
         private void RequestInitialStateServerRpc(ServerRpcParams rpcParams = default)
         {
             // Send current state to the requesting client
-            var vehicleState = false;
             // The server's current active state is sent so a late joiner sees the same pooled car
             // hidden or shown.
-            vehicleState = gameObject.activeInHierarchy;
-            SendInitialStateClientRpc(vehicleState, rpcParams.Receive.SenderClientId);
+            SendInitialStateClientRpc(gameObject.activeInHierarchy, rpcParams.Receive.SenderClientId);
         }
         [ServerRpc(RequireOwnership = false)]
         private void RequestColorServerRpc(ServerRpcParams rpcParams = default)
         {
             if (_vehicleComponentWrapper == null) return;
-            var color = _vehicleComponentWrapper.VehicleColor;
             // Colour is picked on the host at spawn, so clients must request it or each would show
             // its own default.
-            SendColorClientRpc(color, rpcParams.Receive.SenderClientId);
+            SendColorClientRpc(_vehicleComponentWrapper.VehicleColor, rpcParams.Receive.SenderClientId);
         }
         
         [ClientRpc]
