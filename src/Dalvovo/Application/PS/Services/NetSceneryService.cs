@@ -30,8 +30,7 @@ namespace Dalvovo.Application.PS.Services
         {
             // Keeps this service alive across scene loads.
             DontDestroyOnLoad(this);
-            var networkSyncSimulatorInfo = _sessionManager.NetSimulatorInfo;
-            OnChangeScenery(networkSyncSimulatorInfo.Scenery);
+            OnChangeScenery(_sessionManager.NetSimulatorInfo.Scenery);
             RaiseServiceReady(this);
         }
         public override void Shutdown()

@@ -29,8 +29,7 @@ namespace Dalvovo.Application.PS.Services
         /// </summary>
         public override void Initialize()
         {
-            var networkSyncSimulatorInfo = _sessionManager.SimulatorInfo;
-            string scenery = networkSyncSimulatorInfo.Scenery;
+            string scenery = _sessionManager.SimulatorInfo.Scenery;
             Debug.Log($"{this} scenery {scenery}");
             OnChangeScenery(scenery);
             _guiService.OnChangeScenery += OnChangeScenery;
