@@ -62,9 +62,7 @@ namespace Dalvovo.Application.PS.Services
             _spawnPointId = 0;
             foreach (var item in _sessionManager.SimulatorInfo.NetworkConnections)
             {
-                int connectionId = item.NetworkConnectionId;
-
-                if (connectionId.Equals(networkConnectionId))
+                if (item.NetworkConnectionId.Equals(networkConnectionId))
                 {
                     if (item.SyncTransform == 1)
                     {

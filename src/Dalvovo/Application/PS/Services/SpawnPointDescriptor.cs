@@ -85,10 +85,7 @@ namespace Dalvovo.Application.PS.Services
                 return true;
             }
 
-            var newPosition = position + 10 * Vector3.up;
-            var newDepth = depth - 1;
-
-            return Raycast(out raycastHit, newPosition, newDepth);
+            return Raycast(out raycastHit, position + 10 * Vector3.up, depth - 1);
         }
 
         public override string ToString()

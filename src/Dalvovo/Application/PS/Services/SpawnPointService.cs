@@ -230,8 +230,7 @@ namespace Dalvovo.Application.PS.Services
             if (File.Exists(pivotsInfoPath))
             {
                 PivotsInfo pivotsInfo = XMLUtils.ParseMessageFromFile<PivotsInfo>(pivotsInfoPath);
-                List<PivotDescriptor> pivots = pivotsInfo.pivots;
-                OverrideXMLSpawnPointSettings(parent, pivots);
+                OverrideXMLSpawnPointSettings(parent, pivotsInfo.pivots);
             }else
             {
                 Debug.LogWarning("File " + fileName + " not found in path " + pivotsInfoPath + ". Couldn't initialize overridePivots");
