@@ -105,10 +105,7 @@ namespace Dalvovo.Application.PS.Services
                     _spawnedCount[kvp.Key]++;
 
                     CarType carType = _vehicleData[kvp.Key];
-                    GameObject prefab = carType.VehiclePrefab;
-                    Color color = SelectColor(carType);
-
-                    return new VehicleSpawnData(prefab, color);
+                    return new VehicleSpawnData(carType.VehiclePrefab, SelectColor(carType));
                 }
             }
 
