@@ -107,7 +107,7 @@ namespace Dalvovo.Application.PS.Services
             // Each station sends its responses from its own port, the listen port plus its client
             // id, truncated to 16 bits. With client id 3 that is port 9003, and with a large id it
             // wraps past 65535.
-            _udpClient = new UdpClient((int)(ushort)(_LISTEN_PORT + NetworkManager.LocalClientId))
+            _udpClient = new UdpClient((ushort)(_LISTEN_PORT + NetworkManager.LocalClientId))
             {
                 EnableBroadcast = true,
                 MulticastLoopback = false
