@@ -81,10 +81,10 @@ namespace Dalvovo.Application.PS.Services
         public readonly GameObject prefab;
         public readonly int index;
 
-        public NetObject(GameObject prefab, int id)
+        public NetObject(GameObject prefab, int index)
         {
             this.prefab = prefab;
-            this.index = id;
+            this.index = index;
         }
     }
 }
