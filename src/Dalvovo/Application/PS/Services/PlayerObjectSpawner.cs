@@ -148,18 +148,18 @@ namespace Dalvovo.Application.PS.Services
                 return;
             
 
-            if (!NetworkManager.Singleton.SpawnManager.SpawnedObjects.TryGetValue(networkObjectId, out var callerObject))
+            if (!NetworkManager.Singleton.SpawnManager.SpawnedObjects.TryGetValue(networkObjectId, out var spawnedObject))
             {
                 Debug.LogError($"[{this}] Could not find spawned object with ID {networkObjectId}");
                 return;
             }
             
-            _networkInjectorManager.InjectGameObject(callerObject.gameObject);
+            _networkInjectorManager.InjectGameObject(spawnedObject.gameObject);
 
             // Invoke the callback with the spawned object
             if (_pendingCallbacks.TryGetValue(requestId, out var callback))
             {
-                callback.Invoke(callerObject.gameObject);
+                callback.Invoke(spawnedObject.gameObject);
                 _pendingCallbacks.Remove(requestId);
             }
             else
