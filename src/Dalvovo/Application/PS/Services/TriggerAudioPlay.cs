@@ -20,7 +20,7 @@ namespace Dalvovo.Application.PS.Services
         private bool alreadyTriggered;
         private void OnTriggerEnter(Collider other)
         {
-            if (!(other.tag != "Player"))
+            if (other.tag == "Player")
             {
                 if (!alreadyTriggered)
                 {
