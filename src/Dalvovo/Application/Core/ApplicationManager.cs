@@ -37,11 +37,9 @@ namespace Dalvovo.Application.Core
         {
             try
             {
-                var fullPath = UnityEngine.Application.dataPath + _PATH;
+                Info = XMLUtils.ParseMessageFromFile<ApplicationInfo>(UnityEngine.Application.dataPath + _PATH); 
 
-                Info = XMLUtils.ParseMessageFromFile<ApplicationInfo>(fullPath); 
-
-                ConfigureSimulationMode();
+                ConfigureProfileMode();
             }
             catch (Exception e)
             {
@@ -73,7 +71,7 @@ namespace Dalvovo.Application.Core
             CreateExtraLifetimeScope();
         }
         
-        private void ConfigureSimulationMode()
+        private void ConfigureProfileMode()
         {
             // The match is case-insensitive, so "pi" and "PI" are both accepted.
             if (Enum.TryParse(Info.ProfileMode, true, out ProfileType mode))
