@@ -182,8 +182,8 @@ namespace Dalvovo.Application.Hook.Scenery
     /// </summary>
     public class SceneryHook : ISceneryHook, IHook
     {
-        private const string _LIGHTING_SU_FIX = "_lighting";
-        private const string _OC_SU_FIX = "_oc";
+        private const string _LIGHTING_SUFFIX = "_lighting";
+        private const string _OC_SUFFIX = "_oc";
 
         public event HookReady OnReady;
         public event HookFailed OnFailed;
@@ -236,15 +236,15 @@ namespace Dalvovo.Application.Hook.Scenery
             // Load order is the "_oc" scene first, then the other scenes, then the "_lighting"
             // scene. Only the first match of each suffix is used, and the suffix test is
             // case-insensitive.
-            EnqueueFirstMatching(matchedScenes, _OC_SU_FIX);
+            EnqueueFirstMatching(matchedScenes, _OC_SUFFIX);
 
             foreach (var scene in matchedScenes)
             {
-                if (!scene.ToLowerInvariant().Contains(_LIGHTING_SU_FIX) && !scene.ToLowerInvariant().Contains(_OC_SU_FIX))
+                if (!scene.ToLowerInvariant().Contains(_LIGHTING_SUFFIX) && !scene.ToLowerInvariant().Contains(_OC_SUFFIX))
                     _scenesToLoad.Enqueue(scene);
             }
 
-            EnqueueFirstMatching(matchedScenes, _LIGHTING_SU_FIX);
+            EnqueueFirstMatching(matchedScenes, _LIGHTING_SUFFIX);
             ShowSimplifiesNames();
         }
 
