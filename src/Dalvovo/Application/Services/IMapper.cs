@@ -11,10 +11,10 @@ namespace Dalvovo.Application.Services
     #region METHODS
 
     //Initialize the mapper obj InputService is the new way 
-    void Initilize(IInputService inputServices);
+    void Initialize(IInputService inputServices);
 
     //Still( temporary) here to compatible other classes that we arent refactored yet!
-    void Initilize(RewiredInputService rewireInputSystem);
+    void Initialize(RewiredInputService rewireInputSystem);
 
     /// <summary>
     /// Checks the current mapping.
