@@ -16,9 +16,8 @@ namespace Dalvovo.Application.Services.GUI
         public void ShowProgressBar(Queue<string> chunks)
         {            
             GameObject progressBar = Instantiate(_progressBarPrefab);
-            SimpleProgressBar sp = progressBar.GetComponent<SimpleProgressBar>();
 
-            sp.Initialize(chunks);
+            progressBar.GetComponent<SimpleProgressBar>().Initialize(chunks);
         }
     }
 }

@@ -63,12 +63,11 @@ namespace Dalvovo.Application.Services.GUI.Mvc
             // Hours are taken from TotalHours, so they do not wrap at 24. Example: 90061 s shows
             // as 25:01:01.
             TimeSpan timespan = TimeSpan.FromSeconds(elapsedTime);
-            string formatter = string.Format("{0:D2}:{1:D2}:{2:D2}",
+            _timeText.text = string.Format("{0:D2}:{1:D2}:{2:D2}",
                 (int)timespan.TotalHours,
                 timespan.Minutes,
                 timespan.Seconds
                 );
-            _timeText.text = formatter;
         }
     }
 }
