@@ -44,9 +44,9 @@ namespace Dalvovo.Application.Services.GUI.Mvc
         private Managers.Product.IProductManager _productManager = null;
 
         [Inject]
-        public void Resolve(TMController piController, Managers.Product.IProductManager productManager)
+        public void Resolve(TMController tmController, Managers.Product.IProductManager productManager)
         {
-            _screenController = piController;
+            _screenController = tmController;
             _productManager = productManager;
         }
 

@@ -18,9 +18,9 @@ namespace Dalvovo.Application.Services.GUI.Mvc
         public override ScreenEnum ScreenEnum => ScreenEnum.TM_NewLoadExercise;
 
         [Inject]
-        public void Resolve(TMController piController)
+        public void Resolve(TMController tmController)
         {
-            _screenController = piController;
+            _screenController = tmController;
         }
 
         protected override void AddListeners()
