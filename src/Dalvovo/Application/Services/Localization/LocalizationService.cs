@@ -72,8 +72,8 @@ namespace Dalvovo.Application.Services.Localization
         {
             // Keys match case-insensitively, for example "MENU_Play" finds "menu_play". The scan
             // is linear on every call.
-            string keyOverride = key.ToLower();
-            LocalizationEntry entry = _localizationDDBB.entries.FirstOrDefault(e => e.key.ToLower() == keyOverride);
+            string lowerKey = key.ToLower();
+            LocalizationEntry entry = _localizationDDBB.entries.FirstOrDefault(e => e.key.ToLower() == lowerKey);
             if (entry == null)
             {
                 // An unknown key is returned unchanged, so the UI shows the raw key. Only a
@@ -107,8 +107,8 @@ namespace Dalvovo.Application.Services.Localization
                     return key;
                 }
 
-                string keyOverride = key.ToLower();
-                LocalizationEntry entry = _localizationDDBB.entries.FirstOrDefault(e => e.key.ToLower() == keyOverride);
+                string lowerKey = key.ToLower();
+                LocalizationEntry entry = _localizationDDBB.entries.FirstOrDefault(e => e.key.ToLower() == lowerKey);
 
                 if (entry == null)
                 {
