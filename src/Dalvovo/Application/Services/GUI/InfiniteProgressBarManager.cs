@@ -18,10 +18,9 @@ namespace Dalvovo.Application.Services.GUI
         /// </summary>
         public void ShowProgressBar(string titleText, string loadingText)
         {
-            GameObject popUp = Instantiate(_progressBarPrefab);
-            InfiniteProgressBar progressBar = popUp.GetComponent<InfiniteProgressBar>();
+            GameObject progressBar = Instantiate(_progressBarPrefab);
 
-            progressBar.Initialize(titleText, loadingText);
+            progressBar.GetComponent<InfiniteProgressBar>().Initialize(titleText, loadingText);
         }
     }
 }
