@@ -58,9 +58,9 @@ namespace Dalvovo.Application.Services
         
         private static UserVehicles GetUserVehicleKey(string userVehicles)
         {
-            if (!UserVehicles.TryParse(userVehicles, out UserVehicles configuration))
+            if (!UserVehicles.TryParse(userVehicles, out UserVehicles vehicleKey))
                 throw new System.Exception($"{userVehicles} is not registered in {typeof(UserVehicles).FullName}");
-            return configuration;
+            return vehicleKey;
         }
         
         public override void Shutdown()
