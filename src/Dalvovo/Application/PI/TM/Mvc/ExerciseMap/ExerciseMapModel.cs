@@ -89,7 +89,7 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
                     break;
                 case InteractableMapState.Route:
                     if (!_currentElementID.HasValue || !_widgets.ContainsKey(_currentElementID.Value)) return;
-                    if (_currentElementID.HasValue && _currentWidgetID.HasValue)
+                    if (_currentWidgetID.HasValue)
                     {
                         // Finishing a route returns to Navigating and clears the selection.
                         SignalHub.GetSignal<FinalizeRouteEditionSignal>().Dispatch(_currentElementID.Value, _currentWidgetID.Value);

@@ -26,8 +26,8 @@ namespace Dalvovo.Application.PI.TM.Mvc.ExerciseMap
         {
             base.UpdateAction(mousePosition);
 
-            widget?.UpdateRotation(mousePosition);
             if (widget == null) return;
+            widget.UpdateRotation(mousePosition);
             
             Vector3 euler = widget.WidgetOrientation.eulerAngles;
             // The fixed 90 degree x tilt lays the ring, drawn in local x-y, flat on the ground
